@@ -1,0 +1,84 @@
+using System;
+using MapGIS.GeoDataBase;
+using MapGIS.GeoObjects.Geometry;
+using MapGIS.GeoObjects;
+using MapGIS.GeoObjects.Layer;
+using MapGIS.GeoObjects.Color;
+using MapGIS.GeoObjects.GeoPoints;
+using MapGIS.GeoObjects.GeoLines;
+using MapGIS.GeoObjects.Regions;
+using MapGIS.GeoObjects.GeoAnnotations;
+using MapGIS.GeoObjects.Symbol;
+using MapGIS.GeoObjects.IO;
+using MapGIS.GeoObjects.Metadata;
+using MapGIS.GeoObjects.IO.File;
+using MapGIS.GeoObjects.Location;
+using MapGIS.GeoObjects.EntityMap;
+using MapGIS.GeoObjects.Helper;
+using MapGIS.GeoMap;
+
+
+namespace Bridador.BaseGisOper
+{
+    public class BaseTDFUpdate
+    {
+
+        /// <summary>
+        /// Rebuilds cached tiles in the TDF file for the rect from nStartLevel to nEndLevel,
+        /// drawing with the first map in the document. Returns false when either file fails to open
+        /// or the update reports a result of 0 or less.
+        /// </summary>
+        static public bool UpdateTDF(String strTDFPath, String strMapPath, Rect rect,int nStartLevel = 0,int nEndLevel = 14)
+        {
+            bool blResult = false;
+            MapGIS.GeoMap.Map map = null;
+            Document doc = new Document();
+            int iRes = -1;
+            GeoTileHDF _geoTileHDF = new GeoTileHDF();
+            if (_geoTileHDF.Open(strTDFPath) > 0 && doc.Open(strMapPath) > 0)
+            {
+                TDFUpdateLog.writeLogS("底层接口调用开始!");
+                map = doc.GetMaps().GetMap(0);
+                if (map == null)
+                {
+                    // Returning here skips closing the tile file and the document.
+                    return blResult;
+                }
+
+                MapGIS.GeoMap.GeoGCachDisplayInfo cachDisplayInfo = new GeoGCachDisplayInfo();
+                // Forces drawing without symbols for every cached tile.
+                cachDisplayInfo.DisplayHit = MapGIS.GeoMap.DisplayHint.DISPHINT_FORCE;
+                cachDisplayInfo.IsShowSymbol = false;
+
+                MapGIS.GeoMap.GeoGTileCache tileCache = new GeoGTileCache();
+                // Turns off the progress display so the update can run unattended.
+                tileCache.ShowProgress(false);
+                iRes = tileCache.UpdateTile(map, _geoTileHDF, cachDisplayInfo, rect, nStartLevel, nEndLevel);
+                if (iRes > 0)
+                {
+                    TDFUpdateLog.writeLogS("底层接口调用成功!");
+                    blResult = true;
+                }
+                else
+                {
+                    // On failure the inputs are written one per line so the failing call can be
+                    // rebuilt from the log.
+                    TDFUpdateLog.writeLogS("底层接口调用失败!");
+                    TDFUpdateLog.writeLogS(strTDFPath);
+                    TDFUpdateLog.writeLogS(strMapPath);
+                    TDFUpdateLog.writeLogS(rect.XMax.ToString());
+                    TDFUpdateLog.writeLogS(rect.XMin.ToString());
+                    TDFUpdateLog.writeLogS(rect.YMax.ToString());
+                    TDFUpdateLog.writeLogS(rect.YMin.ToString());
+                    TDFUpdateLog.writeLogS(nStartLevel.ToString());
+                    TDFUpdateLog.writeLogS(nEndLevel.ToString());
+                }
+                _geoTileHDF.Close();
+                doc.Close(false);
+            }
+            return blResult;
+        }
+    }
+
+
+}
