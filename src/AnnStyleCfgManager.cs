@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml.Linq;
 
 using MapGIS.GeoObjects.Info;
-using MapGIS.GeoObjects.Base;
 using MapGIS.GeoObjects.Geometry;
 using MapGIS.GeoDataBase;
 using MapGIS.GeoObjects;

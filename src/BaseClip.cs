@@ -10,7 +10,6 @@ using MapGIS.GeoDataBase;
 using MapGIS.GeoDataBase.GeoRaster;
 using MapGIS.RasAnalysis;
 using MapGIS.Analysis.SpatialAnalysis;
-using Bridador.BaseClrCls;
 using Bridador.BaseOper;
 using Bridador.BaseGisOper;
 

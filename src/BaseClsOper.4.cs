@@ -26,7 +26,7 @@ namespace Bridador.BaseGisOper
             // The source class is opened from its URL, filtered by strExp when one is given, and
             // closed after the copy whether or not the copy worked.
             IVectorCls vclsFrom = BaseGisOper.BaseClsOper.bridadorGetTempClsFromUrl(strUrlFrom, strExp);
-            bool bDone = BaseGisOper.BaseClsOper.bridadorClsCopy(vclsTo, vclsFrom, null, bClear, bAppendFld);
+            bool bDone = BaseGisOper.BaseClsOper.bridadorClsCopy(vclsTo, vclsFrom, (string)null, bClear, bAppendFld);
             vclsFrom.Close();
             return bDone;
         }
@@ -58,7 +58,7 @@ namespace Bridador.BaseGisOper
             else
                 return false;
             IVectorCls vclsFrom = BaseGisOper.BaseClsOper.bridadorGetTempClsFromUrl(strUrlFrom, strExp);
-            bool bDone = BaseGisOper.BaseClsOper.bridadorClsCopy(vclsTo, vclsFrom, null, bClear, bAppendFld);
+            bool bDone = BaseGisOper.BaseClsOper.bridadorClsCopy(vclsTo, vclsFrom, (string)null, bClear, bAppendFld);
             vclsFrom.Close();
             return bDone;
         }

@@ -3,17 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using MapGIS.GeoObjects;
 using MapGIS.GeoObjects.SpatialRef;
-using MapGIS.GeoObjects.Feature;
 using MapGIS.GeoObjects.Geometry;
-using MapGIS.GeoObjects.ShapeFile;
 using MapGIS.GeoObjects.Att;
 using MapGIS.GeoObjects.Info;
 
 using MapGIS.GeoDataBase;
 using MapGIS.Analysis.SpatialAnalysis;
-using MapGIS.Analysis.RasterAnalysis;
 
-using Bridador.BaseClrCls;
 using Bridador.BaseOper;
 using System.Data;
 

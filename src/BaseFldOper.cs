@@ -4,15 +4,12 @@ using System.Collections;
 using System.Collections.Generic;
 
 using MapGIS.PluginEngine;
-using MapGIS.WorkSpaceEngine;
 using MapGIS.GeoObjects;
 using MapGIS.GeoObjects.Att;
 using MapGIS.GeoDataBase;
 using MapGIS.GISControl;
-using MapGIS.Desktop.UI.Controls;
 
 using Bridador.BaseOper;
-using Bridador.BaseClrCls;
 
 namespace Bridador.BaseGisOper
 {

@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 
 using MapGIS;
-using MapGIS.Control;
 using MapGIS.GeoDataBase;
 using MapGIS.GeoMap;
 using MapGIS.GeoObjects;
 using MapGIS.GeoObjects.Info;
 using MapGIS.GeoObjects.Att;
 
-using MapGIS.UI.Controls;
 
 using Bridador.BaseOper;
 using System.Data.OleDb;
@@ -839,22 +837,22 @@ namespace Bridador.BaseGisOper
             Dictionary<string, GeomInfo> dicInfo = new Dictionary<string, GeomInfo>();
             foreach (var item in dicValueGeomInfo)
             {
-                GeomInfo geomInfo = item.Value;
-                if (geomInfo == null)
+                GeomInfo itemGeomInfo = item.Value;
+                if (itemGeomInfo == null)
                 {
                     continue;
                 }
 
-                if (!IsGeomInfoMatchSFCls(geomInfo, vectorCls))
+                if (!IsGeomInfoMatchSFCls(itemGeomInfo, vectorCls))
                 {
                     DebugTool.yDebugStrTime("图形参数与目标简单要素类不匹配！");
                     return 0;
                 }
-                if (geomInfo is RegInfo)
+                if (itemGeomInfo is RegInfo)
                 {
-                    FixRegInfoByOperType(vectorCls, geomInfo as RegInfo, operType);
+                    FixRegInfoByOperType(vectorCls, itemGeomInfo as RegInfo, operType);
                 }
-                dicInfo.Add(item.Key, geomInfo);
+                dicInfo.Add(item.Key, itemGeomInfo);
             }
             int fieldNo = BaseFldOper.bridadorGetFieldNo(vectorCls, keyFieldName, false);
             if (fieldNo < 0)

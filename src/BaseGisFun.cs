@@ -1,6 +1,5 @@
 using Bridador.BaseOper;
 using MapGIS.GeoDataBase;
-using MapGIS.GeoObjects.BaseStruct;
 using MapGIS.GeoObjects.Geometry;
 using MapGIS.GeoObjects.SpatialRef;
 using System;

@@ -13,7 +13,6 @@ using MapGIS.GeoObjects.SpatialRef;
 using MapGIS.GeoObjects.Geometry;
 
 using MapGIS.PluginEngine;
-using MapGIS.WorkSpaceEngine;
 using MapGIS.GISControl;
 
 using Bridador.BaseOper;

@@ -2,19 +2,6 @@ using System;
 using MapGIS.GeoDataBase;
 using MapGIS.GeoObjects.Geometry;
 using MapGIS.GeoObjects;
-using MapGIS.GeoObjects.Layer;
-using MapGIS.GeoObjects.Color;
-using MapGIS.GeoObjects.GeoPoints;
-using MapGIS.GeoObjects.GeoLines;
-using MapGIS.GeoObjects.Regions;
-using MapGIS.GeoObjects.GeoAnnotations;
-using MapGIS.GeoObjects.Symbol;
-using MapGIS.GeoObjects.IO;
-using MapGIS.GeoObjects.Metadata;
-using MapGIS.GeoObjects.IO.File;
-using MapGIS.GeoObjects.Location;
-using MapGIS.GeoObjects.EntityMap;
-using MapGIS.GeoObjects.Helper;
 using MapGIS.GeoMap;
 
 

@@ -10,13 +10,9 @@ using System.Windows;
 using System.Globalization;
 using Bridador.BaseOper;
 
-using MapGIS.GeoObjects.DocDefs;
 using MapGIS.GeoObjects.Geometry;
 using MapGIS.GeoObjects.Info;
 using MapGIS.GISControl;
-using MapGIS.GeoObjects.ElementDefs;
-using MapGIS.GeoObjects.Style;
-using MapGIS.Desktop.UI.Controls;
 
 namespace Bridador.BaseGisOper
 {

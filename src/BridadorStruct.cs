@@ -1,18 +1,7 @@
 using System;
-using MapGIS.GeoObjects.XPoints;
 
 namespace Bridador.BaseGisOper
 {
-    /// <summary>
-    /// 二三调空间分析+地图操作结构体声明
-    /// </summary>
-    public enum RegInfoOperType//区域填充方式枚举
-    {     
-        Color,  //根据注册类型字段，按颜色填充
-        Symbol, //根据注册代码字段，按单个符号填充
-        ColorAndSymbol //根据注册类型字段和注册代码字段，按颜色和符号填充
-    }
-
     /// <summary>
     /// 带区域范围的段落结构
     /// </summary>

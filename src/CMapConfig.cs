@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using MapGIS.GeoObjects.DocDefs;
 
 namespace Bridador.BaseGisOper
 {

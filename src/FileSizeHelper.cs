@@ -1,4 +1,3 @@
-using MapGIS.WorkSpaceEngine;
 using Bridador.BaseOper;
 
 namespace Bridador.BaseGisOper
@@ -28,14 +27,14 @@ namespace Bridador.BaseGisOper
                 {
                     // Binary units: 1536 bytes gives 1536 / 1024 = 1.5 KB.
                     double dbl = (double)l / 1024.0;
-                    dbl.xcKeepPoint(2); //保留两位小数点;
+                    dbl = dbl.xcKeepPoint(2); //保留两位小数点;
                     return dbl;
                 }
                 else if (sType == 2) //MB
                 {
                     // Divides by 1024 twice: 3145728 bytes gives 3 MB.
                     double dbl = (double)l / 1024 / 1024.0;
-                    dbl.xcKeepPoint(2); //保留两位小数点;
+                    dbl = dbl.xcKeepPoint(2); //保留两位小数点;
                     return dbl;
                 }
             }

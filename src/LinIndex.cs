@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MapGIS.WorkSpaceEngine;
 using MapGIS.PluginEngine;
-using MapGIS.UI.Controls;
 using MapGIS.GISControl;
 using MapGIS.GeoMap;
 using MapGIS.GeoObjects;
-using MapGIS.GeoObjects.Symbol;
 using MapGIS.GeoObjects.Geometry;
 using MapGIS.GeoDataBase;
-using MapGIS.GeoObjects.Render;
 
 namespace Bridador.BaseGisOper
 {

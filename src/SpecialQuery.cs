@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using MapGIS.GeoDataBase;
 using MapGIS.GeoObjects;
 using MapGIS.GeoObjects.Geometry;
-using MapGIS.GeoObjects.XPoints;
 using MapGIS.GeoObjects.Att;
 using MapGIS.GeoObjects.SpatialRef;
 using MapGIS.GeoMap;

@@ -9,7 +9,6 @@ namespace Bridador.BaseGisOper
     using MapGIS.GeoObjects.Geometry;
     using MapGIS.GeoObjects.Info;
     using MapGIS.RasAnalysis;
-    using MapGIS.SpatialAnalysis;
     using MapGIS.GeoObjects.Att;
 
 using Bridador.BaseOper;

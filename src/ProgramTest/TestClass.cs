@@ -1,4 +1,3 @@
-using MapGIS.GeoObjects.XPoints;
 using MapGIS.GeoObjects.Att;
 using MapGIS.GeoDataBase;
 using System.Windows.Forms;

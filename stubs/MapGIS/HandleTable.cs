@@ -1,0 +1,52 @@
+// Stand-in for the SDK: the handles of classes and geometries. A handle is an IntPtr that the
+// replacement of the maker's native libraries hands back, and that turns back into the object.
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+namespace MapGIS
+{
+    /// <summary>
+    /// 对象句柄表：对象与IntPtr句柄互相转换
+    /// </summary>
+    public static class HandleTable
+    {
+        private class Id
+        {
+            public long Value;
+        }
+
+        private static readonly ConditionalWeakTable<object, Id> m_ids = new ConditionalWeakTable<object, Id>();
+        private static readonly Dictionary<long, WeakReference> m_objects = new Dictionary<long, WeakReference>();
+        private static long m_lastId;
+
+        /// <summary>
+        /// 对象的句柄，同一对象总是同一句柄
+        /// </summary>
+        public static IntPtr Of(object obj)
+        {
+            lock (m_objects)
+            {
+                Id id = m_ids.GetValue(obj, o => new Id { Value = ++m_lastId });
+                m_objects[id.Value] = new WeakReference(obj);
+                return new IntPtr(id.Value);
+            }
+        }
+
+        /// <summary>
+        /// 句柄对应的对象；无效句柄返回null
+        /// </summary>
+        public static T Get<T>(IntPtr handle) where T : class
+        {
+            lock (m_objects)
+            {
+                WeakReference weak;
+                if (!m_objects.TryGetValue(handle.ToInt64(), out weak))
+                {
+                    return null;
+                }
+                return weak.Target as T;
+            }
+        }
+    }
+}
