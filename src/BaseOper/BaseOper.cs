@@ -1,33 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.Data.OleDb;
 using System.Diagnostics;
-using System.Text;
+using System.IO;
+using System.Xml.Serialization;
 
 namespace Bridador.BaseOper
 {
-    public static class BaseDb
-    {
-        public static DsnInfo acGetSysDBConnectDsnInfo(string strIniPath) { throw new NotImplementedException(); }
-        public static string acGetSysDBConnectString(string strIniPath) { throw new NotImplementedException(); }
-    }
-
-    public enum BaseDbType
-    {
-        ACCESS,
-        MSSQL,
-        ORACLE,
-    }
-
-    public static class BaseOperate
-    {
-        public static bool ExportToExcel(DataTable dt, string p2, string strFilePath) { throw new NotImplementedException(); }
-        public static string GetFrameIniPath() { throw new NotImplementedException(); }
-        public static string GetMainConfigPath() { throw new NotImplementedException(); }
-        public static void GetPrivateProfileString(string currentSubject, string p2, string p3, StringBuilder builder, int p5, string iniPath) { throw new NotImplementedException(); }
-    }
-
     /// <summary>
     /// 数据类型；同一类数据的各种写法取同一个值
     /// </summary>
@@ -78,21 +57,6 @@ namespace Bridador.BaseOper
         LándShùJùLèiXíng_HDF = 31,
     }
 
-    public class CBaseOleDb
-    {
-        public CBaseOleDb(string strDsn) { }
-        public void Close() { throw new NotImplementedException(); }
-        public bool Delete(Dictionary<string, string> dicWhere) { throw new NotImplementedException(); }
-        public void ExecSql(string strCreateTablSQL) { throw new NotImplementedException(); }
-        public BaseDbType GetDBType() { throw new NotImplementedException(); }
-        public DataRow[] GetDataRow(string strSql) { throw new NotImplementedException(); }
-        public DataSet GetDataSet(string strWhere) { throw new NotImplementedException(); }
-        public bool Insert(Dictionary<string, object> dicFieldValues) { throw new NotImplementedException(); }
-        public bool OpenTbl(string m_strTbName) { throw new NotImplementedException(); }
-        public int Update(Dictionary<string, object> dicFieldValues, string strWhere) { throw new NotImplementedException(); }
-        public int Update(Dictionary<string, string> dicFieldValues, string strWhere) { throw new NotImplementedException(); }
-    }
-
     public static class DebugTool
     {
         /// <summary>
@@ -112,10 +76,6 @@ namespace Bridador.BaseOper
         }
     }
 
-    public class DsnInfo
-    {
-    }
-
     public enum EllipseType
     {
         Chinese2000Ellipse,
@@ -125,18 +85,96 @@ namespace Bridador.BaseOper
 
     public static class ExecuteSqlList
     {
-        public static bool ExecuteMultiSql(List<string> lstSql, OleDbConnection con) { throw new NotImplementedException(); }
+        /// <summary>
+        /// 在打开的连接上逐条执行SQL; 有一条失败即返回false
+        /// </summary>
+        public static bool ExecuteMultiSql(List<string> lstSql, OleDbConnection con)
+        {
+            foreach (string strSql in lstSql)
+            {
+                try
+                {
+                    OleDbCommand cmd = new OleDbCommand(strSql, con);
+                    cmd.ExecuteNonQuery();
+                }
+                catch (Exception ex)
+                {
+                    DebugTool.yDebugStrTime("执行SQL失败:" + strSql + " " + ex.Message);
+                    return false;
+                }
+            }
+            return true;
+        }
     }
 
     public static class GDBURLHelp
     {
-        public static void GetServer(string p1, ref string strUser, ref string strPsw, ref string strDbName) { throw new NotImplementedException(); }
+        /// <summary>
+        /// 从gdbp://[user[:pswd]@]server/gdb/...取用户、密码和库名; URL中没有的项不改
+        /// </summary>
+        public static void GetServer(string strUrl, ref string strUser, ref string strPsw, ref string strDbName)
+        {
+            int nPos = strUrl == null ? -1 : strUrl.IndexOf("://");
+            if (nPos < 0)
+            {
+                return;
+            }
+            string[] strParts = strUrl.Substring(nPos + 3).Split('/');
+            int nAt = strParts[0].LastIndexOf('@');
+            if (nAt >= 0)
+            {
+                string[] strLog = strParts[0].Substring(0, nAt).Split(new char[] { ':' }, 2);
+                strUser = strLog[0];
+                if (strLog.Length > 1)
+                {
+                    strPsw = strLog[1];
+                }
+            }
+            if (strParts.Length > 1 && strParts[1] != "")
+            {
+                strDbName = strParts[1];
+            }
+        }
     }
 
     public static class SerializeOper
     {
-        public static object DeSerialize(Type p1, string strFilePath) { throw new NotImplementedException(); }
-        public static void Serialize(object cfgObj, string strFilePath) { throw new NotImplementedException(); }
+        /// <summary>
+        /// 从XML文件反序列化; 失败时返回null
+        /// </summary>
+        public static object DeSerialize(Type type, string strFilePath)
+        {
+            try
+            {
+                using (FileStream fs = File.OpenRead(strFilePath))
+                {
+                    return new XmlSerializer(type).Deserialize(fs);
+                }
+            }
+            catch (Exception ex)
+            {
+                DebugTool.yDebugStr("反序列化失败:" + strFilePath + " " + ex.Message);
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// 序列化为XML文件; 失败只记调试信息
+        /// </summary>
+        public static void Serialize(object cfgObj, string strFilePath)
+        {
+            try
+            {
+                using (FileStream fs = File.Create(strFilePath))
+                {
+                    new XmlSerializer(cfgObj.GetType()).Serialize(fs, cfgObj);
+                }
+            }
+            catch (Exception ex)
+            {
+                DebugTool.yDebugStr("序列化失败:" + strFilePath + " " + ex.Message);
+            }
+        }
     }
 
     public static class DoubleExtensions
