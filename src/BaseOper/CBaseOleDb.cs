@@ -13,7 +13,6 @@ namespace Bridador.BaseOper
         ACCESS,
         MSSQL,
         ORACLE,
-        SQLITE,
     }
 
     /// <summary>
@@ -23,7 +22,7 @@ namespace Bridador.BaseOper
     public class CBaseOleDb
     {
         private DbConnection m_conn = null;
-        private BaseDbType m_dbType = BaseDbType.SQLITE;
+        private BaseDbType m_dbType = BaseDbType.ACCESS;
         private string m_strTbName = null;
 
         /// <summary>
