@@ -8,6 +8,6 @@ namespace Bridador.BasePluginEngine
 {
     public static class BridadorPluginEngine
     {
-        public static IApplication m_app { get; }
+        public static IApplication m_app { get; set; }
     }
 }

@@ -1,46 +1,66 @@
-// Stand-in for the SDK: namespace MapGIS.GeoDataBase.Config.
+// Stand-in for the SDK: namespace MapGIS.GeoDataBase.Config, the SDK's environment settings: its
+// configuration folder (a "Config" folder beside the program unless a caller points it elsewhere)
+// and the list of configured data servers, which a caller fills.
 using System;
 using System.Collections.Generic;
-using System.Data;
-using System.Text;
-using System.Windows.Forms;
-using MapGIS.Analysis.SpatialAnalysis;
-using MapGIS.GISControl;
-using MapGIS.GeoDataBase;
-using MapGIS.GeoDataBase.Convert;
-using MapGIS.GeoDataBase.GeoRaster;
-using MapGIS.GeoMap;
-using MapGIS.GeoMap.EditUtility;
-using MapGIS.GeoObjects;
-using MapGIS.GeoObjects.Att;
-using MapGIS.GeoObjects.Geometry;
-using MapGIS.GeoObjects.Info;
-using MapGIS.GeoObjects.SpatialRef;
-using MapGIS.PluginEngine;
-using MapGIS.RasAnalysis;
+using System.IO;
 
 namespace MapGIS.GeoDataBase.Config
 {
-    public static class EnvConfig
+    public enum SysConfigDirType
     {
-        public static string GetConfigDirectory(SysConfigDirType p1) { throw new NotImplementedException(); }
+        Config,
     }
 
+    public static class EnvConfig
+    {
+        private static string s_strConfigDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config");
+
+        public static void SetConfigDirectory(string strDir)
+        {
+            s_strConfigDir = strDir;
+        }
+
+        public static string GetConfigDirectory(SysConfigDirType dirType)
+        {
+            return s_strConfigDir;
+        }
+    }
+
+    /// <summary>
+    /// 数据服务配置
+    /// </summary>
     public static class SvcConfig
     {
-        public static int Count { get; }
-        public static SvcInfo Get(int i) { throw new NotImplementedException(); }
+        private static readonly List<SvcInfo> s_svcs = new List<SvcInfo>();
+
+        public static int Count
+        {
+            get { return s_svcs.Count; }
+        }
+
+        public static void Append(SvcInfo svc)
+        {
+            s_svcs.Add(svc);
+        }
+
+        public static SvcInfo Get(int i)
+        {
+            return s_svcs[i];
+        }
     }
 
     public class SvcInfo
     {
-        public string DNSName { get; }
-        public string IpAdd { get; }
-        public string Name { get; }
-    }
+        public SvcInfo(string strName, string strDNSName, string strIpAdd)
+        {
+            Name = strName;
+            DNSName = strDNSName;
+            IpAdd = strIpAdd;
+        }
 
-    public enum SysConfigDirType
-    {
-        Config,
+        public string DNSName { get; private set; }
+        public string IpAdd { get; private set; }
+        public string Name { get; private set; }
     }
 }

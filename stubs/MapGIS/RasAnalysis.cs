@@ -1,36 +1,18 @@
-// Stand-in for the SDK: namespace MapGIS.RasAnalysis.
+// Stand-in for the SDK: namespace MapGIS.RasAnalysis, the raster engine's clip and transfer. A clip
+// keeps the window of cells over the clip regions' extent; cells whose centre lies outside every
+// region become NaN (NetTopologySuite tests the centres). A transfer copies a dataset from one
+// location to another.
 using System;
 using System.Collections.Generic;
-using System.Data;
-using System.Text;
-using System.Windows.Forms;
-using MapGIS.Analysis.SpatialAnalysis;
-using MapGIS.GISControl;
 using MapGIS.GeoDataBase;
-using MapGIS.GeoDataBase.Config;
-using MapGIS.GeoDataBase.Convert;
 using MapGIS.GeoDataBase.GeoRaster;
-using MapGIS.GeoMap;
-using MapGIS.GeoMap.EditUtility;
-using MapGIS.GeoObjects;
-using MapGIS.GeoObjects.Att;
 using MapGIS.GeoObjects.Geometry;
-using MapGIS.GeoObjects.Info;
-using MapGIS.GeoObjects.SpatialRef;
-using MapGIS.PluginEngine;
+using NetTopologySuite.Geometries;
+using NetTopologySuite.Geometries.Prepared;
+using NtsGeometry = NetTopologySuite.Geometries.Geometry;
 
 namespace MapGIS.RasAnalysis
 {
-    public class RasImgSubset
-    {
-        public RasImgSubset() { }
-        public void IsAddClipAOI(bool p1) { throw new NotImplementedException(); }
-        public int RsClipCatalogBySFCls(SFeatureCls m_clipSFCls, sbyte p2, sbyte p3, string strOutURL) { throw new NotImplementedException(); }
-        public int RsClipImageBySFCls(SFeatureCls m_clipSFCls, byte p2, sbyte p3, string strOutURL) { throw new NotImplementedException(); }
-        public void SetData(RasterDataSet pRasDataSet, int[] bands) { throw new NotImplementedException(); }
-        public void SetData(RasterCatalog sfclsSrc) { throw new NotImplementedException(); }
-    }
-
     public enum RasterClipMethod
     {
         OutToMapScope,
@@ -41,9 +23,214 @@ namespace MapGIS.RasAnalysis
         Bilinear,
     }
 
+    /// <summary>
+    /// 栅格裁剪
+    /// </summary>
+    public class RasImgSubset
+    {
+        private RasterDataSet m_rds;
+        private int[] m_bands;
+        private RasterCatalog m_rcat;
+
+        public RasImgSubset()
+        {
+            AddClipAOI = true;
+        }
+
+        public bool AddClipAOI { get; private set; }
+
+        public void IsAddClipAOI(bool bAdd)
+        {
+            AddClipAOI = bAdd;
+        }
+
+        public void SetData(RasterDataSet rds, int[] bands)
+        {
+            m_rds = rds;
+            m_bands = bands;
+            m_rcat = null;
+        }
+
+        public void SetData(RasterCatalog rcat)
+        {
+            m_rcat = rcat;
+            m_rds = null;
+        }
+
+        /// <summary>
+        /// 用区类裁剪数据集的所设波段，结果存到strOutURL（URL或文件路径）；返回保留的像元数，
+        /// 与裁剪区不相交为0（不生成结果），没有数据或裁剪区为-1
+        /// </summary>
+        public int RsClipImageBySFCls(SFeatureCls clipCls, byte nOption, sbyte nInterp, string strOutURL)
+        {
+            if (m_rds == null || m_rds.Data == null || clipCls == null || string.IsNullOrEmpty(strOutURL))
+            {
+                return -1;
+            }
+            NtsGeometry clip = ClipArea(clipCls);
+            if (clip == null)
+            {
+                return -1;
+            }
+            int nKept;
+            RasterData result = Clip(m_rds.Data, m_bands, clip, strOutURL, out nKept);
+            if (result != null)
+            {
+                RasterStore.PutRaster(result);
+            }
+            return nKept;
+        }
+
+        /// <summary>
+        /// 裁剪目录的每一项，有像元保留的项组成strOutURL处的新目录；返回这样的项数，没有数据或裁剪区为-1
+        /// </summary>
+        public int RsClipCatalogBySFCls(SFeatureCls clipCls, sbyte nInterp, sbyte nMethod, string strOutURL)
+        {
+            if (m_rcat == null || m_rcat.Data == null || clipCls == null)
+            {
+                return -1;
+            }
+            NtsGeometry clip = ClipArea(clipCls);
+            RasterCatalog rcatOut = new RasterCatalog();
+            if (clip == null || !rcatOut.Create(strOutURL))
+            {
+                return -1;
+            }
+            rcatOut.Data.SrID = m_rcat.Data.SrID;
+            foreach (RasterData item in m_rcat.Data.Items)
+            {
+                int[] bands = new int[item.Bands.Length];
+                for (int i = 0; i < bands.Length; i++)
+                {
+                    bands[i] = i + 1;
+                }
+                int nKept;
+                RasterData result = Clip(item, bands, clip, item.Location, out nKept);
+                if (result != null)
+                {
+                    rcatOut.Data.Items.Add(result);
+                }
+            }
+            return rcatOut.Data.Items.Count;
+        }
+
+        private static RasterData Clip(RasterData src, int[] bands, NtsGeometry clip, string strOut, out int nKept)
+        {
+            nKept = 0;
+            double dCellW = (src.Range.XMax - src.Range.XMin) / src.Cols;
+            double dCellH = (src.Range.YMax - src.Range.YMin) / src.Rows;
+            Envelope env = clip.EnvelopeInternal.Intersection(new Envelope(src.Range.XMin, src.Range.XMax, src.Range.YMin, src.Range.YMax));
+            if (env.IsNull || env.Width <= 0 || env.Height <= 0)
+            {
+                return null;
+            }
+            int nCol0 = (int)Math.Floor((env.MinX - src.Range.XMin) / dCellW);
+            int nCol1 = Math.Min(src.Cols, (int)Math.Ceiling((env.MaxX - src.Range.XMin) / dCellW));
+            int nRow0 = (int)Math.Floor((src.Range.YMax - env.MaxY) / dCellH);
+            int nRow1 = Math.Min(src.Rows, (int)Math.Ceiling((src.Range.YMax - env.MinY) / dCellH));
+            Rect range = new Rect(src.Range.XMin + nCol0 * dCellW, src.Range.YMax - nRow1 * dCellH, src.Range.XMin + nCol1 * dCellW, src.Range.YMax - nRow0 * dCellH);
+            RasterData result = new RasterData(strOut, bands.Length, nRow1 - nRow0, nCol1 - nCol0, range, src.Proj);
+            IPreparedGeometry area = PreparedGeometryFactory.Prepare(clip);
+            for (int row = 0; row < result.Rows; row++)
+            {
+                for (int col = 0; col < result.Cols; col++)
+                {
+                    Point center = clip.Factory.CreatePoint(new Coordinate(range.XMin + (col + 0.5) * dCellW, range.YMax - (row + 0.5) * dCellH));
+                    bool bIn = area.Intersects(center);
+                    if (bIn)
+                    {
+                        nKept++;
+                    }
+                    for (int b = 0; b < bands.Length; b++)
+                    {
+                        result.Bands[b][row * result.Cols + col] = bIn ? src.Bands[bands[b] - 1][(nRow0 + row) * src.Cols + nCol0 + col] : double.NaN;
+                    }
+                }
+            }
+            return nKept > 0 ? result : null;
+        }
+
+        /// <summary>
+        /// 区类所有区的并；没有区时为null
+        /// </summary>
+        private static NtsGeometry ClipArea(SFeatureCls clipCls)
+        {
+            GeometryFactory factory = new GeometryFactory();
+            List<NtsGeometry> polys = new List<NtsGeometry>();
+            RecordSet rcSet = clipCls.Select(new QueryDef());
+            for (bool bRet = rcSet != null && rcSet.MoveFirst(); bRet && !rcSet.IsEOF; bRet = rcSet.MoveNext())
+            {
+                GeoPolygons geoPolys = rcSet.Geometry as GeoPolygons;
+                for (int j = 0; geoPolys != null && j < geoPolys.Count; j++)
+                {
+                    polys.Add(ToPolygon(geoPolys[j], factory));
+                }
+                if (rcSet.Geometry is GeoPolygon)
+                {
+                    polys.Add(ToPolygon(rcSet.Geometry as GeoPolygon, factory));
+                }
+            }
+            if (rcSet != null)
+            {
+                rcSet.Detach();
+            }
+            return polys.Count == 0 ? null : factory.BuildGeometry(polys).Union();
+        }
+
+        /// <summary>
+        /// 第一圈为外圈，其余为洞
+        /// </summary>
+        private static Polygon ToPolygon(GeoPolygon geoPoly, GeometryFactory factory)
+        {
+            Dots3D[] rings = geoPoly.Dots;
+            LinearRing[] holes = new LinearRing[rings.Length - 1];
+            for (int i = 1; i < rings.Length; i++)
+            {
+                holes[i - 1] = ToRing(rings[i], factory);
+            }
+            return factory.CreatePolygon(ToRing(rings[0], factory), holes);
+        }
+
+        private static LinearRing ToRing(Dots3D dots, GeometryFactory factory)
+        {
+            List<Coordinate> coords = new List<Coordinate>();
+            for (int k = 0; k < dots.Count; k++)
+            {
+                Dot3D dot = dots.GetItem(k);
+                coords.Add(new Coordinate(dot.X, dot.Y));
+            }
+            if (!coords[0].Equals2D(coords[coords.Count - 1]))
+            {
+                coords.Add(coords[0].Copy());
+            }
+            return factory.CreateLinearRing(coords.ToArray());
+        }
+    }
+
+    /// <summary>
+    /// 栅格数据转换：把一处的数据集复制到另一处
+    /// </summary>
     public class RasTrans
     {
         public RasTrans() { }
-        public long RsImgTrans(string strSrcUrl, string strDanUrl, string p3) { throw new NotImplementedException(); }
+
+        /// <summary>
+        /// 复制数据集；返回复制的像元数（各波段合计），源不存在为0
+        /// </summary>
+        public long RsImgTrans(string strSrcUrl, string strDesUrl, string strFormat)
+        {
+            RasterData src = string.IsNullOrEmpty(strSrcUrl) ? null : RasterStore.FindRaster(strSrcUrl);
+            if (src == null || string.IsNullOrEmpty(strDesUrl))
+            {
+                return 0;
+            }
+            RasterData des = new RasterData(strDesUrl, src.Bands.Length, src.Rows, src.Cols, src.Range, src.Proj);
+            for (int i = 0; i < src.Bands.Length; i++)
+            {
+                Array.Copy(src.Bands[i], des.Bands[i], src.Bands[i].Length);
+            }
+            RasterStore.PutRaster(des);
+            return (long)src.Rows * src.Cols * src.Bands.Length;
+        }
     }
 }
