@@ -1637,10 +1637,8 @@ namespace Bridador.BaseGisOper
             {
                 //(2)获取地图名称信息
                 string strMapPath = strListMapPathList[i];
-                // Takes the text after the last backslash. The next line then cuts it at its own
-                // last backslash, and since that part has none, strMapName ends up empty.
+                // Takes the text after the last backslash as the entry's name.
                 string strMapName = strMapPath.Substring(strMapPath.LastIndexOf('\\') + 1);//取得最小的文件夹名称，用以显示
-                strMapName = strMapName.Substring(0, strMapName.LastIndexOf('\\') + 1);
                 string strFolderPath = strMapPath.Substring(0, strMapPath.LastIndexOf('\\'));//去掉名称信息的Folder路径
 
                 // 3检查是否已经有该节点，如果有不再添加
@@ -1770,7 +1768,6 @@ namespace Bridador.BaseGisOper
                 //(2)获取地图名称信息
                 string strMapPath = strListMapPathList[i];
                 string strMapName = strMapPath.Substring(strMapPath.LastIndexOf('\\') + 1);//取得最小的文件夹名称，用以显示
-                strMapName = strMapName.Substring(0, strMapName.LastIndexOf('\\') + 1);
                 string strFolderPath = strMapPath.Substring(0, strMapPath.LastIndexOf('\\'));//去掉名称信息的Folder路径
 
                 // 检查是否已经有该节点，如果有不再添加

@@ -1,0 +1,183 @@
+using System;
+using System.IO;
+using Bridador.BaseGisOper;
+using Bridador.BasePluginEngine;
+using MapGIS.GISControl;
+using MapGIS.GeoMap;
+using MapGIS.GeoObjects.Geometry;
+using MapGIS.GeoObjects.SpatialRef;
+using MapGIS.PluginEngine;
+using Xunit;
+
+namespace Bridador.BaseGisOper.Tests
+{
+    public class MapHostTests
+    {
+        static string NewTempDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "bgo-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        static GisApplication NewApp()
+        {
+            GisApplication app = new GisApplication();
+            BridadorPluginEngine.m_app = app;
+            return app;
+        }
+
+        [Fact]
+        public void HostGivesItsMapControlMapAndDocument()
+        {
+            GisApplication app = NewApp();
+            Assert.Same(app, BaseGlobalOper.bridadorGetCurApplication());
+            Assert.Null(BaseGlobalOper.bridadorGetCurMapCtrl());
+            // no view and an empty document: no current map
+            Assert.Null(BaseGlobalOper.bridadorGetCurMap());
+
+            Assert.True(BaseGlobalOper.BridadorInitView());
+            MapControl ctrl = BaseGlobalOper.bridadorGetCurMapCtrl();
+            Map map = BaseGlobalOper.bridadorGetCurMap();
+            Assert.Same(map, ctrl.ActiveMap);
+            Assert.Equal("地图", map.Name);
+            Assert.Same(app.Document, BaseGlobalOper.bridadorGetCurDocumet());
+            Assert.Same(map, BaseGlobalOper.bridadorGetCurMaps(null).GetMap(0));
+            Assert.Equal(1, app.StateManager.ChangeCount);
+
+            // showing the same map again reuses its view
+            BaseGlobalOper.bridadorPreViewMap(map);
+            Assert.Single(app.PluginContainer.ContentsViews);
+            // with another kind of view active, the first map view's control is taken
+            app.PluginContainer.CreateContentsView("Log", "log");
+            Assert.Same(ctrl, BaseGlobalOper.bridadorGetCurMapCtrl());
+
+            SRefData sref = new SRefData();
+            map.SRSInfo = sref;
+            Assert.Same(sref, BaseGlobalOper.bridadorGetCurSRefData());
+            SRefData target = new SRefData();
+            map.SetProjTrans(target);
+            Assert.Same(target, BaseGlobalOper.bridadorGetCurSRefData());
+
+            BridadorPluginEngine.m_app = null;
+            Assert.Null(BaseGlobalOper.bridadorGetCurMap());
+            Assert.False(BaseGlobalOper.BridadorInitView());
+        }
+
+        [Fact]
+        public void DocumentPathsComeFromItsFile()
+        {
+            GisApplication app = NewApp();
+            Assert.Equal("", BaseGlobalOper.bridadorGetCurDocumetFilePath());
+            Assert.Null(BaseGlobalOper.bridadorGetCurDocumetPath());
+
+            string dir = NewTempDir() + @"\maps";
+            Directory.CreateDirectory(dir);
+            app.Document.SaveAs(dir + @"\city.mapx");
+            Assert.Equal(dir + @"\city.mapx", BaseGlobalOper.bridadorGetCurDocumetFilePath());
+            Assert.Equal(dir, BaseGlobalOper.bridadorGetCurDocumetPath());
+            Environment.SetEnvironmentVariable("User_Path", null);
+            Assert.Equal(dir + @"\History", BaseGlobalOper.bridadorGetCurHistoryPath());
+            Environment.SetEnvironmentVariable("User_Path", @"D:\user");
+            Assert.Equal(@"D:\user", BaseGlobalOper.bridadorGetCurHistoryPath());
+            Environment.SetEnvironmentVariable("User_Path", null);
+            BridadorPluginEngine.m_app = null;
+        }
+
+        [Fact]
+        public void OpeningAMapDocumentShowsItsFirstMap()
+        {
+            GisApplication app = NewApp();
+            Document doc = new Document();
+            Map map = new Map { Name = "city" };
+            GroupLayer grp = new GroupLayer { Name = "water", State = LayerState.Editable };
+            VectorLayer wells = new VectorLayer(VectorLayerType.Feature) { Name = "wells", State = LayerState.Active };
+            wells.SetScaleRange(1000, 50000);
+            grp.Append(wells);
+            map.Append(grp);
+            doc.GetMaps().Append(map);
+            doc.GetMaps().Append(new Map { Name = "other" });
+            string path = NewTempDir() + @"\city.mapx";
+            doc.SaveAs(path);
+
+            Assert.True(BaseGlobalOper.BridadorInitView());
+            BaseGlobalOper.BridadorOpenMapDocument(path);
+            Map cur = BaseGlobalOper.bridadorGetCurMap();
+            Assert.Equal("city", cur.Name);
+            Assert.Equal(2, app.Document.GetMaps().Count);
+            Assert.Equal(path, app.Document.GetFilePath());
+            Assert.Equal(LayerState.Editable, BaseGlobalOper.bridadorMapCurGetGroupLayer("water").State);
+            MapLayer lyr = BaseGlobalOper.bridadorMapCurGetLayer("wells", false);
+            double dMin = 0, dMax = 0;
+            lyr.GetScaleRange(ref dMin, ref dMax);
+            Assert.Equal(LayerState.Active, lyr.State);
+            Assert.Equal(50000, dMax);
+            Assert.Equal(1000, dMin);
+            BridadorPluginEngine.m_app = null;
+        }
+
+        [Fact]
+        public void ViewsAndDockWindowsAreActivatedByName()
+        {
+            GisApplication app = NewApp();
+            Assert.True(BaseGlobalOper.BridadorInitView());
+            IContentsView first = app.ActiveContentsView;
+            Map second = new Map { Name = "second" };
+            BaseGlobalOper.bridadorPreViewMap(second);
+            Assert.Same(second, BaseGlobalOper.bridadorGetCurMap());
+
+            BaseGlobalOper.bridadorActiveContentsView("地图");
+            Assert.Same(first, app.ActiveContentsView);
+            BaseGlobalOper.bridadorActiveContentsView("none");
+            Assert.Same(first, app.ActiveContentsView);
+            // every map view is activated in turn: the last one stays active
+            BaseGlobalOper.bridadorActiveCurMapView();
+            Assert.Same(second, BaseGlobalOper.bridadorGetCurMap());
+
+            DockWindow ws = new DockWindow("workspace");
+            DockWindow props = new DockWindow("props");
+            app.PluginContainer.DockWindows.Add("MapGIS.WorkSpace.Plugin.DwWorkSpace", ws);
+            app.PluginContainer.DockWindows.Add("Props", props);
+            BaseGlobalOper.bridadorActiveWorkspace();
+            Assert.Same(ws, app.PluginContainer.CurrentDockWindow);
+            BaseGlobalOper.bridadorActiveDockWindow("Props");
+            Assert.Same(props, app.PluginContainer.CurrentDockWindow);
+            BaseGlobalOper.bridadorActiveDockWindow("none");
+            Assert.Same(props, app.PluginContainer.CurrentDockWindow);
+            BridadorPluginEngine.m_app = null;
+        }
+
+        [Fact]
+        public void StyleFileIsLoadedIntoTheWorkspaceWhenItExists()
+        {
+            GisApplication app = NewApp();
+            string path = Path.Combine(NewTempDir(), "style.xml");
+            Assert.True(BaseGlobalOper.LoadStyle(path));
+            Assert.Null(app.WorkSpaceEngine.CustomWorkSpacePath);
+            File.WriteAllText(path, "<WorkSpace/>");
+            Assert.True(BaseGlobalOper.LoadStyle(path));
+            Assert.Equal("<WorkSpace/>", app.WorkSpaceEngine.CustomWorkSpaceText);
+            BridadorPluginEngine.m_app = null;
+            Assert.False(BaseGlobalOper.LoadStyle(path));
+        }
+
+        [Fact]
+        public void JumpRectIsPaddedSoTheFeatureFillsTheRate()
+        {
+            Rect rect = new Rect(0, 0, 10, 20);
+            BaseMapOper.AdjustRectByRate(ref rect);
+            Assert.Equal(-20, rect.XMin, 9);
+            Assert.Equal(30, rect.XMax, 9);
+            Assert.Equal(-40, rect.YMin, 9);
+            Assert.Equal(60, rect.YMax, 9);
+            BaseMapOper.AdjustRectByRate(ref rect, 0);
+            Assert.Equal(-20, rect.XMin, 9);
+
+            // a layer without data moves nothing
+            MapControl ctrl = new MapControl();
+            BaseMapOper.bridadorJumpTo(ctrl, new VectorLayer(VectorLayerType.Feature), 1, true);
+            Assert.Equal(800, ctrl.Transformation.GetDispRect().XMax);
+            Assert.False(ctrl.IsFlashing);
+        }
+    }
+}
