@@ -480,7 +480,7 @@ namespace Bridador.BaseGisOper
             else
             {
                 DebugTool.yDebugStr("非固定模式裁剪");
-                for (int i = 0; i <= m_nLayerCount; i++)
+                for (int i = 0; i < m_nLayerCount; i++)
                 {
                     MapLayer pMapLayer = srcMap.get_Layer(i);
                     if (pMapLayer == null)
