@@ -11,8 +11,13 @@ using Xunit;
 
 namespace Bridador.BaseGisOper.Tests
 {
-    public class MapHostTests
+    public class MapHostTests : IDisposable
     {
+        public void Dispose()
+        {
+            BridadorPluginEngine.m_app = null;
+        }
+
         static string NewTempDir()
         {
             string dir = Path.Combine(Path.GetTempPath(), "bgo-" + Guid.NewGuid().ToString("N"));
@@ -81,7 +86,6 @@ namespace Bridador.BaseGisOper.Tests
             Environment.SetEnvironmentVariable("User_Path", @"D:\user");
             Assert.Equal(@"D:\user", BaseGlobalOper.bridadorGetCurHistoryPath());
             Environment.SetEnvironmentVariable("User_Path", null);
-            BridadorPluginEngine.m_app = null;
         }
 
         [Fact]
@@ -113,7 +117,6 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal(LayerState.Active, lyr.State);
             Assert.Equal(50000, dMax);
             Assert.Equal(1000, dMin);
-            BridadorPluginEngine.m_app = null;
         }
 
         [Fact]
@@ -144,7 +147,6 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Same(props, app.PluginContainer.CurrentDockWindow);
             BaseGlobalOper.bridadorActiveDockWindow("none");
             Assert.Same(props, app.PluginContainer.CurrentDockWindow);
-            BridadorPluginEngine.m_app = null;
         }
 
         [Fact]
