@@ -992,8 +992,7 @@ namespace Bridador.BaseGisOper
             }
             int iDotCount = dots.Count;
             //计算椭球面积
-            BaseGisFun.bridadorAreaCalcEllipseArea(dots, (long)iDotCount, dCenterL, ellipseType);
-            return 0;
+            return BaseGisFun.bridadorAreaCalcEllipseArea(dots, (long)iDotCount, dCenterL, ellipseType);
         }
 
         //根据区实体对象生成注记对象

@@ -20,6 +20,17 @@ namespace MapGIS
         private static readonly Dictionary<long, WeakReference> m_objects = new Dictionary<long, WeakReference>();
         private static long m_lastId;
 
+        // 点句柄常是调用方唯一持有之物（IsDotInReg传的是点的副本），故点留到读取它的原生调用为止
+        private static readonly List<object> m_held = new List<object>();
+
+        /// <summary>
+        /// 首个句柄给出之前，向原生库替身登记托管实现
+        /// </summary>
+        static HandleTable()
+        {
+            NativeBridge.Register();
+        }
+
         /// <summary>
         /// 对象的句柄，同一对象总是同一句柄
         /// </summary>
@@ -29,6 +40,10 @@ namespace MapGIS
             {
                 Id id = m_ids.GetValue(obj, o => new Id { Value = ++m_lastId });
                 m_objects[id.Value] = new WeakReference(obj);
+                if (obj is GeoObjects.Geometry.Dot)
+                {
+                    m_held.Add(obj);
+                }
                 return new IntPtr(id.Value);
             }
         }
@@ -46,6 +61,25 @@ namespace MapGIS
                     return null;
                 }
                 return weak.Target as T;
+            }
+        }
+
+        /// <summary>
+        /// 原生调用已读完点句柄：放开留下的点，删去其句柄（再取Handle时重新登记）
+        /// </summary>
+        internal static void ReleaseHeld()
+        {
+            lock (m_objects)
+            {
+                foreach (object obj in m_held)
+                {
+                    Id id;
+                    if (m_ids.TryGetValue(obj, out id))
+                    {
+                        m_objects.Remove(id.Value);
+                    }
+                }
+                m_held.Clear();
             }
         }
     }
