@@ -137,7 +137,7 @@ namespace Bridador.BaseGisOper
 
             for (int i = 0; i < nFldCnt; ++i)
             {
-                if (strListFlds.Contains(set.Fields.GetItem(i).FieldName))
+                if (strListFlds == null || strListFlds.Contains(set.Fields.GetItem(i).FieldName))
                 {
                     var attval = typeof(string);
                     switch (set.Fields.GetItem(i).FieldType)
@@ -198,7 +198,7 @@ namespace Bridador.BaseGisOper
 
                 for (int j = 0; j < nCnt; ++j)
                 {
-                    if (strListFlds.Contains(set.Fields.GetItem(j).FieldName))
+                    if (strListFlds == null || strListFlds.Contains(set.Fields.GetItem(j).FieldName))
                     row[set.Fields.GetItem(j).FieldName] = set.Att.get_FldVal(j);
                 }
 

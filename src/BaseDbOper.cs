@@ -505,9 +505,8 @@ namespace Bridador.BaseGisOper
             if (nDsId != -1)
             {
                 List<int> Xcls = db.GetXclses(xclsType, nDsId);
-                // The info of the dataset itself is looked up with the class type, not with
-                // FeatureDataSet. For nDsId 0 it is not used.
-                IXClsInfo dsClsInfo = db.GetXclsInfo(xclsType, nDsId);
+                // For nDsId 0 the dataset info is not used.
+                IXClsInfo dsClsInfo = db.GetXclsInfo(XClsType.FeatureDataSet, nDsId);
                 if (Xcls != null && Xcls.Count != 0)
                 {
                     // Classes at the root get "<url>/sfcls/<name>". Classes inside a dataset get

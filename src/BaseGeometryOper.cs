@@ -314,7 +314,7 @@ namespace Bridador.BaseGisOper
             List<long> llstLocObj = new List<long>();
             MapGIS.GeoDataBase.QueryDef lqd = new MapGIS.GeoDataBase.QueryDef();
             lqd.CursorType = MapGIS.GeoDataBase.SetCursorType.ForwardOnly | MapGIS.GeoDataBase.SetCursorType.ReadOnly;
-            lqd.SetRect(rc, MapGIS.GeoDataBase.SpaQueryMode.Intersect);
+            lqd.SetRect(rc, mode);
             MapGIS.GeoDataBase.RecordSet lrcs = sfcls.Select(lqd);
             if (lrcs != null)
             {

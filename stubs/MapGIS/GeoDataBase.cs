@@ -1,80 +1,82 @@
-// Stand-in for the SDK: namespace MapGIS.GeoDataBase.
+// Stand-in for the SDK: namespace MapGIS.GeoDataBase, its enums and small types (class kinds,
+// cursor types, query modes, create parameters, class infos, object ids, default fields, the
+// class interfaces). The server and databases are in GeoDataBase.Server.cs, their content in
+// GeoDataBase.Store.cs, the classes in GeoDataBase.Classes.cs, queries and record sets in
+// GeoDataBase.Query.cs.
 using System;
 using System.Collections.Generic;
-using System.Data;
-using System.Text;
-using System.Windows.Forms;
-using MapGIS.Analysis.SpatialAnalysis;
-using MapGIS.GISControl;
-using MapGIS.GeoDataBase.Config;
-using MapGIS.GeoDataBase.Convert;
-using MapGIS.GeoDataBase.GeoRaster;
-using MapGIS.GeoMap;
-using MapGIS.GeoMap.EditUtility;
 using MapGIS.GeoObjects;
 using MapGIS.GeoObjects.Att;
 using MapGIS.GeoObjects.Geometry;
 using MapGIS.GeoObjects.Info;
-using MapGIS.GeoObjects.SpatialRef;
-using MapGIS.PluginEngine;
-using MapGIS.RasAnalysis;
 
 namespace MapGIS.GeoDataBase
 {
-    public class AClsInfo : IXClsInfo
+    /// <summary>
+    /// 类的信息
+    /// </summary>
+    public interface IXClsInfo
     {
-        public AnnType AnnType { get; }
-        public int SrID { get; }
-        public int DsID { get; }
-        public string Name { get; }
-        public string Owner { get; }
+        int DsID { get; }
+        string Name { get; }
+        string Owner { get; }
     }
 
-    public class AnnotationCls : IVectorCls
+    /// <summary>
+    /// 对象类、要素数据集的信息
+    /// </summary>
+    internal class XClsInfo : IXClsInfo
     {
-        public AnnotationCls(DataBase dbTemp) { }
-        public AnnotationCls() { }
-        public string AliasName { get; }
-        public int ClsID { get; }
-        public IXClsInfo ClsInfo { get; }
-        public string ClsName { get; set; }
-        public long Count { get; }
-        public Fields Fields { get; set; }
-        public DataBase GDataBase { get; }
-        public IntPtr Handle { get; }
-        public object ScaleX { get; }
-        public object ScaleY { get; }
-        public int SrID { get; set; }
-        public string URL { get; }
-        public void Append(IGeometry points, Record rds = default, GeomInfo geomInfo = default) { throw new NotImplementedException(); }
-        public void BeginBatch(BatchType p1) { throw new NotImplementedException(); }
-        public bool Close() { throw new NotImplementedException(); }
-        public int Create(string strClsName, AnnType type = default, int nDsId = default, int iSrId = default, Fields flds = default) { throw new NotImplementedException(); }
-        public bool CreateAttIndex(List<string> fieldNames, bool p2, bool p3) { throw new NotImplementedException(); }
-        public int CreateSIndex(FrameNoIndex meshIndex) { throw new NotImplementedException(); }
-        public void Dispose() { throw new NotImplementedException(); }
-        public void DropSIndex(SIndexType p1) { throw new NotImplementedException(); }
-        public void EndBatch() { throw new NotImplementedException(); }
-        public bool HasOpen() { throw new NotImplementedException(); }
-        public bool HasSIndex(SIndexType p1) { throw new NotImplementedException(); }
-        public bool Open(int nResult, int p2) { throw new NotImplementedException(); }
-        public bool Open(string szName, int p2 = default) { throw new NotImplementedException(); }
-        public static bool Remove(DataBase gdb, int nExistID) { throw new NotImplementedException(); }
-        public static bool Remove(DataBase db, string strClsName) { throw new NotImplementedException(); }
-        public RecordSet Select(QueryDef qd) { throw new NotImplementedException(); }
-        public bool SelectToCls(QueryDef def, IVectorCls vc_dst, SelectToClsOption opt) { throw new NotImplementedException(); }
-        public void UpdateAtt(long p1, Record rcdA) { throw new NotImplementedException(); }
-        public string ModelName { get; set; }
-        public Rect Range { get; }
-        public bool AddSet(RecordSet rcdset) { throw new NotImplementedException(); }
-        public UpdateBuffer BatUpdateAtt(short[] arrFldIndex) { throw new NotImplementedException(); }
-        public void Clear() { throw new NotImplementedException(); }
-        public bool Get(long oId, out IGeometry geo, out Record rcd, out GeomInfo gInfo) { throw new NotImplementedException(); }
-        public IGeometry GetGeometry(long oid) { throw new NotImplementedException(); }
-        public RecordSet Select() { throw new NotImplementedException(); }
-        public int UpdateFields(Fields fields) { throw new NotImplementedException(); }
-        public bool UpdateInfo(long id, GeomInfo geomInfo) { throw new NotImplementedException(); }
-        public XClsType ClsType { get; }
+        internal XClsInfo(int nDsId, string strName, string strOwner)
+        {
+            DsID = nDsId;
+            Name = strName;
+            Owner = strOwner;
+        }
+
+        public int DsID { get; private set; }
+        public string Name { get; private set; }
+        public string Owner { get; private set; }
+    }
+
+    /// <summary>
+    /// 注记类的信息
+    /// </summary>
+    public class AClsInfo : IXClsInfo
+    {
+        internal AClsInfo(int nDsId, string strName, string strOwner, AnnType annType, int nSrId)
+        {
+            DsID = nDsId;
+            Name = strName;
+            Owner = strOwner;
+            AnnType = annType;
+            SrID = nSrId;
+        }
+
+        public AnnType AnnType { get; private set; }
+        public int SrID { get; private set; }
+        public int DsID { get; private set; }
+        public string Name { get; private set; }
+        public string Owner { get; private set; }
+    }
+
+    /// <summary>
+    /// 简单要素类的信息
+    /// </summary>
+    public class SFClsInfo : IXClsInfo
+    {
+        internal SFClsInfo(int nDsId, string strName, string strOwner, string strModelName)
+        {
+            DsID = nDsId;
+            Name = strName;
+            Owner = strOwner;
+            ModelName = strModelName;
+        }
+
+        public string ModelName { get; private set; }
+        public int DsID { get; private set; }
+        public string Name { get; private set; }
+        public string Owner { get; private set; }
     }
 
     public enum BatchType
@@ -84,42 +86,8 @@ namespace MapGIS.GeoDataBase
         UpdateBatch,
     }
 
-    public class CADCls : IVectorCls
-    {
-        public Fields Fields { get; set; }
-        public int Create(string szName, int fdsID, int iSRSID, Fields p4) { throw new NotImplementedException(); }
-        public static void Remove(DataBase gdb, int nExistID) { throw new NotImplementedException(); }
-        public string ClsName { get; set; }
-        public long Count { get; }
-        public IntPtr Handle { get; }
-        public string ModelName { get; set; }
-        public Rect Range { get; }
-        public int SrID { get; set; }
-        public string URL { get; }
-        public bool AddSet(RecordSet rcdset) { throw new NotImplementedException(); }
-        public void Append(IGeometry points, Record rds = default, GeomInfo geomInfo = default) { throw new NotImplementedException(); }
-        public UpdateBuffer BatUpdateAtt(short[] arrFldIndex) { throw new NotImplementedException(); }
-        public void BeginBatch(BatchType p1) { throw new NotImplementedException(); }
-        public void Clear() { throw new NotImplementedException(); }
-        public bool Close() { throw new NotImplementedException(); }
-        public void EndBatch() { throw new NotImplementedException(); }
-        public bool Get(long oId, out IGeometry geo, out Record rcd, out GeomInfo gInfo) { throw new NotImplementedException(); }
-        public IGeometry GetGeometry(long oid) { throw new NotImplementedException(); }
-        public bool HasOpen() { throw new NotImplementedException(); }
-        public bool Open(int nResult, int p2) { throw new NotImplementedException(); }
-        public bool Open(string szName, int p2 = default) { throw new NotImplementedException(); }
-        public RecordSet Select(QueryDef qd) { throw new NotImplementedException(); }
-        public RecordSet Select() { throw new NotImplementedException(); }
-        public int UpdateFields(Fields fields) { throw new NotImplementedException(); }
-        public bool UpdateInfo(long id, GeomInfo geomInfo) { throw new NotImplementedException(); }
-        public int ClsID { get; }
-        public IXClsInfo ClsInfo { get; }
-        public XClsType ClsType { get; }
-        public DataBase GDataBase { get; }
-    }
-
     /// <summary>
-    /// 数据源连接类型；同一类的各种写法取同一个值
+    /// 数据源连接类型；同一类的各种写法取同一个值（本地库为Unknown）
     /// </summary>
     public enum ConnectType
     {
@@ -136,28 +104,12 @@ namespace MapGIS.GeoDataBase
         GSERVERDIRECT = 7,
     }
 
-    public class DataBase
-    {
-        public bool HasOpened { get; }
-        public string Name { get; }
-        public Server Server { get; }
-        public SpatialRefMng SpatialRefMng { get; }
-        public string URL { get; }
-        public void Close() { throw new NotImplementedException(); }
-        public int CreateFds(string fdsName, int iSRSID = default) { throw new NotImplementedException(); }
-        public void Dispose() { throw new NotImplementedException(); }
-        public static bool FreeTempDB(DataBase dbTemp) { throw new NotImplementedException(); }
-        public IBasCls GetXClass(XClsType xtype) { throw new NotImplementedException(); }
-        public IXClsInfo GetXclsInfo(XClsType xclsType, int iZbdm) { throw new NotImplementedException(); }
-        public string GetXclsName(XClsType p1, int sOid) { throw new NotImplementedException(); }
-        public List<int> GetXclses(XClsType xclsType, int nDsId = default) { throw new NotImplementedException(); }
-        public static DataBase OpenByURL(string dDbUrl) { throw new NotImplementedException(); }
-        public static DataBase OpenTempDB() { throw new NotImplementedException(); }
-        public int XClsIsExist(XClsType type, string szName) { throw new NotImplementedException(); }
-    }
-
+    /// <summary>
+    /// 记录集字段的数据类型
+    /// </summary>
     public enum DataType
     {
+        E_SE_FIELD_TYPE_UNKNOWN = 0,
         E_SE_FIELD_TYPE_BLOB,
         E_SE_FIELD_TYPE_BOOLEAN,
         E_SE_FIELD_TYPE_COUNTER,
@@ -174,10 +126,12 @@ namespace MapGIS.GeoDataBase
         E_SE_FIELD_TYPE_SHORTSTRING,
         E_SE_FIELD_TYPE_STRING,
         E_SE_FIELD_TYPE_TEXT,
-        E_SE_FIELD_TYPE_UNKNOWN,
         E_SE_FIELD_TYPE_VARBINARY,
     }
 
+    /// <summary>
+    /// 数据库文件的参数（本地库只用文件路径）
+    /// </summary>
     public class DBFileInfo
     {
         public DBFileInfo() { }
@@ -206,6 +160,9 @@ namespace MapGIS.GeoDataBase
         FileExtendByM,
     }
 
+    /// <summary>
+    /// 图幅索引的参数：按DivRect大小的格网划分类的范围
+    /// </summary>
     public class FrameNoIndex
     {
         public FrameNoIndex() { }
@@ -214,6 +171,9 @@ namespace MapGIS.GeoDataBase
         public bool UseRectCenter { get; set; }
     }
 
+    /// <summary>
+    /// 创建数据库的参数
+    /// </summary>
     public class GDBCreateParam
     {
         public GDBCreateParam() { }
@@ -240,144 +200,84 @@ namespace MapGIS.GeoDataBase
         int SrID { get; set; }
         string URL { get; }
         bool AddSet(RecordSet rcdset);
-        void Append(IGeometry points, Record rds = default, GeomInfo geomInfo = default);
+        long Append(IGeometry geom, Record rcd = null, GeomInfo info = null);
         UpdateBuffer BatUpdateAtt(short[] arrFldIndex);
-        void BeginBatch(BatchType p1);
+        void BeginBatch(BatchType type);
         void Clear();
         bool Close();
         void EndBatch();
         bool Get(long oId, out IGeometry geo, out Record rcd, out GeomInfo gInfo);
         IGeometry GetGeometry(long oid);
         bool HasOpen();
-        bool Open(int nResult, int p2);
-        bool Open(string szName, int p2 = default);
+        bool Open(int nId, int nMode);
+        bool Open(string szName, int nMode = 0);
         RecordSet Select(QueryDef qd);
         RecordSet Select();
         int UpdateFields(Fields fields);
         bool UpdateInfo(long id, GeomInfo geomInfo);
     }
 
-    public interface IXClsInfo
-    {
-        int DsID { get; }
-        string Name { get; }
-        string Owner { get; }
-    }
-
+    /// <summary>
+    /// 默认字段（每次取得新的字段对象）
+    /// </summary>
     public static class MapGISDefaultValues
     {
-        public static Field DefaultFieldArea { get; }
-        public static Field DefaultFieldLayer { get; }
-        public static Field DefaultFieldLength { get; }
-        public static Field DefaultFieldPerimeter { get; }
+        public static Field DefaultFieldArea
+        {
+            get { return RealField("mpArea"); }
+        }
+
+        public static Field DefaultFieldLayer
+        {
+            get { return new Field { FieldName = "mpLayer", FieldType = FieldType.String, FieldLength = 10, MskLength = 10, PtcPosition = -1 }; }
+        }
+
+        public static Field DefaultFieldLength
+        {
+            get { return RealField("mpLength"); }
+        }
+
+        public static Field DefaultFieldPerimeter
+        {
+            get { return RealField("mpPerimeter"); }
+        }
+
+        private static Field RealField(string strName)
+        {
+            return new Field { FieldName = strName, FieldType = FieldType.real8, FieldLength = 8, MskLength = 15, PointLength = 6, PtcPosition = -1 };
+        }
     }
 
-    public class ObjectCls : IVectorCls
-    {
-        public ObjectCls(DataBase dbTemp) { }
-        public ObjectCls() { }
-        public string AliasName { get; }
-        public int ClsID { get; }
-        public IXClsInfo ClsInfo { get; }
-        public long Count { get; }
-        public Fields Fields { get; set; }
-        public DataBase GDataBase { get; }
-        public IntPtr Handle { get; }
-        public int SrID { get; set; }
-        public string URL { get; }
-        public void BeginBatch(BatchType p1) { throw new NotImplementedException(); }
-        public bool Close() { throw new NotImplementedException(); }
-        public int Create(string strClsName, int fdsID, int iSRSID, Fields flds = default) { throw new NotImplementedException(); }
-        public void Dispose() { throw new NotImplementedException(); }
-        public void EndBatch() { throw new NotImplementedException(); }
-        public bool Open(int nResult, int p2) { throw new NotImplementedException(); }
-        public bool Open(string szName, int p2 = default) { throw new NotImplementedException(); }
-        public static bool Remove(DataBase db, string strClsName) { throw new NotImplementedException(); }
-        public static bool Remove(DataBase gdb, int nExistID) { throw new NotImplementedException(); }
-        public RecordSet Select(QueryDef qd) { throw new NotImplementedException(); }
-        public bool SelectToCls(QueryDef def, ObjectCls p2) { throw new NotImplementedException(); }
-        public void UpdateAtt(long p1, Record rcdA) { throw new NotImplementedException(); }
-        public string ClsName { get; set; }
-        public string ModelName { get; set; }
-        public Rect Range { get; }
-        public bool AddSet(RecordSet rcdset) { throw new NotImplementedException(); }
-        public void Append(IGeometry points, Record rds = default, GeomInfo geomInfo = default) { throw new NotImplementedException(); }
-        public UpdateBuffer BatUpdateAtt(short[] arrFldIndex) { throw new NotImplementedException(); }
-        public void Clear() { throw new NotImplementedException(); }
-        public bool Get(long oId, out IGeometry geo, out Record rcd, out GeomInfo gInfo) { throw new NotImplementedException(); }
-        public IGeometry GetGeometry(long oid) { throw new NotImplementedException(); }
-        public bool HasOpen() { throw new NotImplementedException(); }
-        public RecordSet Select() { throw new NotImplementedException(); }
-        public int UpdateFields(Fields fields) { throw new NotImplementedException(); }
-        public bool UpdateInfo(long id, GeomInfo geomInfo) { throw new NotImplementedException(); }
-        public XClsType ClsType { get; }
-    }
-
+    /// <summary>
+    /// 要素ID
+    /// </summary>
     public class ObjectID
     {
         public ObjectID() { }
         public long Int64Val { get; set; }
-        public void Dispose() { throw new NotImplementedException(); }
+        public void Dispose() { }
     }
 
+    /// <summary>
+    /// 要素ID集合（存ID的值）
+    /// </summary>
     public class ObjectIDs
     {
+        internal readonly List<long> Ids = new List<long>();
+
         public ObjectIDs() { }
-        public void Append(ObjectID id) { throw new NotImplementedException(); }
-        public void Dispose() { throw new NotImplementedException(); }
-        public ObjectID GetItem(int p1) { throw new NotImplementedException(); }
-    }
 
-    public class QueryDef
-    {
-        public QueryDef() { }
-        public SetCursorType CursorType { get; set; }
-        public string Filter { get; set; }
-        public void Dispose() { throw new NotImplementedException(); }
-        public void SetRect(Rect rect, SpaQueryMode p2 = default) { throw new NotImplementedException(); }
-        public void SetSpatial(IGeometry geometryFrm, SpaQueryMode sqMode) { throw new NotImplementedException(); }
-    }
+        public void Append(ObjectID id)
+        {
+            Ids.Add(id.Int64Val);
+        }
 
-    public class RecordSet
-    {
-        public RecordSet(IVectorCls vcls) { }
-        public Record Att { get; }
-        public int Count { get; }
-        public long CurrentID { get; }
-        public RcdFields Fields { get; }
-        public IGeometry Geometry { get; }
-        public bool HasAtt { get; }
-        public GeomInfo Info { get; }
-        public bool IsBOF { get; }
-        public bool IsEOF { get; }
-        public Rect Rect { get; }
-        public void AddSet(ObjectIDs oRcdSetIds) { throw new NotImplementedException(); }
-        public void Detach() { throw new NotImplementedException(); }
-        public void Dispose() { throw new NotImplementedException(); }
-        public void Get(ref IGeometry geomAnn, ref Record rds, ref GeomInfo geomInfoStr) { throw new NotImplementedException(); }
-        public void Get(out IGeometry geometry, out Record record, TextAnnInfo textAnn) { throw new NotImplementedException(); }
-        public bool MoveFirst() { throw new NotImplementedException(); }
-        public bool MoveNext() { throw new NotImplementedException(); }
-    }
+        public void Dispose() { }
 
-    public class Server
-    {
-        public Server() { }
-        public ConnectType ConnectType { get; }
-        public string Handle { get; }
-        public string[] LogIn { get; }
-        public string SvrName { get; }
-        public int AttachGDB(string strGdbName, string strPath, object p3, bool p4 = default) { throw new NotImplementedException(); }
-        public bool Connect(string serverName, string user, string pswd) { throw new NotImplementedException(); }
-        public int CreateGDB(GDBCreateParam gdbParams, object p2) { throw new NotImplementedException(); }
-        public bool DetachGDB(string strGdbName) { throw new NotImplementedException(); }
-        public bool DetachGDB(int nOpened) { throw new NotImplementedException(); }
-        public void DisConnect() { throw new NotImplementedException(); }
-        public void Dispose() { throw new NotImplementedException(); }
-        public int GetDBID(string strSystemDb) { throw new NotImplementedException(); }
-        public static void GetLogInfo(string p1, out string strUser, out string strPsw) { throw new NotImplementedException(); }
-        public DataBase OpenGDB(string dbName) { throw new NotImplementedException(); }
-        public DataBase OpenGDB(int dbId) { throw new NotImplementedException(); }
+        public ObjectID GetItem(int i)
+        {
+            return new ObjectID { Int64Val = Ids[i] };
+        }
     }
 
     /// <summary>
@@ -405,88 +305,21 @@ namespace MapGIS.GeoDataBase
         IDAscending = 8,
     }
 
-    public class SFClsInfo : IXClsInfo
-    {
-        public string ModelName { get; }
-        public int DsID { get; }
-        public string Name { get; }
-        public string Owner { get; }
-    }
-
-    public class SFeatureCls : IVectorCls
-    {
-        public SFeatureCls(DataBase dbTemp) { }
-        public SFeatureCls() { }
-        public string AliasName { get; }
-        public int ClsID { get; }
-        public IXClsInfo ClsInfo { get; }
-        public string ClsName { get; set; }
-        public long Count { get; }
-        public Fields Fields { get; set; }
-        public DataBase GDataBase { get; }
-        public GeomType GeomType { get; }
-        public IntPtr Handle { get; }
-        public Rect Range { get; }
-        public object ScaleX { get; set; }
-        public object ScaleY { get; set; }
-        public int SrID { get; set; }
-        public string URL { get; }
-        public bool AddSet(RecordSet rcdset) { throw new NotImplementedException(); }
-        public void Append(IGeometry points, Record rds = default, GeomInfo geomInfo = default) { throw new NotImplementedException(); }
-        public bool AreaToField(bool realArea, int iFldAreaNo) { throw new NotImplementedException(); }
-        public void BeginBatch(BatchType p1) { throw new NotImplementedException(); }
-        public void CalRange() { throw new NotImplementedException(); }
-        public void CalcGeomFeature(long oId) { throw new NotImplementedException(); }
-        public void Clear() { throw new NotImplementedException(); }
-        public bool Close() { throw new NotImplementedException(); }
-        public void CopySet(RecordSet rdResultSet) { throw new NotImplementedException(); }
-        public int Create(string strClsName, GeomType geomType, int fdsID = default, int iSRSID = default, Fields fields = default) { throw new NotImplementedException(); }
-        public bool CreateAttIndex(List<string> fieldNames, bool p2, bool p3) { throw new NotImplementedException(); }
-        public int CreateSIndex(FrameNoIndex meshIndex) { throw new NotImplementedException(); }
-        public void Delete(long id) { throw new NotImplementedException(); }
-        public void Dispose() { throw new NotImplementedException(); }
-        public void DropSIndex(SIndexType p1) { throw new NotImplementedException(); }
-        public void EndBatch() { throw new NotImplementedException(); }
-        public bool Get(long oId, out IGeometry geo, out Record rcd, out GeomInfo gInfo) { throw new NotImplementedException(); }
-        public Record GetAtt(long objoid) { throw new NotImplementedException(); }
-        public IGeometry GetGeometry(long oid) { throw new NotImplementedException(); }
-        public GeometryType GetGeometryType(long oid) { throw new NotImplementedException(); }
-        public Rect GetRect(long id) { throw new NotImplementedException(); }
-        public bool HasOpen() { throw new NotImplementedException(); }
-        public bool HasSIndex(SIndexType p1) { throw new NotImplementedException(); }
-        public bool LengthToField(bool realArea, int iFldLengthNo) { throw new NotImplementedException(); }
-        public bool Open(int nResult, int p2) { throw new NotImplementedException(); }
-        public bool Open(string szName, int p2 = default) { throw new NotImplementedException(); }
-        public bool ProjTrans(SRefData refTarget) { throw new NotImplementedException(); }
-        public static bool Remove(DataBase dbTemp, string strName) { throw new NotImplementedException(); }
-        public static bool Remove(DataBase gdb, int nExistID) { throw new NotImplementedException(); }
-        public RecordSet Select(QueryDef qd) { throw new NotImplementedException(); }
-        public RecordSet Select() { throw new NotImplementedException(); }
-        public bool SelectToCls(QueryDef def, IVectorCls vc_dst, SelectToClsOption opt) { throw new NotImplementedException(); }
-        public void UpdateAtt(long p1, Record saveRecord) { throw new NotImplementedException(); }
-        public int UpdateFields(Fields fields) { throw new NotImplementedException(); }
-        public bool UpdateInfo(long id, GeomInfo geomInfo) { throw new NotImplementedException(); }
-        public string ModelName { get; set; }
-        public UpdateBuffer BatUpdateAtt(short[] arrFldIndex) { throw new NotImplementedException(); }
-        public XClsType ClsType { get; }
-    }
-
     public enum SIndexType
     {
         eTAttDataIndex,
         eTDivIndex,
     }
 
+    /// <summary>
+    /// 空间查询方式（src把0..3直接转为此枚举）：查询几何包含要素、与要素相交、在要素之内、覆盖要素（含边界）
+    /// </summary>
     public enum SpaQueryMode
     {
-        Intersect,
-    }
-
-    public class UpdateBuffer
-    {
-        public void AddRow(long p1, object[] arrObjVal) { throw new NotImplementedException(); }
-        public void Dispose() { throw new NotImplementedException(); }
-        public bool FlushBuff() { throw new NotImplementedException(); }
+        Contain = 0,
+        Intersect = 1,
+        Within = 2,
+        Cover = 3,
     }
 
     /// <summary>
@@ -541,17 +374,5 @@ namespace MapGIS.GeoDataBase
         XClsTypeRasterDataset = RasterDataset,
         DemClass = RasterDataset,
         XCT_CADCls = 7,
-    }
-
-    public class RcdFields
-    {
-        public int Count { get; }
-        public RcdField GetItem(int i) { throw new NotImplementedException(); }
-    }
-
-    public class RcdField
-    {
-        public string FieldName { get; }
-        public DataType FieldType { get; }
     }
 }

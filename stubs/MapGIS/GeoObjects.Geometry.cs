@@ -1,23 +1,11 @@
-// Stand-in for the SDK: namespace MapGIS.GeoObjects.Geometry.
+// Stand-in for the SDK: namespace MapGIS.GeoObjects.Geometry. Dots, rectangles and the
+// geometries that records hold (points, lines, regions, text annotation) with their real
+// computations: rectangle, length, area, label point, intersects and touches (NetTopologySuite).
 using System;
 using System.Collections.Generic;
-using System.Data;
-using System.Text;
-using System.Windows.Forms;
-using MapGIS.Analysis.SpatialAnalysis;
-using MapGIS.GISControl;
-using MapGIS.GeoDataBase;
-using MapGIS.GeoDataBase.Config;
-using MapGIS.GeoDataBase.Convert;
-using MapGIS.GeoDataBase.GeoRaster;
-using MapGIS.GeoMap;
 using MapGIS.GeoMap.EditUtility;
-using MapGIS.GeoObjects;
-using MapGIS.GeoObjects.Att;
 using MapGIS.GeoObjects.Info;
 using MapGIS.GeoObjects.SpatialRef;
-using MapGIS.PluginEngine;
-using MapGIS.RasAnalysis;
 
 namespace MapGIS.GeoObjects.Geometry
 {
@@ -134,58 +122,100 @@ namespace MapGIS.GeoObjects.Geometry
         {
             return new Dot3D(Items[k].X, Items[k].Y, Items[k].Z);
         }
+
+        internal Dots3D Clone()
+        {
+            Dots3D dots = new Dots3D();
+            foreach (Dot3D dot in Items)
+            {
+                dots.Append(dot);
+            }
+            return dots;
+        }
     }
 
-    public class GeoLines : IGeometry
+    /// <summary>
+    /// 几何对象
+    /// </summary>
+    public interface IGeometry
     {
-        public int Count { get; }
-        public IGeometry this[int p1] { get { throw new NotImplementedException(); } }
-        public GeometryType Type { get; }
-        public Rect CalRect() { throw new NotImplementedException(); }
-        public IGeometry TransSRS(SRefData srcsr, SRefData desc) { throw new NotImplementedException(); }
+        GeometryType Type { get; }
+        Rect CalRect();
+        IGeometry TransSRS(SRefData srcsr, SRefData desc);
     }
 
+    /// <summary>
+    /// 线
+    /// </summary>
+    public interface IGeoLine : IGeometry
+    {
+        Dots Get2Dots();
+    }
+
+    /// <summary>
+    /// 单点
+    /// </summary>
     public class GeoPoint : IGeometry
     {
-        public GeoPoint(Dot3D dot_min) { }
-        public Dot3D Get() { throw new NotImplementedException(); }
+        private readonly Dot3D m_dot;
+
+        public GeoPoint(Dot3D dot)
+        {
+            m_dot = new Dot3D(dot.X, dot.Y, dot.Z);
+        }
+
+        public GeometryType Type
+        {
+            get { return GeometryType.GeoPoint; }
+        }
+
+        public Dot3D Get()
+        {
+            return new Dot3D(m_dot.X, m_dot.Y, m_dot.Z);
+        }
+
+        public Rect CalRect()
+        {
+            return new Rect(m_dot.X, m_dot.Y, m_dot.X, m_dot.Y);
+        }
+
         public IGeometry TransSRS(SRefData srcsr, SRefData desc) { throw new NotImplementedException(); }
-        public GeometryType Type { get; }
-        public Rect CalRect() { throw new NotImplementedException(); }
     }
 
+    /// <summary>
+    /// 点集（点要素类的几何）
+    /// </summary>
     public class GeoPoints : IGeometry
     {
+        internal readonly Dots3D Points = new Dots3D();
+
         public GeoPoints() { }
-        public int Count { get; }
-        public void Append(Dot3D dotCenter) { throw new NotImplementedException(); }
-        public Dot3D GetItem(int p1) { throw new NotImplementedException(); }
-        public GeometryType Type { get; }
-        public Rect CalRect() { throw new NotImplementedException(); }
-        public IGeometry TransSRS(SRefData srcsr, SRefData desc) { throw new NotImplementedException(); }
-    }
 
-    public class GeoPolygon : IGeometry
-    {
-        public int CircleNum { get; }
-        public Dots3D[] Dots { get; }
-        public Dot CaculateLabel() { throw new NotImplementedException(); }
-        public double CalArea() { throw new NotImplementedException(); }
-        public GeoLines Get(int i) { throw new NotImplementedException(); }
-        public bool Intersects(IGeometry geoPolyB) { throw new NotImplementedException(); }
-        public bool Touches(IGeometry p1) { throw new NotImplementedException(); }
-        public GeometryType Type { get; }
-        public Rect CalRect() { throw new NotImplementedException(); }
-        public IGeometry TransSRS(SRefData srcsr, SRefData desc) { throw new NotImplementedException(); }
-    }
+        public int Count
+        {
+            get { return Points.Count; }
+        }
 
-    public class GeoPolygons : IGeometry
-    {
-        public int Count { get; }
-        public GeoPolygon this[int j] { get { throw new NotImplementedException(); } }
-        public bool Intersects(IGeometry geoPolyB) { throw new NotImplementedException(); }
-        public GeometryType Type { get; }
-        public Rect CalRect() { throw new NotImplementedException(); }
+        public GeometryType Type
+        {
+            get { return GeometryType.GeoPoints; }
+        }
+
+        public void Append(Dot3D dot)
+        {
+            Points.Append(dot);
+        }
+
+        public Dot3D GetItem(int i)
+        {
+            return Points.GetItem(i);
+        }
+
+        public Rect CalRect()
+        {
+            return NtsGeom.RectOf(NtsGeom.ToNts(this));
+        }
+
         public IGeometry TransSRS(SRefData srcsr, SRefData desc) { throw new NotImplementedException(); }
     }
 
@@ -206,6 +236,11 @@ namespace MapGIS.GeoObjects.Geometry
             get { return m_dots.Count; }
         }
 
+        public GeometryType Type
+        {
+            get { return GeometryType.GeoVarLine; }
+        }
+
         public double CalLength()
         {
             double dLen = 0;
@@ -222,21 +257,163 @@ namespace MapGIS.GeoObjects.Geometry
         {
             return m_dots.Clone();
         }
-        public GeometryType Type { get; }
-        public Rect CalRect() { throw new NotImplementedException(); }
+
+        public Rect CalRect()
+        {
+            return NtsGeom.RectOf(NtsGeom.ToNts(this));
+        }
+
         public IGeometry TransSRS(SRefData srcsr, SRefData desc) { throw new NotImplementedException(); }
     }
 
-    public interface IGeoLine : IGeometry
+    /// <summary>
+    /// 多条线（多部分的线，或区的一个圈）
+    /// </summary>
+    public class GeoLines : IGeometry
     {
-        Dots Get2Dots();
+        internal readonly List<IGeoLine> Lines = new List<IGeoLine>();
+
+        internal GeoLines(IEnumerable<IGeoLine> lines)
+        {
+            Lines.AddRange(lines);
+        }
+
+        public int Count
+        {
+            get { return Lines.Count; }
+        }
+
+        public IGeometry this[int i]
+        {
+            get { return Lines[i]; }
+        }
+
+        public GeometryType Type
+        {
+            get { return GeometryType.GeoLines; }
+        }
+
+        public Rect CalRect()
+        {
+            return NtsGeom.RectOf(NtsGeom.ToNts(this));
+        }
+
+        public IGeometry TransSRS(SRefData srcsr, SRefData desc) { throw new NotImplementedException(); }
     }
 
-    public interface IGeometry
+    /// <summary>
+    /// 区：第一个圈是外圈，其余是洞
+    /// </summary>
+    public class GeoPolygon : IGeometry
     {
-        GeometryType Type { get; }
-        Rect CalRect();
-        IGeometry TransSRS(SRefData srcsr, SRefData desc);
+        internal readonly List<Dots3D> Rings = new List<Dots3D>();
+
+        public GeoPolygon(Dots3D[] rings)
+        {
+            foreach (Dots3D ring in rings)
+            {
+                Rings.Add(ring.Clone());
+            }
+        }
+
+        public int CircleNum
+        {
+            get { return Rings.Count; }
+        }
+
+        public Dots3D[] Dots
+        {
+            get { return Rings.ConvertAll(ring => ring.Clone()).ToArray(); }
+        }
+
+        public GeometryType Type
+        {
+            get { return GeometryType.GeoPolygon; }
+        }
+
+        /// <summary>
+        /// 区内的标注点
+        /// </summary>
+        public Dot CaculateLabel()
+        {
+            NetTopologySuite.Geometries.Point pnt = NtsGeom.ToNts(this).InteriorPoint;
+            return pnt.IsEmpty ? null : new Dot(pnt.X, pnt.Y);
+        }
+
+        public double CalArea()
+        {
+            return NtsGeom.ToNts(this).Area;
+        }
+
+        /// <summary>
+        /// 第i个圈，作为一条闭合线
+        /// </summary>
+        public GeoLines Get(int i)
+        {
+            Dots dots = new Dots();
+            foreach (Dot3D dot in Rings[i].Items)
+            {
+                dots.Append(dot.X, dot.Y);
+            }
+            return new GeoLines(new IGeoLine[] { new GeoVarLine(dots) });
+        }
+
+        public bool Intersects(IGeometry geom)
+        {
+            return NtsGeom.ToNts(this).Intersects(NtsGeom.ToNts(geom));
+        }
+
+        public bool Touches(IGeometry geom)
+        {
+            return NtsGeom.ToNts(this).Touches(NtsGeom.ToNts(geom));
+        }
+
+        public Rect CalRect()
+        {
+            return NtsGeom.RectOf(NtsGeom.ToNts(this));
+        }
+
+        public IGeometry TransSRS(SRefData srcsr, SRefData desc) { throw new NotImplementedException(); }
+    }
+
+    /// <summary>
+    /// 多个区（多部分的区）
+    /// </summary>
+    public class GeoPolygons : IGeometry
+    {
+        internal readonly List<GeoPolygon> Polygons = new List<GeoPolygon>();
+
+        public GeoPolygons(GeoPolygon[] polygons)
+        {
+            Polygons.AddRange(polygons);
+        }
+
+        public int Count
+        {
+            get { return Polygons.Count; }
+        }
+
+        public GeoPolygon this[int j]
+        {
+            get { return Polygons[j]; }
+        }
+
+        public GeometryType Type
+        {
+            get { return GeometryType.GeoPolygons; }
+        }
+
+        public bool Intersects(IGeometry geom)
+        {
+            return NtsGeom.ToNts(this).Intersects(NtsGeom.ToNts(geom));
+        }
+
+        public Rect CalRect()
+        {
+            return NtsGeom.RectOf(NtsGeom.ToNts(this));
+        }
+
+        public IGeometry TransSRS(SRefData srcsr, SRefData desc) { throw new NotImplementedException(); }
     }
 
     /// <summary>
@@ -262,17 +439,80 @@ namespace MapGIS.GeoObjects.Geometry
         public void Dispose() { }
     }
 
+    /// <summary>
+    /// 文本注记：定位点在文字的左下角，字宽、字高和字间距取自注记参数
+    /// </summary>
     public class TextAnno : IGeometry
     {
+        internal TextAnnInfo Info;
+
         public TextAnno() { }
+
         public Dot AnchorDot { get; set; }
         public float Height { get; set; }
         public string Text { get; set; }
         public float Width { get; set; }
-        public Rect CalRect() { throw new NotImplementedException(); }
-        public void SetAnnInfo(TextAnnInfo textAnnInfo) { throw new NotImplementedException(); }
-        public void SetAnnInfo(AnnInfo ai) { throw new NotImplementedException(); }
-        public GeometryType Type { get; }
+
+        public GeometryType Type
+        {
+            get { return GeometryType.GeoText; }
+        }
+
+        /// <summary>
+        /// 文字占的矩形：横排时宽为字数乘字宽加字间距，竖排时高为字数乘字高加字间距；有角度时取旋转后的外包矩形
+        /// </summary>
+        public Rect CalRect()
+        {
+            double dX = AnchorDot == null ? 0 : AnchorDot.X;
+            double dY = AnchorDot == null ? 0 : AnchorDot.Y;
+            int nLen = Text == null ? 0 : Text.Length;
+            double dSpace = Info == null ? 0 : Info.Space;
+            double dGaps = nLen > 1 ? (nLen - 1) * dSpace : 0;
+            double dW = Width;
+            double dH = Height;
+            if (Info == null || Info.IsHzpl)
+            {
+                dW = nLen * Width + dGaps;
+            }
+            else
+            {
+                dH = nLen * Height + dGaps;
+            }
+            double dAngle = Info == null ? 0 : Info.Angle * Math.PI / 180;
+            double dCos = Math.Cos(dAngle);
+            double dSin = Math.Sin(dAngle);
+            Rect rc = new Rect(double.MaxValue, double.MaxValue, double.MinValue, double.MinValue);
+            foreach (double[] corner in new[] { new[] { 0.0, 0.0 }, new[] { dW, 0.0 }, new[] { dW, dH }, new[] { 0.0, dH } })
+            {
+                double dCx = dX + corner[0] * dCos - corner[1] * dSin;
+                double dCy = dY + corner[0] * dSin + corner[1] * dCos;
+                rc.XMin = Math.Min(rc.XMin, dCx);
+                rc.YMin = Math.Min(rc.YMin, dCy);
+                rc.XMax = Math.Max(rc.XMax, dCx);
+                rc.YMax = Math.Max(rc.YMax, dCy);
+            }
+            return rc;
+        }
+
+        /// <summary>
+        /// 取注记参数的字宽、字高，并保留其排列、字间距和角度
+        /// </summary>
+        public void SetAnnInfo(TextAnnInfo textAnnInfo)
+        {
+            if (textAnnInfo == null)
+            {
+                return;
+            }
+            Info = (TextAnnInfo)textAnnInfo.Clone();
+            Width = textAnnInfo.Width;
+            Height = textAnnInfo.Height;
+        }
+
+        public void SetAnnInfo(AnnInfo ai)
+        {
+            SetAnnInfo(ai as TextAnnInfo);
+        }
+
         public IGeometry TransSRS(SRefData srcsr, SRefData desc) { throw new NotImplementedException(); }
     }
 }

@@ -1,33 +1,67 @@
-// Stand-in for the SDK: namespace MapGIS.GeoObjects.Info.
+// Stand-in for the SDK: namespace MapGIS.GeoObjects.Info. The graphic parameters that records
+// hold (point, line, region, text annotation): plain values, copied when stored or read, and
+// written to the database file.
 using System;
-using System.Collections.Generic;
-using System.Data;
-using System.Text;
-using System.Windows.Forms;
-using MapGIS.Analysis.SpatialAnalysis;
-using MapGIS.GISControl;
-using MapGIS.GeoDataBase;
-using MapGIS.GeoDataBase.Config;
-using MapGIS.GeoDataBase.Convert;
-using MapGIS.GeoDataBase.GeoRaster;
-using MapGIS.GeoMap;
-using MapGIS.GeoMap.EditUtility;
-using MapGIS.GeoObjects;
-using MapGIS.GeoObjects.Att;
-using MapGIS.GeoObjects.Geometry;
-using MapGIS.GeoObjects.SpatialRef;
-using MapGIS.PluginEngine;
-using MapGIS.RasAnalysis;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
 
 namespace MapGIS.GeoObjects.Info
 {
-    public class AnnInfo : GeomInfo
-    {
-    }
-
+    /// <summary>
+    /// 图形参数
+    /// </summary>
     public class GeomInfo
     {
-        public int LibID { get; }
+        public int LibID { get; internal set; }
+
+        internal GeomInfo Clone()
+        {
+            return (GeomInfo)MemberwiseClone();
+        }
+
+        /// <summary>
+        /// 写为XML：类型名与各个可写属性
+        /// </summary>
+        internal XElement ToXml()
+        {
+            XElement xe = new XElement("info", new XAttribute("type", GetType().Name));
+            foreach (PropertyInfo prop in Props(GetType()))
+            {
+                object val = prop.GetValue(this);
+                xe.Add(new XAttribute(prop.Name, val is float ? ((float)val).ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(val, CultureInfo.InvariantCulture)));
+            }
+            return xe;
+        }
+
+        internal static GeomInfo FromXml(XElement xe)
+        {
+            if (xe == null)
+            {
+                return null;
+            }
+            Type type = typeof(GeomInfo).Assembly.GetType(typeof(GeomInfo).Namespace + "." + (string)xe.Attribute("type"));
+            GeomInfo info = (GeomInfo)Activator.CreateInstance(type, true);
+            foreach (PropertyInfo prop in Props(type))
+            {
+                XAttribute xa = xe.Attribute(prop.Name);
+                if (xa != null)
+                {
+                    prop.SetValue(info, Convert.ChangeType(xa.Value, prop.PropertyType, CultureInfo.InvariantCulture));
+                }
+            }
+            return info;
+        }
+
+        private static PropertyInfo[] Props(Type type)
+        {
+            return type.GetProperties().Where(prop => prop.GetSetMethod(true) != null).ToArray();
+        }
+    }
+
+    public class AnnInfo : GeomInfo
+    {
     }
 
     public class LinInfo : GeomInfo
@@ -46,7 +80,7 @@ namespace MapGIS.GeoObjects.Info
         public int PatID { get; set; }
     }
 
-    public class TextAnnInfo : GeomInfo
+    public class TextAnnInfo : AnnInfo
     {
         public TextAnnInfo() { }
         public float Angle { get; set; }
@@ -64,7 +98,7 @@ namespace MapGIS.GeoObjects.Info
         public bool IsFilled { get; set; }
         public bool IsHzpl { get; set; }
         public bool Italic { get; set; }
-        public int ItalicType { get; }
+        public int ItalicType { get; internal set; }
         public float OffsetX { get; set; }
         public float OffsetY { get; set; }
         public bool OutLine { get; set; }

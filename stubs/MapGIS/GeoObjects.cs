@@ -32,14 +32,20 @@ namespace MapGIS.GeoObjects
         Ann_Chinese = ANNO_TEXT,
     }
 
+    /// <summary>
+    /// 几何对象的类型；同一类的各种写法取同一个值
+    /// </summary>
     public enum GeometryType
     {
-        GeoMultiPolygon,
-        GeoPoint,
-        GeoPoints,
-        GeoPolygon,
-        GeoPolygons,
-        GeoText,
+        Unknown = 0,
+        GeoPoint = 1,
+        GeoPoints = 2,
+        GeoVarLine = 3,
+        GeoLines = 4,
+        GeoPolygon = 5,
+        GeoPolygons = 6,
+        GeoMultiPolygon = GeoPolygons,
+        GeoText = 7,
     }
 
     /// <summary>
