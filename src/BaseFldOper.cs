@@ -480,6 +480,7 @@ namespace Bridador.BaseGisOper
                 {
                     ExtField extFld = tmpFld.GetExtField();
                     extFld.Alias = strNewName;
+                    tmpFld.SetExtField(extFld);
                 }
                 else
                 {
@@ -922,6 +923,7 @@ namespace Bridador.BaseGisOper
                     }
                     extFld.Alias = ht[tmpFld.FieldName].ToString();
                     tmpFld.SetExtField(extFld);
+                    flds[i] = tmpFld;
                     ++nSetFldAliasCnt;
                 }
             }

@@ -34,7 +34,10 @@ namespace MapGIS.GeoObjects.Att
             set { m_defVal = FieldValue.Convert(m_type, value); }
         }
 
-        public object IsNull { get; private set; }
+        /// <summary>
+        /// 建立时给的空值标志
+        /// </summary>
+        public int IsNull { get; private set; }
 
         public void Dispose() { }
 

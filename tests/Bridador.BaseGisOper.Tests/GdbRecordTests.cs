@@ -100,6 +100,25 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
+        public void D12_FeaturesWithEqualValuesAreMergedIntoOne()
+        {
+            SFeatureCls regs = (SFeatureCls)GdbData.NewCls(GdbData.NewGdb() + "/sfcls/regs", GeomType.Region, "OWNER", FieldType.String, "NO", FieldType.Int);
+            GdbData.Add(regs, GdbData.Rect(0, 0, 1, 1), "OWNER", "a", "NO", 1);
+            GdbData.Add(regs, GdbData.Rect(1, 0, 1, 1), "OWNER", "a", "NO", 2);
+            GdbData.Add(regs, GdbData.Rect(5, 5, 1, 1), "OWNER", "a", "NO", 3);
+            GdbData.Add(regs, GdbData.Rect(2, 0, 1, 1), "OWNER", "b", "NO", 4);
+            Assert.True(BaseClsOper.UnionFeatureByField(regs, new List<string> { "OWNER" }));
+            Assert.Equal(new long[] { 4, 5 }, BaseClsOper.bridadorGetOidsByExp(regs, null));
+            // the merged feature keeps the first one's attributes; its parts stay apart
+            Assert.Equal(1, regs.GetAtt(5).get_FldVal("NO"));
+            GeoPolygons merged = (GeoPolygons)regs.GetGeometry(5);
+            Assert.Equal(2, merged.Count);
+            Assert.Equal(3, merged[0].CalArea() + merged[1].CalArea(), 9);
+            Assert.Equal(GeometryType.GeoMultiPolygon, regs.GetGeometryType(5));
+            Assert.Equal(GeometryType.GeoPolygon, regs.GetGeometryType(4));
+        }
+
+        [Fact]
         public void G3_LookupsByRectangleAndPoint()
         {
             string strUrl = GdbData.NewGdb();

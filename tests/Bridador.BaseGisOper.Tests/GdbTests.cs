@@ -157,6 +157,48 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
+        public void D8_TempClassesFromIdsAndRecordSets()
+        {
+            string strUrl = GdbData.NewGdb();
+            IVectorCls vcls = GdbData.NewCls(strUrl + "/sfcls/land", GeomType.Region, "DLBM", FieldType.String);
+            DataBase db = DataBase.OpenByURL(strUrl);
+            vcls.SrID = db.SpatialRefMng.GetID("西安80_3度带_38");
+            for (int i = 0; i < 4; i++)
+            {
+                GdbData.Add(vcls, GdbData.Rect(i, 0, 1, 1), "DLBM", "0" + i);
+            }
+            IVectorCls tmp = BaseClsOper.bridadorGetTempClsFromCls(vcls, new List<long> { 4, 2, 7 });
+            Assert.Equal(2, tmp.Count);
+            Assert.Equal(new object[] { "03", "01" }, new[] { ((SFeatureCls)tmp).GetAtt(1).get_FldVal("DLBM"), ((SFeatureCls)tmp).GetAtt(2).get_FldVal("DLBM") });
+            Assert.Equal(3, ((SFeatureCls)tmp).GetRect(1).XMin);
+            Assert.Equal(0, tmp.SrID);
+            Assert.NotEqual(vcls.GDataBase.Name, tmp.GDataBase.Name);
+            Assert.Null(BaseClsOper.bridadorGetTempClsFromCls(vcls, new List<long> { 9 }));
+
+            // kept in the source database with its reference
+            IVectorCls kept = BaseClsOper.bridadorGetTempClsFromCls(vcls, BaseClsOper.bridadorGetRecordSetByExp(vcls, "DLBM > '01'"), true);
+            Assert.Equal(2, kept.Count);
+            Assert.Equal(vcls.SrID, kept.SrID);
+            Assert.Equal(2, BaseDbOper.bridadorGetSfclsName(db).Count);
+            Assert.Equal(0, BaseClsOper.bridadorGetTempClsFromCls(vcls, (RecordSet)null).Count);
+
+            IVectorCls tmp1 = BaseClsOper.bridadorGetTempClsFromCls1(vcls, new List<long> { 1, 1 });
+            Assert.Equal(2, tmp1.Count);
+
+            DataBase dbTemp;
+            SFeatureCls sfTemp = BaseClsOper.bridadorOpenTempSFCls(GeomType.Lin, vcls.Fields, out dbTemp);
+            Assert.Equal(new[] { "DLBM" }, Names(sfTemp.Fields));
+            Assert.True(BaseClsOper.bridadorFreeTempCls(sfTemp, dbTemp));
+            Assert.False(BaseClsOper.bridadorFreeTempCls(sfTemp, dbTemp));
+            Assert.Null(BaseClsOper.bridadorOpenTempSFCls(GeomType.Lin, null, dbTemp));
+            AnnotationCls annTemp = BaseClsOper.bridadorOpenTempAnnCls(AnnType.AnnTypeText, null, out dbTemp);
+            Assert.Equal(AnnType.AnnTypeText, ((AClsInfo)annTemp.ClsInfo).AnnType);
+            IVectorCls oTemp = BaseClsOper.bridadorOpenTempClsFromCls(BaseClsOper.bridadorOpenTempOCls(vcls.Fields, out dbTemp), out dbTemp);
+            Assert.Equal(XClsType.OCls, oTemp.ClsType);
+            Assert.Equal(new[] { "DLBM" }, Names(oTemp.Fields));
+        }
+
+        [Fact]
         public void D13_ClassesAreRenamedAndRemovedAndNameTheirTables()
         {
             string strUrl = GdbData.NewGdb();
