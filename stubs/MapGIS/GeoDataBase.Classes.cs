@@ -6,7 +6,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MapGIS.Analysis.SpatialAnalysis;
 using MapGIS.GeoDataBase.Convert;
 using MapGIS.GeoObjects;
 using MapGIS.GeoObjects.Att;

@@ -4,8 +4,6 @@
 // closed, a batch ends, it is detached, or the process exits; attaching reads it back.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using MapGIS.GeoObjects;

@@ -40,6 +40,8 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal(new[] { strUrl + "/acls/labels" }, BaseDbOper.bridadorGetAnnoclsUrl(db));
             Assert.Equal(new[] { "net" }, BaseDbOper.bridadorGetFdsName(db));
             Assert.Equal(1, BaseDbOper.bridadorGetFdId(db, "net"));
+            Assert.Equal(-1, BaseDbOper.bridadorGetFdId(db, "none"));
+            Assert.Null(BaseDbOper.bridadorGetRasterCatalogNames(db));
             DataTable dtInfo = BaseDbOper.bridadorGetSfclsInfo(db);
             Assert.Equal(new object[] { "roads", "parcels" }, dtInfo.Rows.Cast<DataRow>().Select(row => row["Name"]).ToArray());
             Assert.True(BaseDbOper.DetachLocalDB(db));
