@@ -389,6 +389,20 @@ namespace MapGIS.GeoDataBase
         /// </summary>
         internal int CreateCls(string strName, int nDsId, int nSrId, Fields flds, GeomType geomType, AnnType annType)
         {
+            // 名称也可是URL（gdbp://.../[ds/数据集/]类型/类名）：在URL所指的库（及数据集）中创建
+            string[] parts = strName == null ? new string[0] : strName.Split('/');
+            if (strName != null && strName.StartsWith("gdbp://", StringComparison.OrdinalIgnoreCase) && parts.Length >= 6
+                && string.Compare(parts[parts.Length - 2], GdbCls.KindSegment(Kind), true) == 0)
+            {
+                Db = DataBase.OpenByURL(strName);
+                strName = parts[parts.Length - 1];
+                int nDs = Array.FindIndex(parts, part => string.Compare(part, "ds", true) == 0);
+                if (Db != null && nDs > 3 && nDs == parts.Length - 4)
+                {
+                    nDsId = Db.XClsIsExist(XClsType.Fds, parts[nDs + 1]);
+                    nDsId = nDsId > 0 ? nDsId : -1;
+                }
+            }
             if (Db == null || !Db.HasOpened || string.IsNullOrEmpty(strName) || Db.Store.Find(Kind, strName) != null
                 || (nDsId != 0 && !Db.Store.Fdses.Exists(fds => fds.Id == nDsId)))
             {
@@ -574,7 +588,24 @@ namespace MapGIS.GeoDataBase
             return true;
         }
 
-        public bool ProjTrans(SRefData refTarget) { throw new NotImplementedException(); }
+        /// <summary>
+        /// 全部几何从本类的参照系变换到refTarget（相同时坐标不变），本类改用该参照系；本类没有参照系时返回false
+        /// </summary>
+        public bool ProjTrans(SRefData refTarget)
+        {
+            SRefData refSrc = Cls == null || refTarget == null ? null : Db.SpatialRefMng.Get(Cls.SrId);
+            if (refSrc == null)
+            {
+                return false;
+            }
+            foreach (GdbRow row in Cls.Rows.Values.Where(item => item.Geom != null))
+            {
+                row.Geom = row.Geom.TransSRS(refSrc, refTarget);
+            }
+            Cls.SrId = Db.SpatialRefMng.AppendEx(refTarget);
+            Cls.Changed();
+            return true;
+        }
 
         public static bool Remove(DataBase db, string strName)
         {

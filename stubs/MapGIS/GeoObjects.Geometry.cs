@@ -1,8 +1,10 @@
 // Stand-in for the SDK: namespace MapGIS.GeoObjects.Geometry. Dots, rectangles and the
 // geometries that records hold (points, lines, regions, text annotation) with their real
-// computations: rectangle, length, area, label point, intersects and touches (NetTopologySuite).
+// computations: rectangle, length, area, label point, intersects and touches (NetTopologySuite),
+// reprojection (TransSRS, through ProjNET).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using MapGIS.GeoMap.EditUtility;
 using MapGIS.GeoObjects.Info;
 using MapGIS.GeoObjects.SpatialRef;
@@ -179,7 +181,14 @@ namespace MapGIS.GeoObjects.Geometry
             return new Rect(m_dot.X, m_dot.Y, m_dot.X, m_dot.Y);
         }
 
-        public IGeometry TransSRS(SRefData srcsr, SRefData desc) { throw new NotImplementedException(); }
+        /// <summary>
+        /// 从srcsr变换到desc的副本；参照系相同时坐标不变
+        /// </summary>
+        public IGeometry TransSRS(SRefData srcsr, SRefData desc)
+        {
+            SRefTrans trans = SRefTrans.Of(srcsr, desc);
+            return new GeoPoint(trans == null ? m_dot : trans.Trans(m_dot));
+        }
     }
 
     /// <summary>
@@ -216,13 +225,19 @@ namespace MapGIS.GeoObjects.Geometry
             return NtsGeom.RectOf(NtsGeom.ToNts(this));
         }
 
-        public IGeometry TransSRS(SRefData srcsr, SRefData desc) { throw new NotImplementedException(); }
+        public IGeometry TransSRS(SRefData srcsr, SRefData desc)
+        {
+            SRefTrans trans = SRefTrans.Of(srcsr, desc);
+            GeoPoints pnts = new GeoPoints();
+            (trans == null ? Points : trans.Trans(Points)).Items.ForEach(pnts.Append);
+            return pnts;
+        }
     }
 
     /// <summary>
     /// 折线
     /// </summary>
-    public class GeoVarLine : IGeoLine
+    public class GeoVarLine : IGeoLine, IDisposable
     {
         private readonly Dots m_dots;
 
@@ -263,7 +278,11 @@ namespace MapGIS.GeoObjects.Geometry
             return NtsGeom.RectOf(NtsGeom.ToNts(this));
         }
 
-        public IGeometry TransSRS(SRefData srcsr, SRefData desc) { throw new NotImplementedException(); }
+        public IGeometry TransSRS(SRefData srcsr, SRefData desc)
+        {
+            SRefTrans trans = SRefTrans.Of(srcsr, desc);
+            return new GeoVarLine(trans == null ? m_dots : trans.Trans(m_dots));
+        }
     }
 
     /// <summary>
@@ -298,7 +317,10 @@ namespace MapGIS.GeoObjects.Geometry
             return NtsGeom.RectOf(NtsGeom.ToNts(this));
         }
 
-        public IGeometry TransSRS(SRefData srcsr, SRefData desc) { throw new NotImplementedException(); }
+        public IGeometry TransSRS(SRefData srcsr, SRefData desc)
+        {
+            return new GeoLines(Lines.Select(line => (IGeoLine)line.TransSRS(srcsr, desc)));
+        }
     }
 
     /// <summary>
@@ -373,7 +395,11 @@ namespace MapGIS.GeoObjects.Geometry
             return NtsGeom.RectOf(NtsGeom.ToNts(this));
         }
 
-        public IGeometry TransSRS(SRefData srcsr, SRefData desc) { throw new NotImplementedException(); }
+        public IGeometry TransSRS(SRefData srcsr, SRefData desc)
+        {
+            SRefTrans trans = SRefTrans.Of(srcsr, desc);
+            return new GeoPolygon(Rings.Select(ring => trans == null ? ring : trans.Trans(ring)).ToArray());
+        }
     }
 
     /// <summary>
@@ -413,7 +439,10 @@ namespace MapGIS.GeoObjects.Geometry
             return NtsGeom.RectOf(NtsGeom.ToNts(this));
         }
 
-        public IGeometry TransSRS(SRefData srcsr, SRefData desc) { throw new NotImplementedException(); }
+        public IGeometry TransSRS(SRefData srcsr, SRefData desc)
+        {
+            return new GeoPolygons(Polygons.Select(poly => (GeoPolygon)poly.TransSRS(srcsr, desc)).ToArray());
+        }
     }
 
     /// <summary>
@@ -513,6 +542,15 @@ namespace MapGIS.GeoObjects.Geometry
             SetAnnInfo(ai as TextAnnInfo);
         }
 
-        public IGeometry TransSRS(SRefData srcsr, SRefData desc) { throw new NotImplementedException(); }
+        public IGeometry TransSRS(SRefData srcsr, SRefData desc)
+        {
+            SRefTrans trans = SRefTrans.Of(srcsr, desc);
+            TextAnno anno = (TextAnno)GeomXml.Clone(this);
+            if (trans != null && AnchorDot != null)
+            {
+                anno.AnchorDot = trans.Trans(AnchorDot);
+            }
+            return anno;
+        }
     }
 }
