@@ -108,5 +108,63 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal(1, BaseClip.bridadorClipSFcls_bak((SFeatureCls)regs, regsOut, zones));
             Assert.Equal(new[] { "r1/A:20", "r1/B:20" }, Rows(regsOut, Area));
         }
+
+        /// <summary>
+        /// Sets the class's reference by name (a default reference of every database).
+        /// </summary>
+        static void SetRef(IVectorCls vcls, string strRef)
+        {
+            VectorClsBase cls = (VectorClsBase)vcls;
+            cls.SrID = cls.GDataBase.SpatialRefMng.GetID(strRef);
+        }
+
+        static SFeatureCls OpenOut(string strUrl, out string strRef)
+        {
+            SFeatureCls sfcls = new SFeatureCls();
+            Assert.True(sfcls.Open(strUrl));
+            strRef = sfcls.GDataBase.SpatialRefMng.Get(sfcls.SrID).SRSName;
+            return sfcls;
+        }
+
+        [Fact]
+        public void G10_ClassesGivenByUrlAreClippedIntoTheOutputDatabaseAndReprojected()
+        {
+            // wells and roads in Gauss-Kruger zone 38 (central meridian 114); the clip frame in degrees
+            string strSrc = GdbData.NewGdb();
+            IVectorCls frame = GdbData.NewCls(strSrc + "/sfcls/frame", GeomType.Reg, "ZONE", FieldType.String);
+            SetRef(frame, "中国2000");
+            GdbData.Add(frame, GdbData.Rect(113.9, 27.0, 0.2, 0.2), "ZONE", "F");
+            IVectorCls wells = GdbData.NewCls(strSrc + "/sfcls/wells", GeomType.Pnt, "NAME", FieldType.String);
+            SetRef(wells, "中国2000_3度带_38");
+            GdbData.Add(wells, GdbData.Point(38500000, 3000000), "NAME", "in");
+            GdbData.Add(wells, GdbData.Point(38550000, 3000000), "NAME", "out");
+            IVectorCls far = GdbData.NewCls(strSrc + "/sfcls/far", GeomType.Pnt, "NAME", FieldType.String);
+            SetRef(far, "中国2000_3度带_38");
+            GdbData.Add(far, GdbData.Point(38600000, 3000000), "NAME", "far");
+            GdbData.NewCls(strSrc + "/acls/labels", GeomType.Anno);
+            List<string> urls = new List<string> { strSrc + "/sfcls/wells", strSrc + "/acls/labels", strSrc + "/sfcls/none", strSrc + "/sfcls/far" };
+
+            string strOut = GdbData.NewGdb();
+            List<string> outs = ClipMapOper.bridadorClipMap(urls, strSrc + "/sfcls/frame", strOut);
+            Assert.Equal(2, outs.Count);
+            Assert.StartsWith(strOut + "/sfcls/wells_", outs[0]);
+            Assert.StartsWith(strOut + "/sfcls/far_", outs[1]);
+            string strRef;
+            SFeatureCls wellsOut = OpenOut(outs[0], out strRef);
+            // the same reference as the source: coordinates are left as they are
+            Assert.Equal("中国2000_3度带_38", strRef);
+            Assert.Equal(new[] { "in/F:38500000 3000000" }, Rows(wellsOut, Pnt));
+            Assert.Equal(0, OpenOut(outs[1], out strRef).Count);
+
+            // into a geographic target, empty results dropped
+            outs = ClipMapOper.bridadorClipMap(urls, strSrc + "/sfcls/frame", strOut, "中国2000", false);
+            Assert.Single(outs);
+            wellsOut = OpenOut(outs[0], out strRef);
+            Assert.Equal("中国2000", strRef);
+            Dot3D dot = ((GeoPoints)wellsOut.GetGeometry(1)).GetItem(0);
+            Assert.Equal(114.0, dot.X, 9);
+            // the latitude whose meridian arc on the CGCS2000 ellipsoid is 3000 km
+            Assert.Equal(27.1116355, dot.Y, 6);
+        }
     }
 }
