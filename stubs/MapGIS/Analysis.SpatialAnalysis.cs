@@ -77,13 +77,13 @@ namespace MapGIS.Analysis.SpatialAnalysis
 
     /// <summary>
     /// 叠加方式。Clip：源要素与每个裁剪区的交（1，同叠加代码的交）；Overlay_KeepLine_Clip：源要素沿裁剪区边界分开，
-    /// 各段都保留，区内的带该区属性（2，同叠加代码的识别）；ClipInvert：源要素在全部裁剪区以外的部分
+    /// 各段都保留，区内的带该区属性（2，同叠加代码的识别）；ClipInvert：源要素在全部裁剪区以外的部分（0，不是叠加代码）
     /// </summary>
     public enum OverlayType
     {
+        ClipInvert = 0,
         Clip = 1,
         Overlay_KeepLine_Clip = 2,
-        ClipInvert = 5,
     }
 
     public class SPOverlayOption

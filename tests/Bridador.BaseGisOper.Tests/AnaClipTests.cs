@@ -98,6 +98,33 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
+        public void G9_TheOptionChoosesInvertedClipOrOverlay()
+        {
+            string strGdb = GdbData.NewGdb();
+            SFeatureCls zones = Zones(strGdb);
+            IVectorCls lins = GdbData.NewCls(strGdb + "/sfcls/roads", GeomType.Lin, "NAME", FieldType.String);
+            GdbData.Add(lins, GdbData.Line(-5, 5, 25, 5), "NAME", "l1");
+
+            // what lies outside every region, with the source attributes only
+            SFeatureCls invOut = Out(strGdb, "invOut", GeomType.Lin);
+            OverlayOption inv = new OverlayOption { OverlayType = OverlayType.ClipInvert };
+            Assert.Equal(1, BaseClip.bridadorClipSFcls((SFeatureCls)lins, invOut, zones, inv));
+            Assert.Equal(-1, invOut.Fields.IndexOf("ZONE"));
+            GeoLines parts = Assert.IsType<GeoLines>(invOut.GetGeometry(1));
+            Assert.Equal(2, parts.Count);
+
+            // the overlay keeps every piece, each on its own; pieces outside have no zone
+            SFeatureCls ovlOut = Out(strGdb, "ovlOut", GeomType.Lin);
+            OverlayOption ovl = new OverlayOption { OverlayType = OverlayType.Overlay_KeepLine_Clip };
+            Assert.Equal(1, BaseClip.bridadorClipSFcls((SFeatureCls)lins, ovlOut, zones, ovl));
+            Assert.Equal(new[] { "l1/A:10", "l1/B:10", "l1/:5", "l1/:5" }, Rows(ovlOut, Len));
+
+            // the output must have the source's geometry type, the clip class must hold regions
+            Assert.Equal(0, BaseClip.bridadorClipSFcls((SFeatureCls)lins, Out(strGdb, "regOut", GeomType.Reg), zones));
+            Assert.Equal(0, BaseClip.bridadorClipSFcls(zones, Out(strGdb, "zonesOut", GeomType.Reg), (SFeatureCls)lins));
+        }
+
+        [Fact]
         public void G9_BackupClipCutsRegionsAlongEveryClipRegion()
         {
             string strGdb = GdbData.NewGdb();
