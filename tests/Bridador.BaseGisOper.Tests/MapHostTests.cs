@@ -1,9 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Bridador.BaseGisOper;
 using Bridador.BasePluginEngine;
 using MapGIS.GISControl;
+using MapGIS.GeoDataBase;
 using MapGIS.GeoMap;
+using MapGIS.GeoObjects;
+using MapGIS.GeoObjects.Att;
 using MapGIS.GeoObjects.Geometry;
 using MapGIS.GeoObjects.SpatialRef;
 using MapGIS.PluginEngine;
@@ -161,6 +165,94 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal("<WorkSpace/>", app.WorkSpaceEngine.CustomWorkSpaceText);
             BridadorPluginEngine.m_app = null;
             Assert.False(BaseGlobalOper.LoadStyle(path));
+        }
+
+        static void AssertRect(double dXMin, double dYMin, double dXMax, double dYMax, Rect rect)
+        {
+            Assert.Equal(dXMin, rect.XMin, 9);
+            Assert.Equal(dYMin, rect.YMin, 9);
+            Assert.Equal(dXMax, rect.XMax, 9);
+            Assert.Equal(dYMax, rect.YMax, 9);
+        }
+
+        /// <summary>
+        /// A map view of the host showing parcels (1: 10,10-20,30; 2: 40,0-50,10) and wells (1: 5,5).
+        /// </summary>
+        static MapControl JumpView(out VectorLayer parcels, out VectorLayer wells)
+        {
+            NewApp();
+            Assert.True(BaseGlobalOper.BridadorInitView());
+            string strGdb = GdbData.NewGdb();
+            IVectorCls regs = GdbData.NewCls(strGdb + "/sfcls/parcels", GeomType.Region, "NAME", FieldType.String);
+            GdbData.Add(regs, GdbData.Rect(10, 10, 10, 20));
+            GdbData.Add(regs, GdbData.Rect(40, 0, 10, 10));
+            IVectorCls pnts = GdbData.NewCls(strGdb + "/sfcls/wells", GeomType.Point, "NAME", FieldType.String);
+            GdbData.Add(pnts, new GeoPoint(new Dot3D(5, 5, 0)));
+            parcels = new VectorLayer(VectorLayerType.Feature) { Name = "parcels", URL = strGdb + "/sfcls/parcels" };
+            wells = new VectorLayer(VectorLayerType.Feature) { Name = "wells", URL = strGdb + "/sfcls/wells" };
+            Assert.True(parcels.ConnectData() && wells.ConnectData());
+            Map map = BaseGlobalOper.bridadorGetCurMap();
+            map.Append(parcels);
+            map.Append(wells);
+            return BaseGlobalOper.bridadorGetCurMapCtrl();
+        }
+
+        [Fact]
+        public void M7_JumpToOneFeatureWithAndWithoutFlashing()
+        {
+            VectorLayer parcels, wells;
+            MapControl ctrl = JumpView(out parcels, out wells);
+            // a region fills 20% of the view, centred on it
+            BaseMapOper.bridadorJumpTo(ctrl, parcels, 1);
+            AssertRect(-10, -30, 40, 70, ctrl.Transformation.GetDispRect());
+            Assert.False(ctrl.IsFlashing);
+            Assert.Empty(ctrl.FlashData);
+
+            BaseMapOper.bridadorJumpTo(ctrl, parcels, 2, true);
+            AssertRect(20, -20, 70, 30, ctrl.Transformation.GetDispRect());
+            Assert.True(ctrl.IsFlashing);
+            Assert.Equal(new[] { new KeyValuePair<VectorLayer, long>(parcels, 2) }, ctrl.FlashData);
+            // a point is centred at the same scale; the earlier flash is replaced
+            BaseMapOper.bridadorJumpTo(ctrl, wells, 1, true);
+            AssertRect(-20, -20, 30, 30, ctrl.Transformation.GetDispRect());
+            Assert.Equal(new[] { new KeyValuePair<VectorLayer, long>(wells, 1) }, ctrl.FlashData);
+            // an ID of 0 moves nothing
+            BaseMapOper.bridadorJumpTo(ctrl, parcels, 0, true);
+            AssertRect(-20, -20, 30, 30, ctrl.Transformation.GetDispRect());
+        }
+
+        [Fact]
+        public void M7_JumpToSeveralFeaturesShowsTheirCommonExtent()
+        {
+            VectorLayer parcels, wells;
+            MapControl ctrl = JumpView(out parcels, out wells);
+            BaseMapOper.bridadorJumpTo(ctrl, parcels, new List<long> { 1, 2 });
+            AssertRect(10, 0, 50, 30, ctrl.Transformation.GetDispRect());
+            Assert.False(ctrl.IsFlashing);
+
+            BaseMapOper.bridadorJumpTo(ctrl, parcels, new List<long> { 2 }, true);
+            AssertRect(40, 0, 50, 10, ctrl.Transformation.GetDispRect());
+            Assert.True(ctrl.IsFlashing);
+            Assert.Equal(new[] { new KeyValuePair<VectorLayer, long>(parcels, 2) }, ctrl.FlashData);
+        }
+
+        [Fact]
+        public void M7_FocusJumpsRecentreOrZoomToTwiceTheExtent()
+        {
+            VectorLayer parcels, wells;
+            MapControl ctrl = JumpView(out parcels, out wells);
+            ctrl.Transformation.SetDispRect(new Rect(0, 0, 100, 100));
+            // Ex keeps the scale and centres the feature
+            BaseMapOper.bridadorJumpToEx(ctrl, parcels, 1, FocusDataType.Default);
+            AssertRect(-35, -30, 65, 70, ctrl.Transformation.GetDispRect());
+            Assert.True(ctrl.IsFlashing);
+            Assert.Equal(new[] { new KeyValuePair<VectorLayer, long>(parcels, 1) }, ctrl.FocusData);
+            // Ex2 zooms to twice the feature's extent; only the last feature keeps the focus
+            BaseMapOper.bridadorJumpToEx2(ctrl, parcels, 2, FocusDataType.Default, 1);
+            AssertRect(35, -5, 55, 15, ctrl.Transformation.GetDispRect());
+            BaseMapOper.bridadorJumpToEx2(ctrl, wells, 1, FocusDataType.Default, 1);
+            AssertRect(-5, -5, 15, 15, ctrl.Transformation.GetDispRect());
+            Assert.Equal(new[] { new KeyValuePair<VectorLayer, long>(wells, 1) }, ctrl.FocusData);
         }
 
         [Fact]
