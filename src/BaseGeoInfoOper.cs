@@ -654,12 +654,9 @@ namespace Bridador.BaseGisOper
 
                         GeomInfo geomInfo = dicUniqueInfo[keyValue];
 
-                        // With no connection, GetNewInfID returns -1, and the infID > 0 test below
-                        // skips the value. As a result, the per-feature branch is never reached
-                        // when con is null.
                         int infID = GetNewInfID(con, desCls as SFeatureCls, connectionString, geomInfo);
 
-                        if (infID > 0)
+                        if (infID > 0 || con == null)
                         {
                             if (con == null ||  desCls is AnnotationCls)
                             {// 若无法使用sql语句批量更新图层参数，则改成逐个更新
