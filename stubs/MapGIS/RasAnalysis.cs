@@ -155,55 +155,20 @@ namespace MapGIS.RasAnalysis
         /// </summary>
         private static NtsGeometry ClipArea(SFeatureCls clipCls)
         {
-            GeometryFactory factory = new GeometryFactory();
+            if (clipCls.Cls == null)
+            {
+                return null;
+            }
             List<NtsGeometry> polys = new List<NtsGeometry>();
-            RecordSet rcSet = clipCls.Select(new QueryDef());
-            for (bool bRet = rcSet != null && rcSet.MoveFirst(); bRet && !rcSet.IsEOF; bRet = rcSet.MoveNext())
+            foreach (GdbRow row in clipCls.Cls.Rows.Values)
             {
-                GeoPolygons geoPolys = rcSet.Geometry as GeoPolygons;
-                for (int j = 0; geoPolys != null && j < geoPolys.Count; j++)
+                NtsGeometry geom = NtsGeom.ToNts(row.Geom);
+                if (geom is IPolygonal && !geom.IsEmpty)
                 {
-                    polys.Add(ToPolygon(geoPolys[j], factory));
-                }
-                if (rcSet.Geometry is GeoPolygon)
-                {
-                    polys.Add(ToPolygon(rcSet.Geometry as GeoPolygon, factory));
+                    polys.Add(geom);
                 }
             }
-            if (rcSet != null)
-            {
-                rcSet.Detach();
-            }
-            return polys.Count == 0 ? null : factory.BuildGeometry(polys).Union();
-        }
-
-        /// <summary>
-        /// 第一圈为外圈，其余为洞
-        /// </summary>
-        private static Polygon ToPolygon(GeoPolygon geoPoly, GeometryFactory factory)
-        {
-            Dots3D[] rings = geoPoly.Dots;
-            LinearRing[] holes = new LinearRing[rings.Length - 1];
-            for (int i = 1; i < rings.Length; i++)
-            {
-                holes[i - 1] = ToRing(rings[i], factory);
-            }
-            return factory.CreatePolygon(ToRing(rings[0], factory), holes);
-        }
-
-        private static LinearRing ToRing(Dots3D dots, GeometryFactory factory)
-        {
-            List<Coordinate> coords = new List<Coordinate>();
-            for (int k = 0; k < dots.Count; k++)
-            {
-                Dot3D dot = dots.GetItem(k);
-                coords.Add(new Coordinate(dot.X, dot.Y));
-            }
-            if (!coords[0].Equals2D(coords[coords.Count - 1]))
-            {
-                coords.Add(coords[0].Copy());
-            }
-            return factory.CreateLinearRing(coords.ToArray());
+            return polys.Count == 0 ? null : NtsGeom.Factory.BuildGeometry(polys).Union();
         }
     }
 
