@@ -472,9 +472,12 @@ namespace MapGIS.GeoMap
             m_doc.IsDirty = true;
         }
 
+        /// <summary>
+        /// 第i个地图；越界返回null
+        /// </summary>
         public Map GetMap(int i)
         {
-            return m_maps[i];
+            return i < 0 || i >= m_maps.Count ? null : m_maps[i];
         }
 
         internal List<Map> Items
