@@ -36,18 +36,17 @@ namespace MapGIS.GISControl
         private readonly List<KeyValuePair<VectorLayer, long>> m_focusData = new List<KeyValuePair<VectorLayer, long>>();
 
         /// <summary>
-        /// 设备（窗口）宽高默认800×600像素
+        /// 设备（窗口）宽高800×600像素
         /// </summary>
-        public MapControl(int nDeviceWidth = 800, int nDeviceHeight = 600)
+        public MapControl()
         {
-            Transformation = new Transformation(this, nDeviceWidth, nDeviceHeight);
+            Transformation = new Transformation(this, 800, 600);
         }
 
         public Map ActiveMap { get; set; }
         public bool IsDisposed { get; private set; }
         public Transformation Transformation { get; private set; }
         public bool IsFlashing { get; private set; }
-        public int RefreshCount { get; private set; }
 
         /// <summary>
         /// 闪烁的要素（副本）
@@ -112,10 +111,10 @@ namespace MapGIS.GISControl
             m_focusData.Add(new KeyValuePair<VectorLayer, long>(vctLyr, lOid));
         }
 
-        public void Refresh()
-        {
-            RefreshCount++;
-        }
+        /// <summary>
+        /// 不绘制
+        /// </summary>
+        public void Refresh() { }
 
         /// <summary>
         /// 复位到活动地图的全图范围（范围为空时不变）

@@ -1,6 +1,6 @@
 // Stand-in for the SDK: namespace MapGIS.GeoDataBase.Config, the SDK's environment settings: its
-// configuration folder (a "Config" folder beside the program unless a caller points it elsewhere)
-// and the list of configured data servers, which a caller fills.
+// configuration folder (a "Config" folder beside the program) and the list of configured remote
+// data servers, empty here since the stand-in has only the local server.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,12 +14,7 @@ namespace MapGIS.GeoDataBase.Config
 
     public static class EnvConfig
     {
-        private static string s_strConfigDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config");
-
-        public static void SetConfigDirectory(string strDir)
-        {
-            s_strConfigDir = strDir;
-        }
+        private static readonly string s_strConfigDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config");
 
         public static string GetConfigDirectory(SysConfigDirType dirType)
         {
@@ -28,7 +23,7 @@ namespace MapGIS.GeoDataBase.Config
     }
 
     /// <summary>
-    /// 数据服务配置
+    /// 数据服务配置：本替身只有本地服务器，没有配置远程数据服务，表为空
     /// </summary>
     public static class SvcConfig
     {
@@ -39,11 +34,6 @@ namespace MapGIS.GeoDataBase.Config
             get { return s_svcs.Count; }
         }
 
-        public static void Append(SvcInfo svc)
-        {
-            s_svcs.Add(svc);
-        }
-
         public static SvcInfo Get(int i)
         {
             return s_svcs[i];
@@ -52,12 +42,7 @@ namespace MapGIS.GeoDataBase.Config
 
     public class SvcInfo
     {
-        public SvcInfo(string strName, string strDNSName, string strIpAdd)
-        {
-            Name = strName;
-            DNSName = strDNSName;
-            IpAdd = strIpAdd;
-        }
+        private SvcInfo() { }
 
         public string DNSName { get; private set; }
         public string IpAdd { get; private set; }

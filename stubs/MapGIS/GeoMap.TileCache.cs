@@ -33,8 +33,8 @@ namespace MapGIS.GeoMap
 
         public GeoTileHDF() { }
 
-        public Rect Range { get; private set; }
-        public int LevelCount { get; private set; }
+        internal Rect Range { get; private set; }
+        internal int LevelCount { get; private set; }
 
         /// <summary>
         /// 新建瓦片文件：范围和级数，尚无更新
@@ -158,12 +158,10 @@ namespace MapGIS.GeoMap
     {
         public GeoGTileCache() { }
 
-        public bool IsShowProgress { get; private set; }
-
-        public void ShowProgress(bool bShow)
-        {
-            IsShowProgress = bShow;
-        }
+        /// <summary>
+        /// 不显示进度
+        /// </summary>
+        public void ShowProgress(bool bShow) { }
 
         /// <summary>
         /// 用地图重绘矩形在nStartLevel到nEndLevel级（限于文件的级数）的瓦片；返回重绘的瓦片数，

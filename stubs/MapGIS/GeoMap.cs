@@ -282,7 +282,7 @@ namespace MapGIS.GeoMap
             VectorType = vectorType;
         }
 
-        public VectorLayerType VectorType { get; private set; }
+        internal VectorLayerType VectorType { get; private set; }
 
         public override LayerType Type
         {
@@ -448,12 +448,8 @@ namespace MapGIS.GeoMap
     public class Maps
     {
         private readonly List<Map> m_maps = new List<Map>();
-        private readonly Document m_doc;
 
-        internal Maps(Document doc)
-        {
-            m_doc = doc;
-        }
+        internal Maps() { }
 
         public int Count
         {
@@ -463,13 +459,11 @@ namespace MapGIS.GeoMap
         public void Append(Map map)
         {
             m_maps.Add(map);
-            m_doc.IsDirty = true;
         }
 
         public void Clear()
         {
             m_maps.Clear();
-            m_doc.IsDirty = true;
         }
 
         /// <summary>
@@ -497,15 +491,13 @@ namespace MapGIS.GeoMap
 
         public Document()
         {
-            m_maps = new Maps(this);
+            m_maps = new Maps();
         }
 
-        public bool IsDirty { get; internal set; }
-
-        public void ClearDirty()
-        {
-            IsDirty = false;
-        }
+        /// <summary>
+        /// 本替身关闭文档时不询问保存，没有要清的改动标记
+        /// </summary>
+        public void ClearDirty() { }
 
         public string GetFilePath()
         {
@@ -528,7 +520,6 @@ namespace MapGIS.GeoMap
             }
             m_maps.Items.Clear();
             m_strFilePath = "";
-            IsDirty = false;
         }
 
         /// <summary>
@@ -563,7 +554,6 @@ namespace MapGIS.GeoMap
                 m_maps.Items.Add(map);
             }
             m_strFilePath = strMapPath;
-            IsDirty = false;
             return 1;
         }
 
@@ -581,7 +571,6 @@ namespace MapGIS.GeoMap
             }
             new XDocument(root).Save(strPath);
             m_strFilePath = strPath;
-            IsDirty = false;
             return true;
         }
 
@@ -671,15 +660,6 @@ namespace MapGIS.GeoMap
                 }
             }
         }
-
-        /// <summary>
-        /// 图层选中的ID（副本）；未选中时为空表
-        /// </summary>
-        public List<long> GetOids(VectorLayer vl)
-        {
-            List<long> oids;
-            return m_sel.TryGetValue(vl, out oids) ? new List<long>(oids) : new List<long>();
-        }
     }
 
     /// <summary>
@@ -690,16 +670,16 @@ namespace MapGIS.GeoMap
         private readonly MapControl m_ctrl;
         private Rect m_dispRect;
 
+        private readonly int m_nDeviceWidth;
+        private readonly int m_nDeviceHeight;
+
         internal Transformation(MapControl ctrl, int nDeviceWidth, int nDeviceHeight)
         {
             m_ctrl = ctrl;
-            DeviceWidth = nDeviceWidth;
-            DeviceHeight = nDeviceHeight;
+            m_nDeviceWidth = nDeviceWidth;
+            m_nDeviceHeight = nDeviceHeight;
             m_dispRect = new Rect(0, 0, nDeviceWidth, nDeviceHeight);
         }
-
-        public int DeviceWidth { get; private set; }
-        public int DeviceHeight { get; private set; }
 
         /// <summary>
         /// 活动地图有动态投影时为true
@@ -729,14 +709,14 @@ namespace MapGIS.GeoMap
 
         public void LpToDp(double dLpX, double dLpY, ref double dDpX, ref double dDpY)
         {
-            dDpX = (dLpX - m_dispRect.XMin) * DeviceWidth / (m_dispRect.XMax - m_dispRect.XMin);
-            dDpY = (dLpY - m_dispRect.YMin) * DeviceHeight / (m_dispRect.YMax - m_dispRect.YMin);
+            dDpX = (dLpX - m_dispRect.XMin) * m_nDeviceWidth / (m_dispRect.XMax - m_dispRect.XMin);
+            dDpY = (dLpY - m_dispRect.YMin) * m_nDeviceHeight / (m_dispRect.YMax - m_dispRect.YMin);
         }
 
         internal Dot DpToLp(double dDpX, double dDpY)
         {
-            return new Dot(m_dispRect.XMin + dDpX * (m_dispRect.XMax - m_dispRect.XMin) / DeviceWidth,
-                m_dispRect.YMin + dDpY * (m_dispRect.YMax - m_dispRect.YMin) / DeviceHeight);
+            return new Dot(m_dispRect.XMin + dDpX * (m_dispRect.XMax - m_dispRect.XMin) / m_nDeviceWidth,
+                m_dispRect.YMin + dDpY * (m_dispRect.YMax - m_dispRect.YMin) / m_nDeviceHeight);
         }
     }
 }

@@ -105,7 +105,7 @@ namespace MapGIS.PluginEngine
         /// <summary>
         /// 地图视图的类型名
         /// </summary>
-        public const string MapViewType = "MapGIS.WorkSpace.Plugin.MapView";
+        private const string MapViewType = "MapGIS.WorkSpace.Plugin.MapView";
 
         public PluginContainer()
         {
@@ -115,7 +115,7 @@ namespace MapGIS.PluginEngine
 
         public Dictionary<string, IContentsView> ContentsViews { get; private set; }
         public Dictionary<string, IDockWindow> DockWindows { get; private set; }
-        public IContentsView CurrentContentsView { get; private set; }
+        internal IContentsView CurrentContentsView { get; private set; }
         public IDockWindow CurrentDockWindow { get; private set; }
 
         /// <summary>

@@ -32,17 +32,12 @@ namespace MapGIS.RasAnalysis
         private int[] m_bands;
         private RasterCatalog m_rcat;
 
-        public RasImgSubset()
-        {
-            AddClipAOI = true;
-        }
+        public RasImgSubset() { }
 
-        public bool AddClipAOI { get; private set; }
-
-        public void IsAddClipAOI(bool bAdd)
-        {
-            AddClipAOI = bAdd;
-        }
+        /// <summary>
+        /// 结果只有像元，不带裁剪区（AOI）
+        /// </summary>
+        public void IsAddClipAOI(bool bAdd) { }
 
         public void SetData(RasterDataSet rds, int[] bands)
         {
