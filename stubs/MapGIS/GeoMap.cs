@@ -668,10 +668,9 @@ namespace MapGIS.GeoMap
     public class Transformation
     {
         private readonly MapControl m_ctrl;
-        private Rect m_dispRect;
-
         private readonly int m_nDeviceWidth;
         private readonly int m_nDeviceHeight;
+        private Rect m_dispRect;
 
         internal Transformation(MapControl ctrl, int nDeviceWidth, int nDeviceHeight)
         {
