@@ -660,6 +660,15 @@ namespace MapGIS.GeoMap
                 }
             }
         }
+
+        /// <summary>
+        /// 图层选中的ID（副本）；未选中时为空表
+        /// </summary>
+        public List<long> GetOids(VectorLayer vl)
+        {
+            List<long> oids;
+            return m_sel.TryGetValue(vl, out oids) ? new List<long>(oids) : new List<long>();
+        }
     }
 
     /// <summary>
