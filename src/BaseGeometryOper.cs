@@ -518,9 +518,7 @@ namespace Bridador.BaseGisOper
                     //转换坐标为二维点集数组
                     dots3d = geoPoly.Dots;
                     Convert3DTo2D(dots3d, ref dots);
-                    // Only results above 1 count as a hit, which by IsDotInReg's codes means on an
-                    // edge (2) or on a vertex (3).
-                    if (IsDotInReg(dot, dots, 1) > 1)
+                    if (IsDotInReg(dot, dots, 1) > 0)
                     {
                         int jCount = dots.Length;
                         for (int j = 0; j < jCount; j++)
@@ -545,7 +543,7 @@ namespace Bridador.BaseGisOper
                     {
                         dots3d = geoPolys[j].Dots;
                         Convert3DTo2D(dots3d, ref dots);
-                        if (IsDotInReg(dot, dots, 1) > 1)
+                        if (IsDotInReg(dot, dots, 1) > 0)
                         {
                             int jCount = dots.Length;
                             for (int k = 0; k < jCount; k++)

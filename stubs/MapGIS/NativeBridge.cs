@@ -1,7 +1,7 @@
 // Stand-in for the SDK maker's native libraries (BaseFunDll, BaseSpaAnlyDll), managed side: the C
 // library built from stubs/native forwards each function that takes a class, dot or dots handle to
 // the delegates registered here, which do the work on the stand-in's objects (point in region,
-// ellipsoidal area, the class functions).
+// ellipsoidal area, attributes; the analyses on whole classes are in NativeBridge.Cls.cs).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -20,7 +20,7 @@ namespace MapGIS
     /// <summary>
     /// 原生库的托管实现：C库把带句柄的函数转给这里登记的委托
     /// </summary>
-    internal static class NativeBridge
+    internal static partial class NativeBridge
     {
         [DllImport("BridadorNative", CallingConvention = CallingConvention.Cdecl)]
         private static extern int BridadorNativeRegister(string szName, IntPtr pfn);
@@ -333,12 +333,12 @@ namespace MapGIS
         }
 
         /// <summary>
-        /// 满足条件（空为全部）的记录中字段的特定值；valType 6 为最大值（RectIndex以此取最大OID），
-        /// 字段OID为记录ID。没有记录或没有该字段时为0
+        /// 类（RectIndex也传注记类）中满足条件（空为全部）的记录里字段的特定值；valType 6 为最大值
+        /// （RectIndex以此取最大OID），字段OID为记录ID。没有记录或没有该字段时为0
         /// </summary>
         private static double GetFldSpcVal(IntPtr pCls, IntPtr pFldName, short shValType, IntPtr pWhere)
         {
-            SFeatureCls sfcls = HandleTable.Get<SFeatureCls>(pCls);
+            VectorClsBase sfcls = HandleTable.Get<VectorClsBase>(pCls);
             string strFld = Marshal.PtrToStringAnsi(pFldName);
             if (sfcls == null || strFld == null || shValType != 6)
             {
@@ -361,64 +361,6 @@ namespace MapGIS
                 bAny = true;
             }
             return dMax;
-        }
-        #endregion
-
-        #region 类的空间分析（待替身地理数据库的几何构造与写入）
-        /// <summary>
-        /// 叠加A、B两区类到结果类：shOpFun 1交，2识别，3并，4异或（OverlayType的值）；成功1
-        /// </summary>
-        private static long SfOvly(IntPtr pClsA, IntPtr pClsB, IntPtr pClsRes, double dTol, short shOpFun)
-        {
-            throw new NotImplementedException("BaseSpaSf_Ovly needs the stand-in geodatabase");
-        }
-
-        /// <summary>
-        /// 类中每个要素按半径缓冲，结果区写入目标类；成功1
-        /// </summary>
-        private static short BufferCls(IntPtr pCls, IntPtr pClsDes, double dRadius)
-        {
-            throw new NotImplementedException("bridadorAnalysisBufferCls needs the stand-in geodatabase");
-        }
-
-        /// <summary>
-        /// 合并InOid所列的区（以非正数结束）为一个区，新ID写入OutOid（以0结束）；成功1
-        /// </summary>
-        private static short UnionReg(IntPtr pCls, IntPtr pInOid, IntPtr pOutOid)
-        {
-            throw new NotImplementedException("bridadorUnionRegForCSharp needs the stand-in geodatabase");
-        }
-
-        /// <summary>
-        /// 线类构面写入区类，shDelMoreArc为1时删去冗余弧段；成功1
-        /// </summary>
-        private static long LinTopo2RegCls(IntPtr pClsLin, IntPtr pClsReg, short shDelMoreArc)
-        {
-            throw new NotImplementedException("BaseSpaLinTopo2RegCls needs the stand-in geodatabase");
-        }
-
-        /// <summary>
-        /// 端点在容差内相接、所列字段值相同（且满足条件）的线接成一条，bLinkMoreThan2允许多于两线交于一点；成功1
-        /// </summary>
-        private static long AutoLinkLines(IntPtr pClsLin, IntPtr pFldLst, IntPtr pExp, double dTol, int bLinkMoreThan2)
-        {
-            throw new NotImplementedException("AutoLinkLinesCSharp needs the stand-in geodatabase");
-        }
-
-        /// <summary>
-        /// 区plyID的边界弧段ID与节点ID依次写入pArcIDs、pNodIDs（各至多1000个，0结束）；shDirOut 0为逆序
-        /// </summary>
-        private static int GetArcNodIDs(IntPtr pClsReg, IntPtr pClsArc, IntPtr pClsNod, long lPlyID, short shDirOut, short shDirIn, IntPtr pArcIDs, IntPtr pNodIDs)
-        {
-            throw new NotImplementedException("bridadorGetArcNodIDsEX needs the stand-in geodatabase");
-        }
-
-        /// <summary>
-        /// 线类的线在区类的边界处打断（容差dEsp），供快速裁剪；成功为真
-        /// </summary>
-        private static int LinBreakByReg(IntPtr pClsLin, IntPtr pClsReg, double dEsp)
-        {
-            throw new NotImplementedException("bridadorLinBreakByRegForClip needs the stand-in geodatabase");
         }
         #endregion
     }
