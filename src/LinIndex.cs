@@ -31,7 +31,7 @@ namespace Bridador.BaseGisOper
             return 1;
         }
 
-        protected short IsInterRect(Rect rectTmp, long curOid)
+        protected override short IsInterRect(Rect rectTmp, long curOid, double dEsp)
         {
             if (rectTmp == null)
             {
@@ -198,13 +198,13 @@ namespace Bridador.BaseGisOper
             }
             else
             {
-                // The second point decides direction: if it matches the other line's second point
-                // the lines are compared index by index, otherwise lxy2 is walked backwards. For
-                // three points, the reversed order compares 0-2, 1-1, 2-0.
+                // The first two points decide direction: if both match the other line's first two
+                // points the lines are compared index by index, otherwise lxy2 is walked backwards.
+                // For three points, the reversed order compares 0-2, 1-1, 2-0.
                 dot1 = lxy1.GetItem(1);
                 dot2 = lxy2.GetItem(1);
                 dTmp = BaseGeometryOper.DistanceOf2Pnt(dot1, dot2);
-                if (dTmp < dEsp)
+                if (dTmp < dEsp && BaseGeometryOper.DistanceOf2Pnt(lxy1.GetItem(0), lxy2.GetItem(0)) < dEsp)
                     bStart = true;  // 方向相同
                 else
                     bStart = false; // 方向相反

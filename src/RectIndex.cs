@@ -706,8 +706,8 @@ namespace Bridador.BaseGisOper
             int n = 0;
             long lPnt = 0;
             List<long> lstNearPnt = null;
-            // Starting at twice the radius means any point found in the window beats it.
-            double dDist = dMaxRadiu * 2.0;
+            // Starting at the radius means only a point within it is taken.
+            double dDist = dMaxRadiu;
             double distTemp = 0.0;
             long pntEnd = 0;
 
@@ -722,7 +722,9 @@ namespace Bridador.BaseGisOper
                 rc = BaseGeometryOper.DotExtent2Rect(pnt, esp, esp);
                 esp = esp * 2;
 
-                if ((rc.XMax - rc.XMin) > dMaxRadiu)
+                // The window doubles until it has covered the radius; the first one is always
+                // searched.
+                if ((rc.XMax - rc.XMin) / 2 > Math.Max(dMaxRadiu * 2, 5))
                 {
                     return 0;
                 }
@@ -736,13 +738,6 @@ namespace Bridador.BaseGisOper
                     if (n <= 0)
                     {
                         continue;
-                    }
-
-                    // A single hit is returned at once without checking the exclusion list, and
-                    // dNearX and dNearY are left unchanged.
-                    if (n == 1)
-                    {
-                        return lstNearPnt[0];
                     }
 
                     for (i = 0; i < n; i++)

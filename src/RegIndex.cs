@@ -381,13 +381,12 @@ namespace Bridador.BaseGisOper
                 return 0;
             }
             // With a single grid cell the coordinate lists are not searched and every region is
-            // tested in turn. Here only a result of 2 (on the boundary) counts as a match, unlike
-            // the > 0 test in the indexed path.
+            // tested in turn.
             if (m_len == 1)
             {
                 for (i = 1; i <= m_lRcdNum; ++i)
                 {
-                    if (IsDotInReg(xy, i, 1) == 2)
+                    if (IsDotInReg(xy, i, 1) > 0)
                     {
                         return i;
                     }
@@ -589,14 +588,14 @@ namespace Bridador.BaseGisOper
             {
                 for (i = 1; i <= m_lRcdNum; ++i)
                 {
-                    if(IsDotInReg(xy, i, 1) == 2)
+                    if(IsDotInReg(xy, i, 1) > 0)
                     {
                         reglsts.Add(i);
                         return reglsts;
                     }
                 }
-                // In the single-cell path, returning null here means no region had the point on
-                // its boundary. It does not mean the index failed.
+                // In the single-cell path, returning null here means no region held the point. It
+                // does not mean the index failed.
                 return null;
             }
 
