@@ -210,5 +210,26 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal(new double[] { 0, 0, 10, 0, 20, 0, 30, 0 }, Coords(lins, 1));
             Assert.Equal(0, BaseGeometryOper.AutoLinkLines(lins, "NAME;NOSUCH"));
         }
+        [Fact]
+        public void G9_LinesAreBrokenAtRegionBoundariesForFastClip()
+        {
+            string strUrl = GdbData.NewGdb();
+            SFeatureCls zones = NewCls(strUrl, "zones", GeomType.Region, "ZONE", FieldType.String);
+            SFeatureCls lins = NewCls(strUrl, "lins", GeomType.Line, "NAME", FieldType.String);
+            GdbData.Add(zones, GdbData.Rect(0, 0, 10, 10));
+            GdbData.Add(zones, GdbData.Rect(10, 0, 10, 10));
+            GdbData.Add(lins, GdbData.Line(-5, 5, 25, 5), "NAME", "l1");
+            GdbData.Add(lins, GdbData.Line(2, 2, 8, 2), "NAME", "l2");
+            // ends within the tolerance of a boundary are not cut off
+            GdbData.Add(lins, GdbData.Line(12, 2, 19.995, 2), "NAME", "l3");
+            Assert.True(BaseGisFun.bridadorLinBreakByRegForClip(lins.Handle, zones.Handle, 0.01));
+            Assert.Equal(new long[] { 1, 2, 3, 4, 5, 6 }, BaseClsOper.bridadorGetOidsByExp(lins, null));
+            Assert.Equal(new double[] { -5, 5, 0, 5 }, Coords(lins, 1));
+            Assert.Equal(new double[] { 0, 5, 10, 5 }, Coords(lins, 4));
+            Assert.Equal(new double[] { 10, 5, 20, 5 }, Coords(lins, 5));
+            Assert.Equal(new double[] { 20, 5, 25, 5 }, Coords(lins, 6));
+            Assert.Equal("l1", lins.GetAtt(6).get_FldVal("NAME"));
+            Assert.Equal(new double[] { 12, 2, 19.995, 2 }, Coords(lins, 3));
+        }
     }
 }
