@@ -338,14 +338,14 @@ namespace MapGIS
         /// </summary>
         private static double GetFldSpcVal(IntPtr pCls, IntPtr pFldName, short shValType, IntPtr pWhere)
         {
-            VectorClsBase sfcls = HandleTable.Get<VectorClsBase>(pCls);
+            VectorClsBase vcls = HandleTable.Get<VectorClsBase>(pCls);
             string strFld = Marshal.PtrToStringAnsi(pFldName);
-            if (sfcls == null || strFld == null || shValType != 6)
+            if (vcls == null || strFld == null || shValType != 6)
             {
                 return 0;
             }
             bool bOid = string.Equals(strFld, "OID", StringComparison.OrdinalIgnoreCase);
-            if (!bOid && (sfcls.Fields == null || sfcls.Fields.IndexOf(strFld) < 0))
+            if (!bOid && (vcls.Fields == null || vcls.Fields.IndexOf(strFld) < 0))
             {
                 return 0;
             }
@@ -353,7 +353,7 @@ namespace MapGIS
             def.Filter = Marshal.PtrToStringAnsi(pWhere);
             double dMax = 0;
             bool bAny = false;
-            RecordSet rcdSet = sfcls.Select(def);
+            RecordSet rcdSet = vcls.Select(def);
             for (rcdSet.MoveFirst(); !rcdSet.IsEOF; rcdSet.MoveNext())
             {
                 double dVal = bOid ? rcdSet.CurrentID : Convert.ToDouble(rcdSet.Att.get_FldVal(strFld), CultureInfo.InvariantCulture);
