@@ -371,16 +371,24 @@ namespace MapGIS.GeoDataBase
         }
 
         /// <summary>
-        /// 把查询到的记录追加到另一个类（几何、属性按字段名、参数）
+        /// 把查询到的记录追加到另一个类（几何、属性按字段名、参数）；opt不追加属性时只追加几何和参数
         /// </summary>
-        internal bool SelectTo(QueryDef def, IVectorCls dst)
+        internal bool SelectTo(QueryDef def, IVectorCls dst, SelectToClsOption opt = null)
         {
             VectorClsBase clsDst = dst as VectorClsBase;
             if (Cls == null || clsDst == null || clsDst.Cls == null)
             {
                 return false;
             }
-            clsDst.Cls.AppendFrom(Cls, def == null ? Cls.Rows.Keys.ToList() : def.Run(Cls));
+            List<long> ids = def == null ? Cls.Rows.Keys.ToList() : def.Run(Cls);
+            if (opt == null || opt.AppAttr)
+            {
+                clsDst.Cls.AppendFrom(Cls, ids);
+            }
+            else
+            {
+                ids.ForEach(id => clsDst.Cls.Append(Cls.Row(id).Geom, null, Cls.Row(id).Info));
+            }
             return true;
         }
 
@@ -432,7 +440,7 @@ namespace MapGIS.GeoDataBase
     }
 
     /// <summary>
-    /// 简单要素类：点（GeoPoints）、线（GeoVarLine或GeoLines）、区（GeoPolygon或GeoPolygons）
+    /// 简单要素类：点（GeoPoints）、线（GeoVarLine或GeoLines）、区（GeoPolygon或GeoPolygons）；几何类型为注记（6x点文件）的类存点
     /// </summary>
     public class SFeatureCls : VectorClsBase
     {
@@ -543,7 +551,7 @@ namespace MapGIS.GeoDataBase
         /// </summary>
         public int Create(string strClsName, GeomType geomType, int fdsID = 0, int iSRSID = 0, Fields fields = null)
         {
-            if (geomType != GeomType.Pnt && geomType != GeomType.Lin && geomType != GeomType.Reg)
+            if (geomType != GeomType.Pnt && geomType != GeomType.Lin && geomType != GeomType.Reg && geomType != GeomType.Anno)
             {
                 return 0;
             }
@@ -587,11 +595,11 @@ namespace MapGIS.GeoDataBase
         }
 
         /// <summary>
-        /// 把查询到的记录追加到另一个类；opt只有追加属性一项，属性总是按字段名追加
+        /// 把查询到的记录追加到另一个类；属性按字段名追加（opt的AppAttr为0时不追加属性）
         /// </summary>
         public bool SelectToCls(QueryDef def, IVectorCls vc_dst, SelectToClsOption opt)
         {
-            return SelectTo(def, vc_dst);
+            return SelectTo(def, vc_dst, opt);
         }
     }
 
@@ -635,11 +643,11 @@ namespace MapGIS.GeoDataBase
         }
 
         /// <summary>
-        /// 把查询到的记录追加到另一个类；opt只有追加属性一项，属性总是按字段名追加
+        /// 把查询到的记录追加到另一个类；属性按字段名追加（opt的AppAttr为0时不追加属性）
         /// </summary>
         public bool SelectToCls(QueryDef def, IVectorCls vc_dst, SelectToClsOption opt)
         {
-            return SelectTo(def, vc_dst);
+            return SelectTo(def, vc_dst, opt);
         }
     }
 

@@ -141,7 +141,7 @@ namespace MapGIS.GeoDataBase
             switch (Kind)
             {
                 case XClsType.SFCls:
-                    if (GeomType == GeomType.Pnt)
+                    if (GeomType == GeomType.Pnt || GeomType == GeomType.Anno)
                     {
                         return geom is GeoPoints || geom is GeoPoint;
                     }
@@ -187,7 +187,7 @@ namespace MapGIS.GeoDataBase
             switch (Kind)
             {
                 case XClsType.SFCls:
-                    if (GeomType == GeomType.Pnt)
+                    if (GeomType == GeomType.Pnt || GeomType == GeomType.Anno)
                     {
                         return new PntInfo();
                     }
