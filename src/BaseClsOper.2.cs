@@ -149,8 +149,8 @@ namespace Bridador.BaseGisOper
         /// <returns>true-操作成功，false-操作失败</returns>
         public static bool bridadorClsSaveAs(IVectorCls vcls, List<long> oIds, string strUrl, bool bOverlay = true)
         {
-            // A null id list is refused here; an empty list still goes on to build an empty record
-            // set.
+            // A null id list is refused here; an empty list gives no record set and is refused
+            // below.
             if (String.IsNullOrEmpty(strUrl) || oIds == null) return false;
             bool ret = false;
             if (oIds != null)
@@ -158,6 +158,7 @@ namespace Bridador.BaseGisOper
                 // The ids are turned into a record set so this path can share the record-set
                 // overload below, which copies only those features into the new class.
                 RecordSet rcds = bridadorRcdsGetFromOids(vcls, oIds);
+                if (rcds == null) return false;
                 ret = bridadorClsSaveAs(vcls, rcds, strUrl, bOverlay);
                 // The record set is released only after the save call returns, because the
                 // conversion reads from it; Detach comes before Dispose so the set lets go of the
@@ -373,6 +374,7 @@ namespace Bridador.BaseGisOper
             if (oIds != null)
             {
                 RecordSet rcds = bridadorRcdsGetFromOids(vcls, oIds);
+                if (rcds == null) return false;
                 ret = bridadorClsExportTo6x(vcls, rcds, strFilePath, bOverlay);
                 rcds.Detach(); rcds.Dispose();
             }
@@ -471,11 +473,10 @@ namespace Bridador.BaseGisOper
         {
             if (String.IsNullOrEmpty(strFilePath) || vcls == null) return false;
 
-            // The ids from the spatial query are passed to bridadorClsSaveAs with the file path as
-            // the destination.
+            // The ids from the spatial query go through the id-list overload.
             List<long> oids = SpecialQuery.Query(vcls, sfclsFrm, sqMode);
 
-            return bridadorClsSaveAs(vcls, oids, strFilePath, bOverlay);
+            return bridadorClsExportTo6x(vcls, oids, strFilePath, bOverlay);
         }
         /// <summary>
         /// 转换真实系统中的地图要素类对象到MapGIS,并根据条件获取查询结果记录集
@@ -490,7 +491,7 @@ namespace Bridador.BaseGisOper
         {
             if (String.IsNullOrEmpty(strFilePath) || vcls == null) return false;
             List<long> oids = SpecialQuery.Query(vcls, geometryFrm, sqMode);
-            return bridadorClsSaveAs(vcls, oids, strFilePath, bOverlay);
+            return bridadorClsExportTo6x(vcls, oids, strFilePath, bOverlay);
         }
         #endregion
 
@@ -554,6 +555,7 @@ namespace Bridador.BaseGisOper
             if (oIds != null)
             {
                 RecordSet rcds = bridadorRcdsGetFromOids(vcls, oIds);
+                if (rcds == null) return false;
                 ret = bridadorClsExportToShape(vcls, rcds, strFilePath, bOverlay, bKeepSref);
                 rcds.Detach(); rcds.Dispose();
             }

@@ -124,9 +124,16 @@ namespace Bridador.BaseOper
                 }
                 xeTable.Add(xeRow);
             }
+            // Excel opens only sheet names of 1 to 31 characters without \ / ? * [ ] :
+            StringBuilder sbSheet = new StringBuilder(strSheetName ?? "");
+            foreach (char ch in "\\/?*[]:")
+            {
+                sbSheet.Replace(ch, '_');
+            }
+            string strSheet = sbSheet.Length == 0 ? "Sheet1" : sbSheet.ToString(0, Math.Min(31, sbSheet.Length));
             XDocument xdoc = new XDocument(new XProcessingInstruction("mso-application", "progid=\"Excel.Sheet\""),
                 new XElement(ss + "Workbook", new XAttribute(XNamespace.Xmlns + "ss", ss.NamespaceName),
-                    new XElement(ss + "Worksheet", new XAttribute(ss + "Name", strSheetName), xeTable)));
+                    new XElement(ss + "Worksheet", new XAttribute(ss + "Name", strSheet), xeTable)));
             try
             {
                 xdoc.Save(strFilePath);

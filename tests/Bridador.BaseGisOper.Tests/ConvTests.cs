@@ -132,5 +132,137 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal(0, copy.XClsCopy7x_7x(empty, null, db));
             Assert.Equal(0, db.XClsIsExist(XClsType.SFCls, "empty"));
         }
+
+        [Fact]
+        public void D6_ClassIsExportedTo6xShapefileAndExcelAndReadsBack()
+        {
+            IVectorCls land = Land(GdbData.NewGdb());
+            string strDir = Dir();
+
+            string str6x = Path.Combine(strDir, "land.wp");
+            Assert.True(BaseClsOper.bridadorClsExportTo6x(land, (string)null, str6x));
+            List<IVectorCls> from6x = BaseClsOper.bridadorGetTempClsFrom6x(str6x);
+            Assert.Single(from6x);
+            Assert.Equal(GeomType.Reg, ((SFeatureCls)from6x[0]).GeomType);
+            Assert.Equal(new object[] { "011", "011", "水田" }, Column(from6x[0], "DLBM"));
+            Assert.Equal(new object[] { 1.5, 2.5, 3.5 }, Column(from6x[0], "AREA"));
+            Assert.Equal(new[] { 1.0, 2.0, 3.0 }, Areas(from6x[0]));
+
+            string strShp = Path.Combine(strDir, "land.shp");
+            Assert.True(BaseClsOper.bridadorClsExportToShape(land, "N>1", strShp));
+            SFeatureCls fromShp = BaseClsOper.bridadorGetTempSfclsFromShp(strShp, GeomType.Reg);
+            Assert.Equal(new object[] { "011", "水田" }, Column(fromShp, "DLBM"));
+            Assert.Equal(new object[] { 2.5, 3.5 }, Column(fromShp, "AREA"));
+            Assert.Equal(new object[] { 2, 3 }, Column(fromShp, "N"));
+            Assert.Equal(new[] { 2.0, 3.0 }, Areas(fromShp));
+            Assert.Null(BaseClsOper.bridadorGetTempSfclsFromShp(strShp, GeomType.Lin));
+
+            string strXls = Path.Combine(strDir, "land.xls");
+            Assert.True(BaseClsOper.bridadorClsExportToExcel(land, new List<long> { 1, 3 }, strXls));
+            XNamespace ss = "urn:schemas-microsoft-com:office:spreadsheet";
+            XElement xeSheet = XElement.Load(strXls).Element(ss + "Worksheet");
+            Assert.Equal(land.ClsName, (string)xeSheet.Attribute(ss + "Name"));
+            string[][] cells = xeSheet.Element(ss + "Table").Elements(ss + "Row")
+                .Select(row => row.Elements(ss + "Cell").Select(cell => cell.Value).ToArray()).ToArray();
+            Assert.Equal(3, cells.Length);
+            Assert.Contains("DLBM", cells[0]);
+            int nCol = Array.IndexOf(cells[0], "DLBM");
+            Assert.Equal(new[] { "011", "水田" }, new[] { cells[1][nCol], cells[2][nCol] });
+            // an existing workbook stays unless overwriting is allowed
+            Assert.False(BaseClsOper.bridadorClsExportToExcel(land, (string)null, strXls, false));
+        }
+
+        [Fact]
+        public void D6_SelectionsExportOnlyTheirFeaturesAndAnIdListOfNothingWritesNothing()
+        {
+            IVectorCls land = Land(GdbData.NewGdb());
+            string strDir = Dir();
+            string str6x = Path.Combine(strDir, "hit.wp");
+            Assert.True(BaseClsOper.bridadorClsExportTo6x(land, (IGeometry)GdbData.Rect(4, 4, 3, 3), SpaQueryMode.Intersect, str6x));
+            Assert.Equal(new object[] { 3 }, Column(BaseClsOper.bridadorGetTempSfclsFrom6x(str6x, GeomType.Reg), "N"));
+            IVectorCls frames = GdbData.NewCls(GdbData.NewGdb() + "/sfcls/frames", GeomType.Region);
+            GdbData.Add(frames, GdbData.Rect(-1, -1, 2.5, 3));
+            Assert.True(BaseClsOper.bridadorClsExportTo6x(land, (SFeatureCls)frames, SpaQueryMode.Contain, str6x));
+            Assert.Equal(new object[] { 1 }, Column(BaseClsOper.bridadorGetTempSfclsFrom6x(str6x, GeomType.Reg), "N"));
+            Assert.True(BaseClsOper.bridadorClsExportTo6x(land, new List<long> { 2 }, str6x));
+            Assert.Equal(new object[] { 2 }, Column(BaseClsOper.bridadorGetTempSfclsFrom6x(str6x, GeomType.Reg), "N"));
+
+            string strNone = Path.Combine(strDir, "none.wp");
+            Assert.False(BaseClsOper.bridadorClsExportTo6x(land, new List<long>(), strNone));
+            Assert.False(BaseClsOper.bridadorClsExportToShape(land, new List<long>(), Path.Combine(strDir, "none.shp")));
+            Assert.False(BaseClsOper.bridadorClsSaveAs(land, new List<long>(), DataBase.OpenByURL(GdbData.NewGdb()).URL + "/sfcls/none"));
+            Assert.False(File.Exists(strNone));
+            Assert.False(File.Exists(Path.Combine(strDir, "none.shp")));
+            // an existing file is kept unless overwriting is allowed
+            Assert.False(BaseClsOper.bridadorClsExportTo6x(land, (string)null, str6x, false));
+        }
+
+        [Fact]
+        public void D6_AnnotationAndTablesExportAndReadBack()
+        {
+            string strGdb = GdbData.NewGdb();
+            IVectorCls labels = GdbData.NewCls(strGdb + "/acls/labels", GeomType.Anno, "NOTE", FieldType.String);
+            GdbData.Add(labels, GdbData.Text("河流", 10, 20), "NOTE", "a");
+            GdbData.Add(labels, GdbData.Text("山", 30, 40), "NOTE", "b");
+            IVectorCls table = GdbData.NewCls(strGdb + "/ocls/owners", GeomType.GeomTypeUnknown, "NAME", FieldType.String, "SHARE", FieldType.real8);
+            GdbData.Add(table, null, "NAME", "张三", "SHARE", 0.25);
+            string strDir = Dir();
+
+            string strWt = Path.Combine(strDir, "labels.wt");
+            Assert.True(BaseClsOper.bridadorClsExportTo6x((AnnotationCls)labels, strWt));
+            List<IVectorCls> fromWt = BaseClsOper.bridadorGetTempClsFrom6x(strWt);
+            AnnotationCls acls = Assert.IsType<AnnotationCls>(Assert.Single(fromWt));
+            Assert.Equal(new[] { "河流", "山" }, new[] { 1L, 2L }.Select(id => ((TextAnno)acls.GetGeometry(id)).Text));
+            Assert.Equal(new object[] { "a", "b" }, Column(acls, "NOTE"));
+
+            // in a shapefile annotation is points with their text, and reads back as annotation
+            string strShp = Path.Combine(strDir, "labels.shp");
+            Assert.True(BaseClsOper.bridadorClsExportToShape((AnnotationCls)labels, strShp));
+            AnnotationCls fromShp = BaseClsOper.bridadorGetTempAclsFromShp(strShp);
+            TextAnno anno = (TextAnno)fromShp.GetGeometry(2);
+            Assert.Equal("山", anno.Text);
+            Assert.Equal(new[] { 30.0, 40.0, 2.0, 3.0 }, new[] { anno.AnchorDot.X, anno.AnchorDot.Y, anno.Width, anno.Height });
+            Assert.Equal(new object[] { "a", "b" }, Column(fromShp, "NOTE"));
+            Assert.Null(BaseClsOper.bridadorGetTempSfclsFromShp(strShp, GeomType.Pnt));
+
+            // a table goes to a 6x table file, and to the dbf of a shapefile set
+            XClsCopy copy = new XClsCopy();
+            string strWb = Path.Combine(strDir, "owners.wb");
+            Assert.Equal(1, copy.XClsCopy7x_6x(DataBase.OpenByURL(strGdb), "owners", XClsType.XClsTypeObjectCatalog, strWb));
+            Assert.Equal(0, copy.XClsCopy7x_6x(DataBase.OpenByURL(strGdb), "owners", XClsType.XClsTypeObjectCatalog, strWb));
+            ObjectCls ocls = BaseClsOper.bridadorGetTempOclsFrom6x(strWb);
+            Assert.Equal(new object[] { "张三" }, Column(ocls, "NAME"));
+            Assert.True(BaseClsOper.bridadorClsExportToShape((ObjectCls)table, Path.Combine(strDir, "owners.shp")));
+            ObjectCls fromDbf = BaseClsOper.bridadorGetTempOclsFromDbf(Path.Combine(strDir, "owners.dbf"));
+            Assert.Equal(new object[] { 0.25 }, Column(fromDbf, "SHARE"));
+        }
+
+        [Fact]
+        public void D6_XClsCopy7x6xAndVclsTo6xShpWriteFilesOfAClass()
+        {
+            string strGdb = GdbData.NewGdb();
+            IVectorCls land = Land(strGdb);
+            IVectorCls labels = GdbData.NewCls(strGdb + "/acls/labels", GeomType.Anno, "NOTE", FieldType.String);
+            GdbData.Add(labels, GdbData.Text("河", 10, 20), "NOTE", "a");
+            string strDir = Dir();
+            XClsCopy copy = new XClsCopy();
+
+            string strUrl = null;
+            int nSrId = 0;
+            Assert.Equal(3, copy.XClsCopy7x_6x(DataBase.OpenByURL(strGdb), land.ClsName, XClsType.XClsTypeFeatureCls, Path.Combine(strDir, "a.wp"), ref strUrl, ref nSrId));
+            Assert.Equal(land.URL, strUrl);
+            Assert.Equal(2, nSrId);
+            Assert.Equal(3, BaseClsOper.bridadorGetTempSfclsFrom6x(Path.Combine(strDir, "a.wp"), GeomType.Reg).Count);
+
+            // annotation becomes points at its anchors
+            Assert.True(copy.VclsTo6xShp(labels, Path.Combine(strDir, "b.shp")));
+            SFeatureCls pnts = BaseClsOper.bridadorGetTempSfclsFromShp(Path.Combine(strDir, "b.shp"), GeomType.Pnt);
+            Assert.Equal(10, ((GeoPoints)pnts.GetGeometry(1)).GetItem(0).X);
+            Assert.Equal(new object[] { "a" }, Column(pnts, "NOTE"));
+            Assert.False(copy.VclsTo6xShp(land, Path.Combine(strDir, "b.txt")));
+
+            Assert.Equal(3, copy.XClsCopy7x_6x(land, Path.Combine(strDir, "c.shp")));
+            Assert.Equal(new object[] { 1, 2, 3 }, Column(BaseClsOper.bridadorGetTempSfclsFromShp(Path.Combine(strDir, "c.shp"), GeomType.Reg), "N"));
+        }
     }
 }
