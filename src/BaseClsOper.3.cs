@@ -128,13 +128,8 @@ namespace Bridador.BaseGisOper
             }
             else if (type == BridadorDataType._shp)
             {
-                // For a shapefile this calls the object-class import, so the list holds at most
-                // one object class, not feature classes.
-                IVectorCls vc = BaseClsOper.bridadorGetTempOclsFrom6x(strPath);
-                if (vc != null)
-                {
-                    lvc.Add(vc);
-                }
+                // For a shapefile the list holds the classes of the shapefile import.
+                lvc = BaseClsOper.bridadorGetTempClsFromShp(strPath);
             }
             return lvc;
         }

@@ -264,5 +264,112 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal(3, copy.XClsCopy7x_6x(land, Path.Combine(strDir, "c.shp")));
             Assert.Equal(new object[] { 1, 2, 3 }, Column(BaseClsOper.bridadorGetTempSfclsFromShp(Path.Combine(strDir, "c.shp"), GeomType.Reg), "N"));
         }
+
+        [Fact]
+        public void D7_6xFileIsImportedIntoADatabaseAndOverwrittenOnlyWithOver()
+        {
+            string strGdb = GdbData.NewGdb();
+            IVectorCls land = Land(strGdb);
+            string strWp = Path.Combine(Dir(), "land.wp");
+            Assert.True(BaseClsOper.bridadorClsExportTo6x(land, (string)null, strWp));
+            DataBase db = DataBase.OpenByURL(GdbData.NewGdb());
+            XClsCopy copy = new XClsCopy();
+
+            Assert.Equal(3, copy.XClsCopy6x_7x(db, strWp, "imported", XClsType.XClsTypeFeatureCls, 2, false));
+            SFeatureCls imported = Open(db, "imported");
+            Assert.Equal(GeomType.Reg, imported.GeomType);
+            Assert.Equal(2, imported.SrID);
+            Assert.Equal(new object[] { "011", "011", "水田" }, Column(imported, "DLBM"));
+            Assert.Equal(new[] { 1.0, 2.0, 3.0 }, Areas(imported));
+            Assert.Equal(0, copy.XClsCopy6x_7x(db, strWp, "imported", XClsType.XClsTypeFeatureCls, 2, false));
+            Assert.Equal(3, copy.XClsCopy6x_7x(db, strWp, "imported", XClsType.XClsTypeFeatureCls, 2, true));
+            Assert.Equal(3, Open(db, "imported").Count);
+            Assert.Equal(0, copy.XClsCopy6x_7x(db, strWp + ".missing", "other", XClsType.XClsTypeFeatureCls, 2, false));
+        }
+
+        [Fact]
+        public void D7_6xFilesGiveTemporaryClassesOfTheKindsTheyHold()
+        {
+            string strGdb = GdbData.NewGdb();
+            IVectorCls roads = GdbData.NewCls(strGdb + "/sfcls/roads", GeomType.Line, "NAME", FieldType.String);
+            GdbData.Add(roads, GdbData.Line(0, 0, 3, 4), "NAME", "main");
+            IVectorCls wells = GdbData.NewCls(strGdb + "/sfcls/wells", GeomType.Point, "DEPTH", FieldType.real8);
+            GdbData.Add(wells, GdbData.Point(7, 8), "DEPTH", 12.5);
+            IVectorCls labels = GdbData.NewCls(strGdb + "/acls/labels", GeomType.Anno);
+            GdbData.Add(labels, GdbData.Text("井", 7, 8));
+            string strDir = Dir();
+            DataBase db = DataBase.OpenByURL(strGdb);
+            XClsCopy copy = new XClsCopy();
+            Assert.Equal(1, copy.XClsCopy7x_6x(db, "roads", XClsType.XClsTypeFeatureCls, Path.Combine(strDir, "roads.wl")));
+            Assert.Equal(1, copy.XClsCopy7x_6x(db, "wells", XClsType.XClsTypeFeatureCls, Path.Combine(strDir, "wells.wt")));
+            Assert.Equal(1, copy.XClsCopy7x_6x(db, "labels", XClsType.XClsTypeAnnotationCatalog, Path.Combine(strDir, "labels.wt")));
+
+            SFeatureCls lines = Assert.IsType<SFeatureCls>(Assert.Single(BaseClsOper.bridadorGetTempClsFrom6x(Path.Combine(strDir, "roads.wl"))));
+            Assert.Equal(GeomType.Lin, lines.GeomType);
+            Assert.Equal(5, ((GeoVarLine)lines.GetGeometry(1)).CalLength(), 9);
+            Assert.Equal(new object[] { "main" }, Column(lines, "NAME"));
+            SFeatureCls points = Assert.IsType<SFeatureCls>(Assert.Single(BaseClsOper.bridadorGetTempClsFrom6x(Path.Combine(strDir, "wells.wt"))));
+            Assert.Equal(new object[] { 12.5 }, Column(points, "DEPTH"));
+            Assert.IsType<AnnotationCls>(Assert.Single(BaseClsOper.bridadorGetTempClsFrom6x(Path.Combine(strDir, "labels.wt"))));
+            // annotation of a .wt file goes into an annotation class, or into a class of points
+            Assert.Equal(1, copy.XClsCopy6x_7x(db, Path.Combine(strDir, "labels.wt"), "labels2", XClsType.XClsTypeAnnotationCatalog, 0, false));
+            Assert.Equal(1, copy.XClsCopy6x_7x(db, Path.Combine(strDir, "wells.wt"), "wells2", XClsType.XClsTypeFeatureCls, 0, false));
+            Assert.Equal(new object[] { 12.5 }, Column(Open(db, "wells2"), "DEPTH"));
+            // a file that is not of the stand-in's 6x format gives nothing
+            File.WriteAllText(Path.Combine(strDir, "bad.wp"), "not 6x");
+            Assert.Empty(BaseClsOper.bridadorGetTempClsFrom6x(Path.Combine(strDir, "bad.wp")));
+            Assert.Null(BaseClsOper.bridadorGetTempOclsFrom6x(Path.Combine(strDir, "bad.wb")));
+        }
+
+        [Fact]
+        public void D7_ShapefilesGiveTheirFeatureClasses()
+        {
+            string strGdb = GdbData.NewGdb();
+            IVectorCls land = Land(strGdb);
+            IVectorCls roads = GdbData.NewCls(strGdb + "/sfcls/roads", GeomType.Line, "NAME", FieldType.String);
+            GdbData.Add(roads, GdbData.Line(0, 0, 3, 4), "NAME", "main");
+            string strDir = Dir();
+            Assert.True(BaseClsOper.bridadorClsExportToShape(land, (string)null, Path.Combine(strDir, "land.shp")));
+            Assert.True(BaseClsOper.bridadorClsExportToShape(roads, (string)null, Path.Combine(strDir, "roads.shp")));
+
+            SFeatureCls regs = Assert.IsType<SFeatureCls>(Assert.Single(BaseClsOper.bridadorGetTempClsFromShp(Path.Combine(strDir, "land.shp"))));
+            Assert.Equal(new[] { 1.0, 2.0, 3.0 }, Areas(regs));
+            List<IVectorCls> from6x = BaseClsOper.bridadorGetTempClsFrom6x(Path.Combine(strDir, "roads.shp"));
+            SFeatureCls lines = Assert.IsType<SFeatureCls>(Assert.Single(from6x));
+            Assert.Equal(GeomType.Lin, lines.GeomType);
+            Assert.Equal(5, lines.GetGeometry(1) is GeoVarLine ? ((GeoVarLine)lines.GetGeometry(1)).CalLength() : 0, 9);
+            Assert.Equal(new object[] { "main" }, Column(lines, "NAME"));
+            Assert.Null(BaseClsOper.bridadorGetTempAclsFromShp(Path.Combine(strDir, "roads.shp")));
+            Assert.Empty(BaseClsOper.bridadorGetTempClsFromShp(Path.Combine(strDir, "missing.shp")));
+        }
+
+        [Fact]
+        public void D8_TemporaryClassesFromAWholeClassOrAWhereClause()
+        {
+            string strGdb = GdbData.NewGdb();
+            IVectorCls land = Land(strGdb);
+            IVectorCls labels = GdbData.NewCls(strGdb + "/acls/labels", GeomType.Anno, "NOTE", FieldType.String);
+            GdbData.Add(labels, GdbData.Text("河", 1, 2), "NOTE", "a");
+            GdbData.Add(labels, GdbData.Text("山", 3, 4), "NOTE", "b");
+            IVectorCls table = GdbData.NewCls(strGdb + "/ocls/owners", GeomType.GeomTypeUnknown, "NAME", FieldType.String);
+            GdbData.Add(table, null, "NAME", "张三");
+
+            IVectorCls whole = BaseClsOper.bridadorGetTempClsFromUrl(land.URL);
+            Assert.NotEqual(land.URL, whole.URL);
+            Assert.Equal(new object[] { "011", "011", "水田" }, Column(whole, "DLBM"));
+            Assert.Equal(new[] { 1.0, 2.0, 3.0 }, Areas(whole));
+            IVectorCls some = BaseClsOper.bridadorGetTempClsFromUrl(land.URL, "DLBM='011' and AREA > 2");
+            Assert.Equal(new object[] { 2 }, Column(some, "N"));
+            Assert.Equal(new[] { 2.0 }, Areas(some));
+            AnnotationCls note = Assert.IsType<AnnotationCls>(BaseClsOper.bridadorGetTempClsFromUrl(labels.URL, "NOTE='b'"));
+            Assert.Equal("山", ((TextAnno)note.GetGeometry(1)).Text);
+            Assert.Equal(new object[] { "张三" }, Column(BaseClsOper.bridadorGetTempClsFromUrl(table.URL, "NAME like '张%'"), "NAME"));
+
+            DataBase dbTemp = DataBase.OpenTempDB();
+            Assert.Equal(3, BaseClsOper.bridadorGetTempClsFromCls(land, dbTemp).Count);
+            Assert.Equal(new object[] { "a" }, Column(BaseClsOper.bridadorGetTempClsFromCls(labels, dbTemp, "NOTE='a'"), "NOTE"));
+            // an empty class gives no temporary class
+            Assert.Null(BaseClsOper.bridadorGetTempClsFromCls(GdbData.NewCls(strGdb + "/sfcls/empty", GeomType.Point)));
+        }
     }
 }
