@@ -187,7 +187,7 @@ namespace Bridador.BaseGisOper
             Fields fldsTo = sfclsTo.Fields;
             // This builds the field pairs by matching the two field lists, then frees both lists
             // before the import runs.
-            Hashtable ht =  BaseFldOper.GetRelation(fldsFrom, fldsTo, false);
+            Hashtable ht =  BaseFldOper.GetRelation(fldsTo, fldsFrom, false);
             fldsFrom.Dispose();
             fldsTo.Dispose();
             return bridadorClsMapImport(sfclsTo,sfclsFrom,ht,bClear,bAppend);

@@ -371,5 +371,98 @@ namespace Bridador.BaseGisOper.Tests
             // an empty class gives no temporary class
             Assert.Null(BaseClsOper.bridadorGetTempClsFromCls(GdbData.NewCls(strGdb + "/sfcls/empty", GeomType.Point)));
         }
+
+        static IVectorCls Target(string strGdb)
+        {
+            IVectorCls vcls = GdbData.NewCls(strGdb + "/sfcls/to" + Guid.NewGuid().ToString("N").Substring(0, 6), GeomType.Region,
+                "NAME", FieldType.String, "DLBM", FieldType.String);
+            GdbData.Add(vcls, GdbData.Rect(9, 9, 1, 1), "NAME", "old", "DLBM", "999");
+            return vcls;
+        }
+
+        static string[] Names(IVectorCls vcls)
+        {
+            Fields flds = vcls.Fields;
+            return Enumerable.Range(0, flds.Count).Select(i => flds.GetItem(i).FieldName).ToArray();
+        }
+
+        [Fact]
+        public void D9_ClassIsLoadedIntoAnotherByFieldNameClearingOrAppending()
+        {
+            string strGdb = GdbData.NewGdb();
+            IVectorCls land = Land(strGdb);
+
+            IVectorCls to = Target(strGdb);
+            Assert.True(BaseClsOper.bridadorClsCopy(to, land, "DLBM='011'", false, true));
+            Assert.Equal(new[] { "NAME", "DLBM", "AREA", "N" }, Names(to));
+            Assert.Equal(new object[] { "999", "011", "011" }, Column(to, "DLBM"));
+            Assert.Equal(new object[] { null, 1.5, 2.5 }, Column(to, "AREA"));
+            Assert.Equal(new object[] { "old", null, null }, Column(to, "NAME"));
+            Assert.Equal(new[] { 1.0, 1.0, 2.0 }, Areas(to));
+
+            IVectorCls cleared = Target(strGdb);
+            Assert.True(BaseClsOper.bridadorClsCopy(cleared, land, (string)null, true, false));
+            Assert.Equal(new[] { "NAME", "DLBM" }, Names(cleared));
+            Assert.Equal(new object[] { "011", "011", "水田" }, Column(cleared, "DLBM"));
+            Assert.Equal(new[] { 1.0, 2.0, 3.0 }, Areas(cleared));
+
+            IVectorCls byIds = Target(strGdb);
+            Assert.True(BaseClsOper.bridadorClsCopy(byIds, land, new List<long> { 3 }, false, false));
+            Assert.Equal(new object[] { "999", "水田" }, Column(byIds, "DLBM"));
+            Assert.False(BaseClsOper.bridadorClsCopy(byIds, land, new List<long>(), false, false));
+            IVectorCls byUrl = Target(strGdb);
+            Assert.True(BaseClsOper.bridadorClsCopy(byUrl.URL, land.URL, "N=2", true, true));
+            Assert.Equal(new object[] { 2.5 }, Column(Open(DataBase.OpenByURL(strGdb), byUrl.ClsName), "AREA"));
+            // classes of different kinds do not load into each other
+            Assert.False(BaseClsOper.bridadorClsCopy(GdbData.NewCls(strGdb + "/acls/labels", GeomType.Anno), land, (string)null));
+        }
+
+        [Fact]
+        public void D9_MapImportMatchesFieldsByNameOrByTheGivenPairs()
+        {
+            string strGdb = GdbData.NewGdb();
+            IVectorCls land = Land(strGdb);
+
+            // fields in another order and one the source lacks
+            IVectorCls to = GdbData.NewCls(strGdb + "/sfcls/to", GeomType.Region, "N", FieldType.Int, "NAME", FieldType.String, "AREA", FieldType.real8);
+            Assert.True(BaseClsOper.bridadorClsMapImport(to, land, true, false));
+            Assert.Equal(new[] { "N", "NAME", "AREA" }, Names(to));
+            Assert.Equal(new object[] { 1, 2, 3 }, Column(to, "N"));
+            Assert.Equal(new object[] { 1.5, 2.5, 3.5 }, Column(to, "AREA"));
+            Assert.Equal(3, land.Count);
+
+            // pairs of target and source field numbers: DLBM goes into NAME
+            IVectorCls to2 = Target(strGdb);
+            System.Collections.Hashtable ht = new System.Collections.Hashtable { { 0, 0 } };
+            Assert.True(BaseClsOper.bridadorClsMapImportEx(to2, BaseClsOper.bridadorGetTempClsFromCls(land), ht, false, false));
+            Assert.Equal(new object[] { "old", "011", "011", "水田" }, Column(to2, "NAME"));
+            Assert.Equal(new object[] { "999", null, null, null }, Column(to2, "DLBM"));
+            IVectorCls to3 = Target(strGdb);
+            Assert.True(BaseClsOper.bridadorClsMapImportEx2(to3, BaseClsOper.bridadorGetTempClsFromCls(land), new System.Collections.Hashtable { { 1, 2 } }, true, true));
+            Assert.Equal(new[] { "NAME", "DLBM", "AREA" }, Names(to3));
+            Assert.Equal(new object[] { "1", "2", "3" }, Column(to3, "DLBM"));
+        }
+
+        [Fact]
+        public void D9_AnnotationBecomesPointsAndPointsBecomeAnnotation()
+        {
+            string strGdb = GdbData.NewGdb();
+            AnnotationCls labels = (AnnotationCls)GdbData.NewCls(strGdb + "/acls/labels", GeomType.Anno, "NOTE", FieldType.String);
+            GdbData.Add(labels, GdbData.Text("河", 1, 2), "NOTE", "a");
+            GdbData.Add(labels, GdbData.Text("山", 3, 4), "NOTE", "b");
+            SFeatureCls pnts = (SFeatureCls)GdbData.NewCls(strGdb + "/sfcls/pnts", GeomType.Point, "NOTE", FieldType.String);
+
+            Assert.Equal(1, BaseClsOper.CnvAnnClsToPntCls(labels, pnts));
+            Assert.Equal(new object[] { "a", "b" }, Column(pnts, "NOTE"));
+            Dot3D dot = ((GeoPoints)pnts.GetGeometry(2)).GetItem(0);
+            Assert.Equal(new[] { 3.0, 4.0 }, new[] { dot.X, dot.Y });
+
+            AnnotationCls back = (AnnotationCls)GdbData.NewCls(strGdb + "/acls/back", GeomType.Anno, "NOTE", FieldType.String);
+            Assert.Equal(1, BaseClsOper.CnvPntClsToAnnCls(back, pnts));
+            Assert.Equal(new object[] { "a", "b" }, Column(back, "NOTE"));
+            TextAnno anno = (TextAnno)back.GetGeometry(1);
+            Assert.Equal(new[] { 1.0, 2.0 }, new[] { anno.AnchorDot.X, anno.AnchorDot.Y });
+            Assert.Equal("", anno.Text);
+        }
     }
 }
