@@ -121,7 +121,7 @@ namespace MapGIS.GeoDataBase.Convert
                 bool bAnno = reader.ShapeType.IsPoint() && dbfFlds.Exists(fld => fld.Name == AnnText);
                 GeomType geomType = reader.ShapeType.IsPolygon() ? GeomType.Reg : reader.ShapeType.IsPolyLine() ? GeomType.Lin : GeomType.Pnt;
                 GdbCls cls = NewCls(bAnno ? XClsType.ACls : XClsType.SFCls, bAnno ? GeomType.Anno : geomType);
-                List<DbfField> attFlds = dbfFlds.Where(fld => !bAnno || !fld.Name.StartsWith("ANN_")).ToList();
+                List<DbfField> attFlds = dbfFlds.Where(fld => !bAnno || !new[] { AnnText, AnnHeight, AnnWidth }.Contains(fld.Name)).ToList();
                 attFlds.ForEach(fld => cls.Fields.Items.Add(FieldOf(fld)));
                 while (reader.Read())
                 {

@@ -87,6 +87,8 @@ namespace Bridador.BaseGisOper.Tests
             // to a class URL in another database
             Assert.True(BaseClsOper.bridadorClsSaveAs(land, db.URL + "/sfcls/byurl"));
             Assert.Equal(3, Open(db, "byurl").Count);
+            Assert.True(BaseClsOper.bridadorClsSaveAs(land, "N=3", db.URL + "/sfcls/byurlexp"));
+            Assert.Equal(new object[] { "水田" }, Column(Open(db, "byurlexp"), "DLBM"));
         }
 
         [Fact]
@@ -341,6 +343,16 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal(new object[] { "main" }, Column(lines, "NAME"));
             Assert.Null(BaseClsOper.bridadorGetTempAclsFromShp(Path.Combine(strDir, "roads.shp")));
             Assert.Empty(BaseClsOper.bridadorGetTempClsFromShp(Path.Combine(strDir, "missing.shp")));
+
+            // into a database the class takes the file's name, numbered when the name is taken
+            DataBase db = DataBase.OpenByURL(GdbData.NewGdb());
+            Assert.Equal("roads", Assert.Single(BaseClsOper.bridadorClsImportFromShp(Path.Combine(strDir, "roads.shp"), db, 0, null, false)).ClsName);
+            Assert.Equal("roads_1", Assert.Single(BaseClsOper.bridadorClsImportFromShp(Path.Combine(strDir, "roads.shp"), db, 0, null, true)).ClsName);
+            Assert.Equal(new object[] { "main" }, Column(Open(db, "roads_1"), "NAME"));
+            Assert.Equal(new[] { "roads", "roads_1" }, BaseDbOper.bridadorGetSfclsName(db));
+            Assert.Equal(3, BaseClsOper.bridadorOclsImportFromDbf(Path.Combine(strDir, "land.dbf"), db, "landatt", 0, false).Count);
+            Assert.Null(BaseClsOper.bridadorOclsImportFromDbf(Path.Combine(strDir, "missing.dbf"), db, "none", 0, false));
+            Assert.Equal(0, db.XClsIsExist(XClsType.OCls, "none"));
         }
 
         [Fact]
