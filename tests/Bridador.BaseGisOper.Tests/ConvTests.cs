@@ -237,6 +237,14 @@ namespace Bridador.BaseGisOper.Tests
             Assert.True(BaseClsOper.bridadorClsExportToShape((ObjectCls)table, Path.Combine(strDir, "owners.shp")));
             ObjectCls fromDbf = BaseClsOper.bridadorGetTempOclsFromDbf(Path.Combine(strDir, "owners.dbf"));
             Assert.Equal(new object[] { 0.25 }, Column(fromDbf, "SHARE"));
+
+            // a temporary class has a 36-character name; Excel takes sheet names of 31 at most
+            string strXls = Path.Combine(strDir, "owners.xls");
+            Assert.True(BaseClsOper.bridadorClsExportToExcel(fromDbf, strXls));
+            XNamespace ss = "urn:schemas-microsoft-com:office:spreadsheet";
+            XElement xeSheet = XElement.Load(strXls).Element(ss + "Worksheet");
+            Assert.Equal(fromDbf.ClsName.Substring(0, 31), (string)xeSheet.Attribute(ss + "Name"));
+            Assert.Contains("张三", xeSheet.Descendants(ss + "Data").Select(xe => xe.Value));
         }
 
         [Fact]
