@@ -193,27 +193,29 @@ namespace MapGIS.GeoDataBase.Convert
         private static DbfField DbfFieldOf(GdbCls cls, int nFld)
         {
             Field fld = cls.Fields.Items[nFld];
+            // dbf字段名至多10个字符
+            string strName = fld.FieldName.Length > 10 ? fld.FieldName.Substring(0, 10) : fld.FieldName;
             switch (fld.FieldType)
             {
                 case FieldType.fldByte:
                 case FieldType.fldShort:
                 case FieldType.Int:
-                    return new DbfNumericInt32Field(fld.FieldName);
+                    return new DbfNumericInt32Field(strName);
                 case FieldType.fldLInt:
-                    return new DbfNumericInt64Field(fld.FieldName);
+                    return new DbfNumericInt64Field(strName);
                 case FieldType.real4:
                 case FieldType.real8:
                 case FieldType.curVertor:
-                    return new DbfNumericDoubleField(fld.FieldName);
+                    return new DbfNumericDoubleField(strName);
                 case FieldType.datetime:
                 case FieldType.dtDate:
                 case FieldType.dtTime:
-                    return new DbfDateField(fld.FieldName);
+                    return new DbfDateField(strName);
                 case FieldType.Blob:
                     return null;
                 default:
                     int nBytes = cls.Rows.Values.Select(row => Encoding.UTF8.GetByteCount(System.Convert.ToString(FieldValue.Convert(FieldType.String, row.Vals[nFld])) ?? "")).DefaultIfEmpty(0).Max();
-                    return new DbfCharacterField(fld.FieldName, Math.Min(254, Math.Max(1, Math.Max(fld.FieldLength, nBytes))));
+                    return new DbfCharacterField(strName, Math.Min(254, Math.Max(1, Math.Max(fld.FieldLength, nBytes))));
             }
         }
 

@@ -151,11 +151,14 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal(new[] { 1.0, 2.0, 3.0 }, Areas(from6x[0]));
 
             string strShp = Path.Combine(strDir, "land.shp");
+            BaseFldOper.bridadorAppendFld(land, "ZLDWDM_CODE", FieldType.String, 1, 20);
             Assert.True(BaseClsOper.bridadorClsExportToShape(land, "N>1", strShp));
             SFeatureCls fromShp = BaseClsOper.bridadorGetTempSfclsFromShp(strShp, GeomType.Reg);
             Assert.Equal(new object[] { "011", "水田" }, Column(fromShp, "DLBM"));
             Assert.Equal(new object[] { 2.5, 3.5 }, Column(fromShp, "AREA"));
             Assert.Equal(new object[] { 2, 3 }, Column(fromShp, "N"));
+            // a dbf field name keeps its first 10 characters
+            Assert.Contains("ZLDWDM_COD", Enumerable.Range(0, fromShp.Fields.Count).Select(i => fromShp.Fields.GetItem(i).FieldName));
             Assert.Equal(new[] { 2.0, 3.0 }, Areas(fromShp));
             Assert.Null(BaseClsOper.bridadorGetTempSfclsFromShp(strShp, GeomType.Lin));
 
