@@ -125,15 +125,61 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G9_BackupClipCutsRegionsAlongEveryClipRegion()
+        public void G9_BackupClipCutsLinesAndRegionsAlongEveryClipRegion()
         {
             string strGdb = GdbData.NewGdb();
             SFeatureCls zones = Zones(strGdb);
+            IVectorCls lins = GdbData.NewCls(strGdb + "/sfcls/roads", GeomType.Lin, "NAME", FieldType.String);
+            GdbData.Add(lins, GdbData.Line(-5, 5, 25, 5), "NAME", "l1");
+            GdbData.Add(lins, GdbData.Line(-5, 20, 25, 20), "NAME", "l2");
+            GdbData.Add(lins, GdbData.Line(2, 2, 8, 2), "NAME", "l3");
+            SFeatureCls linsOut = Out(strGdb, "roadsOut", GeomType.Lin);
+            Assert.Equal(1, BaseClip.bridadorClipSFcls_bak((SFeatureCls)lins, linsOut, zones));
+            Assert.Equal(new[] { "l1/A:10", "l1/B:10", "l3/A:6" }, Rows(linsOut, Len));
+
             IVectorCls regs = GdbData.NewCls(strGdb + "/sfcls/parcels", GeomType.Reg, "NAME", FieldType.String);
             GdbData.Add(regs, GdbData.Rect(5, 2, 10, 4), "NAME", "r1");
             SFeatureCls regsOut = Out(strGdb, "parcelsOut", GeomType.Reg);
             Assert.Equal(1, BaseClip.bridadorClipSFcls_bak((SFeatureCls)regs, regsOut, zones));
             Assert.Equal(new[] { "r1/A:20", "r1/B:20" }, Rows(regsOut, Area));
+        }
+
+        static string Ends(IGeometry geom)
+        {
+            Dots dots = ((GeoVarLine)geom).Get2Dots();
+            Dot dot1 = dots.GetItem(0), dot2 = dots.GetItem(dots.Count - 1);
+            return dot1.X + " " + dot1.Y + " " + dot2.X + " " + dot2.Y;
+        }
+
+        [Fact]
+        public void G9_FastClipCutsLinesAtTheRegionBoundariesAndRegionsByEachRegion()
+        {
+            string strGdb = GdbData.NewGdb();
+            SFeatureCls zones = Zones(strGdb);
+            IVectorCls zoneA = GdbData.NewCls(strGdb + "/sfcls/zoneA", GeomType.Reg, "ZONE", FieldType.String);
+            GdbData.Add(zoneA, GdbData.Rect(0, 0, 10, 10), "ZONE", "A");
+            IVectorCls lins = GdbData.NewCls(strGdb + "/sfcls/roads", GeomType.Lin, "NAME", FieldType.String);
+            GdbData.Add(lins, GdbData.Line(-5, 5, 25, 5), "NAME", "l1");
+            GdbData.Add(lins, GdbData.Line(-5, 20, 25, 20), "NAME", "l2");
+            GdbData.Add(lins, GdbData.Line(12, 2, 18, 2), "NAME", "l3");
+
+            // lines are clipped by the clip regions merged: they keep their own attributes only
+            SFeatureCls linsOut = Out(strGdb, "roadsOut", GeomType.Lin);
+            Assert.Equal(1, BaseClip.bridadorClipSFclsK9((SFeatureCls)lins, linsOut, zones));
+            Assert.Equal(new[] { "l3/:12 2 18 2", "l1/:0 5 10 5", "l1/:10 5 20 5" }, Rows(linsOut, Ends));
+            linsOut = Out(strGdb, "roadsOutA", GeomType.Lin);
+            Assert.Equal(1, BaseClip.bridadorClipSFclsK9((SFeatureCls)lins, linsOut, (SFeatureCls)zoneA));
+            Assert.Equal(new[] { "l1/:0 5 10 5" }, Rows(linsOut, Ends));
+
+            IVectorCls regs = GdbData.NewCls(strGdb + "/sfcls/parcels", GeomType.Reg, "NAME", FieldType.String);
+            GdbData.Add(regs, GdbData.Rect(5, 2, 10, 4), "NAME", "r1");
+            GdbData.Add(regs, GdbData.Rect(-8, 2, 4, 4), "NAME", "r2");
+            SFeatureCls regsOut = Out(strGdb, "parcelsOut", GeomType.Reg);
+            Assert.Equal(1, BaseClip.bridadorClipSFclsK9((SFeatureCls)regs, regsOut, zones));
+            Assert.Equal(new[] { "r1/A:20", "r1/B:20" }, Rows(regsOut, Area));
+            regsOut = Out(strGdb, "parcelsOutA", GeomType.Reg);
+            Assert.Equal(1, BaseClip.bridadorClipSFclsK9((SFeatureCls)regs, regsOut, (SFeatureCls)zoneA));
+            Assert.Equal(new[] { "r1/A:20" }, Rows(regsOut, Area));
         }
 
         /// <summary>

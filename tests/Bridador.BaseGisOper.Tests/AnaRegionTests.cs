@@ -125,6 +125,11 @@ namespace Bridador.BaseGisOper.Tests
                 .Select(id => lins.GetAtt(id).get_FldVal("OWNER") + ":" + ((GeoVarLine)lins.GetGeometry(id)).CalLength()).ToArray();
             Assert.Equal(new[] { "A:40", "A:8", "B:40" }, rows);
             Assert.False(BaseClsOper.bridadorGetSFClsLineFromReg(lins, lins));
+            // only the regions the filter picks
+            SFeatureCls linsB = (SFeatureCls)GdbData.NewCls(strGdb + "/sfcls/linsB", GeomType.Lin, "OWNER", FieldType.String);
+            Assert.True(BaseClsOper.bridadorGetSFClsLineFromRegByExp((SFeatureCls)regs, linsB, "OWNER='B'"));
+            Assert.Equal(new[] { "B:40" }, BaseClsOper.bridadorGetOidsByExp(linsB, null)
+                .Select(id => linsB.GetAtt(id).get_FldVal("OWNER") + ":" + ((GeoVarLine)linsB.GetGeometry(id)).CalLength()));
 
             // without attributes, straight from a geometry
             SFeatureCls bare = (SFeatureCls)GdbData.NewCls(strGdb + "/sfcls/bare", GeomType.Lin, "OWNER", FieldType.String);

@@ -236,6 +236,39 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal(new[] { new KeyValuePair<VectorLayer, long>(parcels, 2) }, ctrl.FlashData);
         }
 
+        static Dot Centre(MapControl ctrl)
+        {
+            Rect rect = ctrl.Transformation.GetDispRect();
+            return new Dot((rect.XMin + rect.XMax) / 2, (rect.YMin + rect.YMax) / 2);
+        }
+
+        [Fact]
+        public void M7_JumpsFollowTheMapsOnTheFlyProjection()
+        {
+            VectorLayer parcels, wells;
+            MapControl ctrl = JumpView(out parcels, out wells);
+            // wells in Gauss-Kruger zone 38 (central meridian 114), the map shown in CGCS2000 degrees
+            SFeatureCls pnts = (SFeatureCls)wells.GetData();
+            SpatialRefMng refs = pnts.GDataBase.SpatialRefMng;
+            pnts.SrID = refs.GetID("中国2000_3度带_38");
+            long id1 = GdbData.Add(pnts, new GeoPoint(new Dot3D(38500000, 3000000, 0)));
+            long id2 = GdbData.Add(pnts, new GeoPoint(new Dot3D(38510000, 3010000, 0)));
+            BaseGlobalOper.bridadorGetCurMap().SetProjTrans(refs.Get(refs.GetID("中国2000")));
+            ctrl.Transformation.SetDispRect(new Rect(0, 0, 1, 1));
+
+            BaseMapOper.bridadorJumpTo(ctrl, wells, id1);
+            Dot dot1 = Centre(ctrl);
+            Assert.Equal(114.0, dot1.X, 6);
+            // the latitude whose meridian arc on the CGCS2000 ellipsoid is 3000 km
+            Assert.Equal(27.1116355, dot1.Y, 6);
+            BaseMapOper.bridadorJumpTo(ctrl, wells, id2);
+            Dot dot2 = Centre(ctrl);
+            Assert.True(dot2.X > dot1.X && dot2.Y > dot1.Y);
+            // several features: the extent between the reprojected corners
+            BaseMapOper.bridadorJumpTo(ctrl, wells, new List<long> { id1, id2 });
+            AssertRect(dot1.X, dot1.Y, dot2.X, dot2.Y, ctrl.Transformation.GetDispRect());
+        }
+
         [Fact]
         public void M7_FocusJumpsRecentreOrZoomToTwiceTheExtent()
         {
