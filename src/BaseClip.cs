@@ -790,9 +790,8 @@ namespace Bridador.BaseGisOper
 
             int nNum = rasCata.GetItemNum();
 
-            // Catalog items are numbered from 1. Each item becomes its own raster layer in the
-            // output map.
-            for (int i = 1; i <= nNum; i++)
+            // Each item becomes its own raster layer in the output map.
+            for (int i = 0; i < nNum; i++)
             {
                 MapLayer pRetIRasLayer = new RasterLayer();
                 if (ClipRcatLayer(srcLayer, i, ref pRetIRasLayer) <= 0)

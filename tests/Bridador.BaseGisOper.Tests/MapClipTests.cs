@@ -1,9 +1,11 @@
 using System.Linq;
 using Bridador.BaseGisOper;
 using MapGIS.GeoDataBase;
+using MapGIS.GeoDataBase.GeoRaster;
 using MapGIS.GeoMap;
 using MapGIS.GeoObjects;
 using MapGIS.GeoObjects.Att;
+using MapGIS.GeoObjects.Geometry;
 using Xunit;
 
 namespace Bridador.BaseGisOper.Tests
@@ -97,6 +99,33 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal("parcels:2,labels:1", Tree(outMap, strOut));
 
             Assert.Equal(0, ClipMapOper.bridadorClipMap(new Map(), ref outMap, (SFeatureCls)zones, strOut, null));
+        }
+
+        [Fact]
+        public void G11_EachItemOfARasterCatalogIsClippedIntoItsOwnLayer()
+        {
+            string strGdb = GdbData.NewGdb();
+            DataBase db = DataBase.OpenByURL(strGdb);
+            int nSrId = db.SpatialRefMng.GetID("中国2000_3度带_38");
+            RasterCatalog cat = new RasterCatalog();
+            Assert.True(cat.Create(strGdb + "/rcat/images"));
+            foreach (string strName in new[] { "a", "b" })
+            {
+                RasterDataSet rds = new RasterDataSet(db);
+                Assert.True(rds.Create(strName, 1, 4, 4, new Rect(0, 0, 40, 40), db.SpatialRefMng.Get(nSrId)));
+                cat.Append(rds);
+            }
+            SFeatureCls zones = (SFeatureCls)GdbData.NewCls(strGdb + "/sfcls/zones", GeomType.Reg);
+            zones.SrID = nSrId;
+            GdbData.Add(zones, GdbData.Rect(0, 0, 20, 20));
+
+            Map map = new Map();
+            map.Append(Lyr(new RasCatalogLayer(), strGdb + "/rcat/images", "images"));
+            string strOut = GdbData.NewGdb();
+            Map outMap = new Map();
+            Assert.Equal(1, ClipMapOper.bridadorClipMap(map, ref outMap, zones, strOut + "/ds/out", null, true, bIsSuffix: false));
+            Assert.Equal(new[] { (strOut + "/ras/a").ToLower(), (strOut + "/ras/b").ToLower() },
+                Enumerable.Range(0, outMap.LayerCount).Select(i => outMap.get_Layer(i).URL.ToLower()));
         }
     }
 }
