@@ -1,3 +1,5 @@
+using System.Diagnostics;
+using System.Windows.Forms;
 using MapGIS.GeoDataBase;
 namespace Bridador.BaseGisOper
 {
@@ -159,27 +161,40 @@ namespace Bridador.BaseGisOper
         /// <param name="funkey"></param>
         public static void Land_CheckMainCode(uint funkey)
         {
-
+            CheckRet(BaseGisFun.Land_CheckFunCode(funkey));
         }
 
         public static void Land_CheckMainSubCode(uint subFunKey, uint funkey)
         {
-
+            CheckRet(BaseGisFun.Land_CheckSubFunCode(subFunKey, funkey));
         }
 
         public static void Land_SubSysIsLicense(string strSysName)
         {
-
+            CheckRet(BaseGisFun.SubSysIsLicense(strSysName));
         }
 
         public static void Land_SubSysLicenseCorData(string szSysName, SFeatureCls pSFcls, string szFldName, string szCheckDm)
         {
-
+            CheckRet(BaseGisFun.SubSysLicenseCorData(szSysName, pSFcls.Handle, szFldName, szCheckDm));
         }
 
         public static void Land_SubSysLicenseCorDataNC(string szSysName, SFeatureCls pSFcls, string szFldName)
         {
+            CheckRet(BaseGisFun.SubSysLicenseCorDataNC(szSysName, pSFcls.Handle, szFldName));
+        }
 
+        /// <summary>
+        /// 授权检查未通过(返回值不大于0)时提示并结束进程, 同CheckSmaryun.Bridador_CheckCodeWarrant
+        /// </summary>
+        private static void CheckRet(short sRet)
+        {
+            if (sRet > 0)
+            {
+                return;
+            }
+            MessageBox.Show("您的产品授权失败,请与样例软件中心联系！错误代码:" + sRet);
+            Process.GetCurrentProcess().Kill();
         }
         #endregion
         #endregion
