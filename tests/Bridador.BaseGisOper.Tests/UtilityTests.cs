@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Data.SQLite;
+using System.Windows.Forms;
 using Bridador.BaseGisOper;
+using MapGIS.GISControl;
 using Xunit;
 
 namespace Bridador.BaseGisOper.Tests
@@ -43,6 +45,15 @@ namespace Bridador.BaseGisOper.Tests
             }
             Assert.Null(SqliteOper.GetSqliteConnStr(" "));
             Assert.False(SqliteOper.CreateSqliteDb(""));
+        }
+
+        [Fact]
+        public void HotKeyReadsAsText()
+        {
+            Assert.Equal("Ctrl+Shift+5", new MyHotKey(new HotKey(Keys.D5, 1, 1)).ToString());
+            Assert.Equal("Ctrl+7", new MyHotKey(new HotKey(Keys.NumPad7, 2, 0)).ToString());
+            Assert.Equal("Shift+D", new MyHotKey(new HotKey(Keys.D, 0, 1)).ToString());
+            Assert.Equal("none", new MyHotKey(null).ToString());
         }
     }
 }
