@@ -537,6 +537,10 @@ namespace Bridador.BaseGisOper
             }
 
             pSFCls = ivcls as SFeatureCls;
+            if (pAttStru != null)
+            {
+                pSFCls.Fields = pAttStru;
+            }
 
             return pSFCls;
 
