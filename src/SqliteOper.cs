@@ -16,7 +16,7 @@ namespace Bridador.BaseGisOper
             // The database goes in a TEMP folder beside the main config file. For example, config
             // "C:\App\Cfg\main.xml" and name "a" give "C:\App\Cfg\TEMP\a.db".
             string tempSqlite = strConfigPath.Substring(0, strConfigPath.LastIndexOf(@"\")) + @"\TEMP\"+ strFileName + ".db";
-            if (!CreateSqliteDb(tempSqlite))
+            if (!CreateSqliteDb(tempSqlite, bOverWrite))
             {
                 DebugTool.yDebugStr("创建临时sqlite数据库失败");
                 return false;
@@ -42,7 +42,7 @@ namespace Bridador.BaseGisOper
                 {
                     Directory.CreateDirectory(strFolder);
                 }
-                if (File.Exists(strPath) && bOverWrite)
+                if (File.Exists(strPath))
                 {
                     if (bOverWrite)
                     {

@@ -180,6 +180,15 @@ namespace Bridador.BaseGisOper.Tests
                         Assert.Equal(5L, Convert.ToInt64(cmd.ExecuteScalar()));
                     }
                 }
+                // not to be overwritten, the file keeps its table
+                Assert.True(SqliteOper.CreateSqliteDbByName("local", false));
+                using (SQLiteConnection con = new SQLiteConnection(SqliteOper.GetSqliteConnStr(path)))
+                {
+                    con.Open();
+                    Assert.Equal(5L, Convert.ToInt64(new SQLiteCommand("select a from t", con).ExecuteScalar()));
+                }
+                Assert.True(SqliteOper.CreateSqliteDbByName("local"));
+                Assert.Equal(0, new FileInfo(path).Length);
             }
         }
     }
