@@ -363,7 +363,6 @@ namespace Bridador.BaseGisOper
             if (string.IsNullOrEmpty(strConnetion))
             {
                 DebugTool.yDebugStrTime("取连接字符串信息失败:");
-                return -1;
             }
             else
             {

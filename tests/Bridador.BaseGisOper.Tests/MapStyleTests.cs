@@ -125,6 +125,10 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal(new[] { 20, 23, 20, 21 }, Fills(vcls));
             Assert.Equal(1, BaseGeoInfoOper.UpdateGeomInfoMult(vcls, null, "DLBM", new Dictionary<string, GeomInfo> { { "012", Reg(26) } }));
             Assert.Equal(new[] { 20, 26, 20, 21 }, Fills(vcls));
+            // with an ID list only those features are restyled, each by its key value
+            Dictionary<string, GeomInfo> byCode = new Dictionary<string, GeomInfo> { { "1", Reg(41) }, { "2", Reg(42) }, { "3", Reg(43) } };
+            Assert.Equal(2, BaseGeoInfoOper.UpdateGeomInfoMult(vcls, new List<long> { 1, 2 }, "CODE", byCode));
+            Assert.Equal(new[] { 41, 42, 20, 21 }, Fills(vcls));
         }
 
         [Fact]
