@@ -104,9 +104,8 @@ namespace Bridador.BaseGisOper
                     {
                         MapGIS.GeoObjects.Geometry.Dots3D dots3d = lstDots3d[j];
                         int kCount = dots3d.Count;
-                        // Dots are taken in pairs (k, k+1) and the step is 2. With 5 dots the
-                        // pairs are (0,1) and (2,3). A pair is used only while k < count - 2.
-                        for (int k = 0; k < kCount - 2; k += 2)
+                        // Each edge (k, k+1) of the ring is looked up.
+                        for (int k = 0; k < kCount - 1; k++)
                         {
                             //获取与该坐标对应的多条线
                             MapGIS.GeoObjects.Geometry.Dot3D dot3dLeft = dots3d.GetItem(k);

@@ -83,6 +83,30 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
+        public void G5_EveryEdgeOfEachPartOfARegionGivesItsArc()
+        {
+            string strUrl = GdbData.NewGdb();
+            SFeatureCls regs = NewCls(strUrl, "regs", GeomType.Region, "NAME", FieldType.String);
+            SFeatureCls arcs = NewCls(strUrl, "arcs", GeomType.Line, "FROM_STATEID", FieldType.String);
+            SFeatureCls nods = NewCls(strUrl, "nods", GeomType.Point, "FROM_STATEID", FieldType.String);
+            GdbData.Add(regs, new GeoPolygons(new[] { GdbData.Rect(0, 0, 10, 10), GdbData.Rect(20, 0, 10, 10) }));
+            foreach (double dX in new double[] { 0, 20 })
+            {
+                double[] xy = { dX, 0, dX + 10, 0, dX + 10, 10, dX, 10, dX, 0 };
+                for (int i = 0; i < 8; i += 2)
+                {
+                    GdbData.Add(arcs, GdbData.Line(xy[i], xy[i + 1], xy[i + 2], xy[i + 3]), "FROM_STATEID", "0");
+                    GdbData.Add(nods, GdbData.Point(xy[i], xy[i + 1]), "FROM_STATEID", "0");
+                }
+            }
+            List<long> lstArcs = new List<long>();
+            List<long> lstNods = new List<long>();
+            Assert.True(BaseGeometryOper.GetArcsAndNodsIDs(regs, 1, arcs, nods, ref lstArcs, ref lstNods, 1, 1));
+            Assert.Equal(new long[] { 1, 2, 3, 4, 5, 6, 7, 8 }, lstArcs);
+            Assert.Equal(new long[] { 1, 2, 3, 4, 5, 6, 7, 8 }, lstNods);
+        }
+
+        [Fact]
         public void G5_JoinTwoLinesAndDeleteRedundantArcs()
         {
             string strUrl = GdbData.NewGdb();
