@@ -5,6 +5,7 @@
 // .../rcat/<name>) or a file path. Cells outside a clip hold NaN.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using MapGIS.GeoObjects.Geometry;
 using MapGIS.GeoObjects.SpatialRef;
 
@@ -98,6 +99,23 @@ namespace MapGIS.GeoDataBase.GeoRaster
         {
             string strPrefix = db.URL + "/ras/";
             return Rasters.FindAll(r => r.Location.Replace('\\', '/').StartsWith(strPrefix, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// 库中栅格数据集或栅格目录的名称（按建立顺序，ID为序号+1）；别的类型返回null
+        /// </summary>
+        public static List<string> NamesOf(DataBase db, XClsType type)
+        {
+            if (type == XClsType.RasterDataset)
+            {
+                return RastersOf(db).Select(r => r.Name).ToList();
+            }
+            if (type != XClsType.RasterCatalog)
+            {
+                return null;
+            }
+            string strPrefix = db.URL + "/rcat/";
+            return Catalogs.Where(c => c.URL.Replace('\\', '/').StartsWith(strPrefix, StringComparison.OrdinalIgnoreCase)).Select(c => RasterData.NameOf(c.URL)).ToList();
         }
     }
 

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using MapGIS.GeoDataBase.GeoRaster;
 using MapGIS.GeoObjects.SpatialRef;
 
 namespace MapGIS.GeoDataBase
@@ -437,6 +438,11 @@ namespace MapGIS.GeoDataBase
                 GdbFds fds = Store.Fdses.Find(item => item.Id == nId);
                 return fds == null ? null : new XClsInfo(0, fds.Name, m_strUser);
             }
+            List<string> rasNames = RasterStore.NamesOf(this, type);
+            if (rasNames != null)
+            {
+                return nId < 1 || nId > rasNames.Count ? null : new RcatInfo(rasNames[nId - 1], 0);
+            }
             GdbCls cls = Store.Find(type, nId);
             return cls == null ? null : cls.Info();
         }
@@ -448,13 +454,18 @@ namespace MapGIS.GeoDataBase
         }
 
         /// <summary>
-        /// 某种类的ID：nDsId为-1时全库，0时不在数据集里的，否则该数据集里的；数据集总是全部
+        /// 某种类的ID：nDsId为-1时全库，0时不在数据集里的，否则该数据集里的；数据集和栅格类总是全部
         /// </summary>
         public List<int> GetXclses(XClsType type, int nDsId = -1)
         {
             if (type == XClsType.Fds)
             {
                 return Store.Fdses.Select(fds => fds.Id).ToList();
+            }
+            List<string> rasNames = RasterStore.NamesOf(this, type);
+            if (rasNames != null)
+            {
+                return Enumerable.Range(1, rasNames.Count).ToList();
             }
             return Store.Classes.Where(cls => cls.Kind == type && (nDsId == -1 || cls.DsId == nDsId)).Select(cls => cls.Id).ToList();
         }
@@ -507,6 +518,11 @@ namespace MapGIS.GeoDataBase
             {
                 GdbFds fds = Store.Fdses.Find(item => string.Compare(item.Name, strName, true) == 0);
                 return fds == null ? 0 : fds.Id;
+            }
+            List<string> rasNames = RasterStore.NamesOf(this, type);
+            if (rasNames != null)
+            {
+                return rasNames.FindIndex(name => string.Compare(name, strName, true) == 0) + 1;
             }
             GdbCls cls = Store.Find(type, strName);
             return cls == null ? 0 : cls.Id;

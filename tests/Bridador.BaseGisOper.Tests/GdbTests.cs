@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using Bridador.BaseGisOper;
 using MapGIS.GeoDataBase;
+using MapGIS.GeoDataBase.GeoRaster;
 using MapGIS.GeoObjects;
 using MapGIS.GeoObjects.Att;
 using MapGIS.GeoObjects.Geometry;
@@ -159,6 +160,18 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
+        public void D3_TempDbClassTakesTheGivenFields()
+        {
+            Fields flds = BaseFldOper.bridadorNewClsFields(GeomType.eGTPolygon);
+            flds.AppendField(new Field { FieldName = "N", FieldType = FieldType.String, FieldLength = 20, MskLength = 20 });
+            SFeatureCls sfcls = BaseClsOper.bridadorTempDb_Open(GeomType.eGTPolygon, flds, "tmp", "pre_");
+            Assert.StartsWith("pre_tmp_", sfcls.ClsName);
+            Assert.Equal(new[] { "ID", "mpLayer", "mpArea", "mpPerimeter", "N" }, Names(sfcls.Fields));
+            long lOid = GdbData.Add(sfcls, GdbData.Rect(0, 0, 1, 1), "N", "x");
+            Assert.Equal("x", sfcls.GetAtt(lOid).get_FldVal("N"));
+        }
+
+        [Fact]
         public void D8_TempClassesFromIdsAndRecordSets()
         {
             string strUrl = GdbData.NewGdb();
@@ -230,6 +243,22 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal(new[] { "gis", "secret" }, new[] { strUser, strPsw });
             Assert.Equal(ConnectType.Unknown, type);
             Assert.Null(BaseClsOper.bridadorGetConnetionStr(vcls));
+        }
+
+        [Fact]
+        public void D13_RasterClassesAreListedRemovedAndRenamed()
+        {
+            string strUrl = GdbData.NewGdb();
+            DataBase db = DataBase.OpenByURL(strUrl);
+            Assert.True(new RasterCatalog().Create(strUrl + "/rcat/cat1"));
+            Assert.True(new RasterCatalog().Create(strUrl + "/rcat/img"));
+            Assert.True(new RasterDataSet(db).Create("dem1", 1, 2, 2, new Rect(0, 0, 2, 2), null));
+            Assert.Equal(new[] { "cat1", "img" }, BaseDbOper.bridadorGetRasterCatalogNames(db));
+
+            Assert.Equal(1, new XClsDel().RemoveXCls(db, "dem1", XClsType.DemClass));
+            Assert.False(new RasterDataSet(db).Open("dem1", RasAccessType.AccessReadWrite));
+            Assert.Equal(1, new XCLsReName().XClsReName7x(db, "cat1", "cat2", XClsType.RasterCatalog));
+            Assert.Equal(new[] { "cat2", "img" }, BaseDbOper.bridadorGetRasterCatalogNames(db));
         }
 
         internal static string[] Names(Fields flds)
