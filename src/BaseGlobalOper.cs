@@ -610,9 +610,11 @@ namespace Bridador.BaseGisOper
                 app.Document.ClearDirty();
                 app.Document.Close(false);
                 app.Document.Open(strPath);
-                // Shows the first map of the opened document. This assumes the document holds at
-                // least one map.
-                BaseGlobalOper.bridadorPreViewMap(app.Document.GetMaps().GetMap(0));
+                // Shows the first map of the opened document, when it holds one.
+                if (app.Document.GetMaps().Count > 0)
+                {
+                    BaseGlobalOper.bridadorPreViewMap(app.Document.GetMaps().GetMap(0));
+                }
             }
         }
 

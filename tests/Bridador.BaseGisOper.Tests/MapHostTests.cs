@@ -121,6 +121,13 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal(LayerState.Active, lyr.State);
             Assert.Equal(50000, dMax);
             Assert.Equal(1000, dMin);
+
+            // a document that holds no map opens without showing one
+            string empty = NewTempDir() + @"\empty.mapx";
+            new Document().SaveAs(empty);
+            BaseGlobalOper.BridadorOpenMapDocument(empty);
+            Assert.Equal(empty, app.Document.GetFilePath());
+            Assert.Equal(0, app.Document.GetMaps().Count);
         }
 
         [Fact]
