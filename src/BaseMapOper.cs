@@ -371,13 +371,11 @@ namespace Bridador.BaseGisOper
                     }
                     else
                     {
-                        // The break stops scanning this level after the first match. At most one
-                        // layer per map or group level is added, while groups before it are still
-                        // recursed into. A null non-group layer would throw here.
+                        // Every matching layer of the level is added. A null non-group layer
+                        // would throw here.
                         if (layer.State == TempLayerState)
                         {
                             list.Add(layer);
-                            break;
                         }
                     }
                 }
@@ -398,12 +396,10 @@ namespace Bridador.BaseGisOper
                     }
                     else
                     {
-                        // Same rule as the map overload: at most one match is added per group
-                        // level.
+                        // Same rule as the map overload: every match of the group is added.
                         if (layer.State == TempLayerState)
                         {
                             list.Add(layer);
-                            break;
                         }
                     }
                 }
@@ -1390,8 +1386,8 @@ namespace Bridador.BaseGisOper
             {
                 return;
             }
-            // Removes top-level leaves in the Invisible state, and groups that have no Visible
-            // leaf anywhere inside. Removals are collected first and applied afterwards, so the
+            // Removes top-level leaves in the Invisible state, and groups that have no Visible,
+            // Editable or Active leaf anywhere inside. Removals are collected first and applied afterwards, so the
             // indexes walked in the loop stay valid.
             List<MapLayer> listLyr = new List<MapLayer>();
             int count = map.LayerCount;
@@ -1400,9 +1396,9 @@ namespace Bridador.BaseGisOper
                 MapLayer mLayer = map.get_Layer(i);
                 if (mLayer is GroupLayer)
                 {
-                    // A group counts as empty only when it has no leaf in exactly the Visible
-                    // state. A group holding only Editable or Active layers is removed too.
-                    List<MapLayer> listLyrTemp = bridadorMapGetVisibleLayer(mLayer as GroupLayer, true, false);
+                    // A group counts as empty only when it has no leaf in the Visible, Editable
+                    // or Active state, all of which are displayed.
+                    List<MapLayer> listLyrTemp = bridadorMapGetVisibleLayer(mLayer as GroupLayer, true, true);
                     if (listLyrTemp == null || listLyrTemp.Count == 0)
                     {
                         listLyr.Add(mLayer);
@@ -1451,7 +1447,7 @@ namespace Bridador.BaseGisOper
                 MapLayer mLayer = glr[i];
                 if (mLayer is GroupLayer)
                 {
-                    List<MapLayer> listLyrTemp = bridadorMapGetVisibleLayer(mLayer as GroupLayer, true, false);
+                    List<MapLayer> listLyrTemp = bridadorMapGetVisibleLayer(mLayer as GroupLayer, true, true);
                     if (listLyrTemp == null || listLyrTemp.Count == 0)
                     {
                         listLyr.Add(mLayer);

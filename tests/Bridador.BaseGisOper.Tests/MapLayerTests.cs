@@ -83,10 +83,10 @@ namespace Bridador.BaseGisOper.Tests
             Map map = Tree();
             Assert.Equal("parcels,blocks,farms", Names(BaseMapOper.bridadorMapGetAllActiveLayer(map)));
             Assert.Null(BaseMapOper.bridadorMapGetAllActiveLayer(NewMap(Lyr("a"))));
-            // at most one layer of the state is taken from each level
+            // every leaf of the state is taken, at each level
             List<MapLayer> list = new List<MapLayer>();
             BaseMapOper.bridadorMapGetLayer(map, LayerState.Active, ref list);
-            Assert.Equal("parcels,farms", Names(list));
+            Assert.Equal("parcels,blocks,farms", Names(list));
 
             Assert.Equal("roads,roads,dem,lakes", Names(BaseMapOper.bridadorMapGetVisibleLayer(map)));
             Assert.Equal("roads,parcels,blocks,wells,roads,farms,dem,lakes", Names(BaseMapOper.bridadorMapGetVisibleLayer(map, true, true)));
@@ -132,12 +132,14 @@ namespace Bridador.BaseGisOper.Tests
             BaseMapOper.bridadorMapGetAllLayer(map, ref all);
             Assert.Equal("roads,parcels,blocks,wells,roads,farms,dem,lakes", Names(all));
 
-            Map hidden = NewMap(Lyr("x", LayerState.Invisible), Group("g", Lyr("y", LayerState.Editable)), Group("h", Group("i", Lyr("z", LayerState.Invisible)), Lyr("w")));
+            // groups whose shown leaves are all editable or active stay, at every level
+            Map hidden = NewMap(Lyr("x", LayerState.Invisible), Group("g", Lyr("y", LayerState.Editable)),
+                Group("h", Group("i", Lyr("z", LayerState.Invisible)), Group("j", Lyr("v", LayerState.Active)), Lyr("w")));
             BaseMapOper.bridadorMapDelUnVisibelLayer(hidden);
-            Assert.Equal(1, hidden.LayerCount);
-            GroupLayer h = (GroupLayer)hidden.get_Layer(0);
-            Assert.Equal(1, h.Count);
-            Assert.Equal("w", h[0].Name);
+            Assert.Equal(2, hidden.LayerCount);
+            Assert.Equal("g", hidden.get_Layer(0).Name);
+            GroupLayer h = (GroupLayer)hidden.get_Layer(1);
+            Assert.Equal("j,w", Names(Enumerable.Range(0, h.Count).Select(i => h[i])));
         }
 
         [Fact]
