@@ -635,7 +635,7 @@ namespace Bridador.BaseGisOper
                         string strTableName = GetGeomInfoTblName(desCls);
                         if (clearDesGeomInfo && !string.IsNullOrEmpty(strTableName))
                         {
-                            string strDelete = string.Format("delete * from {0}", strTableName);
+                            string strDelete = string.Format("delete from {0}", strTableName);
                             OleDbCommand cmdDelete = new OleDbCommand(strDelete, con);
                             cmdDelete.ExecuteNonQuery();
                         }
@@ -655,7 +655,7 @@ namespace Bridador.BaseGisOper
 
                         int infID = GetNewInfID(con, desCls as SFeatureCls, connectionString, geomInfo);
 
-                        if (infID > 0 || con == null)
+                        if (infID > 0 || con == null || desCls is AnnotationCls)
                         {
                             if (con == null ||  desCls is AnnotationCls)
                             {// 若无法使用sql语句批量更新图层参数，则改成逐个更新
@@ -1343,6 +1343,9 @@ namespace Bridador.BaseGisOper
                     if (result != null && result.Read())
                     {
                         fid = Convert.ToInt32(result[0]);
+                    }
+                    if (result != null)
+                    {
                         result.Close();
                     }
                     // 提取出fid对应的infid
@@ -1361,6 +1364,9 @@ namespace Bridador.BaseGisOper
                             if (result1 != null && result1.Read())
                             {
                                 infid = Convert.ToInt32(result1[0]);
+                            }
+                            if (result1 != null)
+                            {
                                 result1.Close();
                             }
                         }
