@@ -817,6 +817,10 @@ namespace Bridador.BaseGisOper
             string clsName = strUrlNew.Substring(strUrlNew.LastIndexOf('/') + 1);
 
             DataBase newDb = DataBase.OpenByURL(strPro);
+            if (newDb == null)
+            {
+                return -1;
+            }
 
             //打开数据集
 
@@ -832,9 +836,20 @@ namespace Bridador.BaseGisOper
             // The template's SrID is passed through unchanged, and no spatial reference is copied
             // into the target.
             int newId = Anncls.Create(clsName, AnnType.ANNO_TEXT, fdsId, annoclsTemplate.SrID, annoclsTemplate.Fields);
+            if (newId > 0)
+            {
+                // As in the feature-class overload, the class is reopened by URL so that the
+                // returned handle does not depend on newDb, which is closed below.
+                Anncls.Close();
+                Anncls.Dispose();
+                Anncls = new AnnotationCls();
+                if (!Anncls.Open(strUrlNew))
+                {
+                    Anncls = null;
+                    newId = 0;
+                }
+            }
 
-            // The database is closed after Create while Anncls was built on it. The returned
-            // handle is not reopened by URL, unlike the feature-class overload.
             if (newDb != null && newDb.HasOpened)
             {
                 newDb.Close();
@@ -873,6 +888,10 @@ namespace Bridador.BaseGisOper
             string clsName = strUrlNew.Substring(strUrlNew.LastIndexOf('/') + 1);
 
             DataBase newDb = DataBase.OpenByURL(strPro);
+            if (newDb == null)
+            {
+                return -1;
+            }
             //打开数据集
 
             int fdsId = BaseDbOper.bridadorGetFdId(newDb, fdsName);
@@ -885,6 +904,19 @@ namespace Bridador.BaseGisOper
             objcls = new ObjectCls(newDb);
 
             int newId = objcls.Create(clsName, fdsId, objclsTemplate.SrID, objclsTemplate.Fields);
+            if (newId > 0)
+            {
+                // The class is reopened by URL so that the returned handle does not depend on
+                // newDb, which is closed below.
+                objcls.Close();
+                objcls.Dispose();
+                objcls = new ObjectCls();
+                if (!objcls.Open(strUrlNew))
+                {
+                    objcls = null;
+                    newId = 0;
+                }
+            }
 
             if (newDb != null && newDb.HasOpened)
             {
@@ -905,12 +937,12 @@ namespace Bridador.BaseGisOper
                         AnnotationCls TemAnnCls = BasTemplate as AnnotationCls;
                         NewAnnCls.Open(strUrlNew);
                         // An existing class at the URL is removed first when overlay is on. The
-                        // inner overload is then always called with overlay true.
+                        // inner overload is then called with the same overlay choice.
                         if((NewAnnCls.ClsID > 0) & bOverlay)
                         {
                             AnnotationCls.Remove(NewAnnCls.GDataBase, NewAnnCls.ClsID);
                         }
-                        nNewId = bridadorNewCls(strUrlNew, TemAnnCls, out NewAnnCls, true);
+                        nNewId = bridadorNewCls(strUrlNew, TemAnnCls, out NewAnnCls, bOverlay);
                         BasClsOut = NewAnnCls;
                     }
                     break;
@@ -923,7 +955,7 @@ namespace Bridador.BaseGisOper
                         {
                             ObjectCls.Remove(NewObjCls.GDataBase, NewObjCls.ClsID);
                         }
-                        nNewId = bridadorNewCls(strUrlNew, TemObjCls, out NewObjCls, true);
+                        nNewId = bridadorNewCls(strUrlNew, TemObjCls, out NewObjCls, bOverlay);
                         BasClsOut = NewObjCls;
                     }
                     break;
@@ -936,7 +968,7 @@ namespace Bridador.BaseGisOper
                         {
                             SFeatureCls.Remove(NewFtrCls.GDataBase, NewFtrCls.ClsID);
                         }
-                        nNewId = bridadorNewCls(strUrlNew, TemFtrCls, out NewFtrCls, true);
+                        nNewId = bridadorNewCls(strUrlNew, TemFtrCls, out NewFtrCls, bOverlay);
                         BasClsOut = NewFtrCls;
                     }
                     break;

@@ -116,6 +116,31 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
+        public void D3_NewClassByTemplateWithoutOverlayKeepsTheExistingClass()
+        {
+            string strUrl = GdbData.NewGdb();
+            IVectorCls tmpl = GdbData.NewCls(strUrl + "/sfcls/tmpl", GeomType.Region, "N", FieldType.Int);
+            IVectorCls regs = GdbData.NewCls(strUrl + "/sfcls/regs", GeomType.Region, "N", FieldType.Int);
+            GdbData.Add(regs, GdbData.Rect(0, 0, 1, 1), "N", 1);
+            IVectorCls vclsOut;
+            Assert.Equal(regs.ClsID, BaseClsOper.bridadorNewCls(strUrl + "/sfcls/regs", tmpl, out vclsOut, false));
+            Assert.Equal(1, vclsOut.Count);
+        }
+
+        [Fact]
+        public void D3_NewAnnotationAndObjectClassInAMissingDatabaseAreRefused()
+        {
+            string strUrl = GdbData.NewGdb();
+            IVectorCls notes = GdbData.NewCls(strUrl + "/acls/notes", GeomType.Anno, "TXT", FieldType.String);
+            IVectorCls table = GdbData.NewCls(strUrl + "/ocls/table", GeomType.Default, "TXT", FieldType.String);
+            string strMissing = "gdbp://MapGisLocal/none" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            AnnotationCls annNew;
+            ObjectCls objNew;
+            Assert.Equal(-1, BaseClsOper.bridadorNewCls(strMissing + "/acls/notes", (AnnotationCls)notes, out annNew));
+            Assert.Equal(-1, BaseClsOper.bridadorNewCls(strMissing + "/ocls/table", (ObjectCls)table, out objNew));
+        }
+
+        [Fact]
         public void D3_CreateVectClsByUrlTemplateAndSevenClassSets()
         {
             string strUrl = GdbData.NewGdb();
