@@ -1149,8 +1149,8 @@ namespace Bridador.BaseGisOper
                     sRef = originAnnoCls.GDataBase.SpatialRefMng.Get(originAnnoCls.SrID);
                     // The target class takes the spatial reference ID registered under the same
                     // SRS name in the target database. The reference is looked up by name, not
-                    // appended, so it must already exist there.
-                    newId = db.SpatialRefMng.GetID(sRef.SRSName);
+                    // appended, so it must already exist there; a source without one gives 0.
+                    newId = sRef == null ? 0 : db.SpatialRefMng.GetID(sRef.SRSName);
                     newAnnoCls.Create(strClsName, AnnType.ANNO_TEXT, nFdsId, newId, originAnnoCls.Fields);
                     newCls = newAnnoCls;
                     break;
@@ -1178,7 +1178,7 @@ namespace Bridador.BaseGisOper
                     sRef = originFeatureCls.GDataBase.SpatialRefMng.Get(originFeatureCls.SrID);
                     // As with annotation, the spatial reference is matched by name in the target
                     // database rather than copied.
-                    newId = db.SpatialRefMng.GetID(sRef.SRSName);
+                    newId = sRef == null ? 0 : db.SpatialRefMng.GetID(sRef.SRSName);
                     newFeatureCls.Create(strClsName, originFeatureCls.GeomType, nFdsId, newId, originFeatureCls.Fields);
                     newCls = newFeatureCls;
                     break;

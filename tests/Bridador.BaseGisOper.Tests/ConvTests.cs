@@ -107,6 +107,25 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
+        public void D5_ClassesWithoutSpatialReferenceAreSaved()
+        {
+            string strGdb = GdbData.NewGdb();
+            IVectorCls regs = GdbData.NewCls(strGdb + "/sfcls/regs", GeomType.Region, "N", FieldType.Int);
+            GdbData.Add(regs, GdbData.Rect(0, 0, 1, 1), "N", 1);
+            IVectorCls labels = GdbData.NewCls(strGdb + "/acls/labels", GeomType.Anno, "NOTE", FieldType.String);
+            GdbData.Add(labels, GdbData.Text("河", 1, 2), "NOTE", "a");
+            regs.SrID = 0;
+            labels.SrID = 0;
+            DataBase db = DataBase.OpenByURL(GdbData.NewGdb());
+            Assert.True(BaseClsOper.bridadorClsSaveAs(regs, db, "regs"));
+            Assert.Equal(new object[] { 1 }, Column(Open(db, "regs"), "N"));
+            Assert.True(BaseClsOper.bridadorClsSaveAs((AnnotationCls)labels, db, "labels"));
+            AnnotationCls copied = new AnnotationCls(db);
+            Assert.True(copied.Open("labels"));
+            Assert.Equal("a", copied.GetAtt(1).get_FldVal("NOTE"));
+        }
+
+        [Fact]
         public void D5_XClsCopy7x7xCopiesByNameOrClassAndRefusesAnExistingName()
         {
             string strGdb = GdbData.NewGdb();
