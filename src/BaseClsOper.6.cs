@@ -57,6 +57,12 @@ namespace Bridador.BaseGisOper
                 topoop = new TopoOperation();
                 IsSucess = topoop.SRegToSLin(sfclsClone, SFClsLineDes);
 
+                // The temporary class is closed and dropped from its database once the lines are
+                // written.
+                DataBase dbTemp = sfclsClone.GDataBase;
+                string strTemp = sfclsClone.ClsName;
+                sfclsClone.Close();
+                SFeatureCls.Remove(dbTemp, strTemp);
                 return IsSucess;
             }
             return false;

@@ -127,7 +127,10 @@ namespace Bridador.BaseGisOper.Tests
             Assert.False(BaseClsOper.bridadorGetSFClsLineFromReg(lins, lins));
             // only the regions the filter picks
             SFeatureCls linsB = (SFeatureCls)GdbData.NewCls(strGdb + "/sfcls/linsB", GeomType.Lin, "OWNER", FieldType.String);
+            int nTemp = BaseDbOper.bridadorGetSfclsName(DataBase.OpenTempDB()).Count;
             Assert.True(BaseClsOper.bridadorGetSFClsLineFromRegByExp((SFeatureCls)regs, linsB, "OWNER='B'"));
+            // the filtered copy of the regions does not stay behind in the temporary database
+            Assert.Equal(nTemp, BaseDbOper.bridadorGetSfclsName(DataBase.OpenTempDB()).Count);
             Assert.Equal(new[] { "B:40" }, BaseClsOper.bridadorGetOidsByExp(linsB, null)
                 .Select(id => linsB.GetAtt(id).get_FldVal("OWNER") + ":" + ((GeoVarLine)linsB.GetGeometry(id)).CalLength()));
 
