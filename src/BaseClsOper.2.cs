@@ -229,14 +229,16 @@ namespace Bridador.BaseGisOper
                 if (nTemp > 0) bRet = true;
                 cvt.Close(); cvt.Dispose();
                 // The temporary class is closed before it is removed from its database, so the
-                // removal does not act on a class that is still open.
+                // removal does not act on a class that is still open; its name is read first.
+                DataBase dbTemp = vclsTemp.GDataBase;
+                string strTemp = vclsTemp.ClsName;
                 vclsTemp.Close();
 
                 if (vclsTemp != null)
                 {
                     // Removing the temporary class after the conversion keeps scratch classes from
                     // piling up in the temporary database on every export.
-                    SFeatureCls.Remove(vclsTemp.GDataBase, vclsTemp.ClsName);
+                    SFeatureCls.Remove(dbTemp, strTemp);
                 }
                 // IVectorCls does not itself require IDisposable, so the cast is checked before
                 // Dispose is called.
@@ -430,9 +432,12 @@ namespace Bridador.BaseGisOper
                 if (nTemp > 0) bRet = true;
                 cvt.Close(); cvt.Dispose();
 
-                // The temporary class is dropped from its database once the file has been written.
-                if (vclsTemp != null) { SFeatureCls.Remove(vclsTemp.GDataBase, vclsTemp.ClsName); }
+                // The temporary class is closed, then dropped from its database, once the file has
+                // been written.
+                DataBase dbTemp = vclsTemp.GDataBase;
+                string strTemp = vclsTemp.ClsName;
                 vclsTemp.Close();
+                SFeatureCls.Remove(dbTemp, strTemp);
             }
             return bRet;
         }
@@ -636,12 +641,12 @@ namespace Bridador.BaseGisOper
                 if (nTemp > 0) bRet = true;
                 cvt.Close(); cvt.Dispose();
 
-                if (vclsTemp != null)
-                {
-                    // The temporary class is removed after the shapefile set has been written.
-                    SFeatureCls.Remove(vclsTemp.GDataBase, vclsTemp.ClsName);
-                }
+                // The temporary class is closed, then removed, after the shapefile set has been
+                // written.
+                DataBase dbTemp = vclsTemp.GDataBase;
+                string strTemp = vclsTemp.ClsName;
                 vclsTemp.Close();
+                SFeatureCls.Remove(dbTemp, strTemp);
             }
             return bRet;
         }
