@@ -982,10 +982,10 @@ namespace Bridador.BaseGisOper
             }
 
             // The source reference is looked up by name in the target database. If the source
-            // reference cannot be read, its raw ID is reused as is.
-            int iSRSID = srcVcls.SrID;
+            // reference cannot be read, its raw ID is reused as is; with no source it is 0.
+            int iSRSID = srcVcls == null ? 0 : srcVcls.SrID;
 
-            SRefData sf = srcVcls.GDataBase.SpatialRefMng.Get(srcVcls.SrID);
+            SRefData sf = srcVcls == null ? null : srcVcls.GDataBase.SpatialRefMng.Get(srcVcls.SrID);
 
             if (sf != null)
             {
@@ -1033,7 +1033,7 @@ namespace Bridador.BaseGisOper
             {
                 if (vCls is SFeatureCls)
                 {
-                    if (bDelIfExist == true)
+                    if (bDelIfExist == true && srcVcls != null)
                     {
                         int nExistID = gdb.XClsIsExist(XClsType.XCT_SFCls, szName);
                         if (nExistID > 0)

@@ -131,6 +131,9 @@ namespace Bridador.BaseGisOper.Tests
             // an existing class is kept unless asked to delete it
             Assert.Null(BaseUrlOper.CreateVectCLS(strUrl + "/ds/water/sfcls/rivers", GeomType.Line, false, out db, 0));
             Assert.NotNull(BaseUrlOper.CreateVectCLS(strUrl + "/ds/water/sfcls/rivers", GeomType.Line, true, out db, 0));
+            // with no source class nothing is created and the existing class stays
+            Assert.Null(BaseUrlOper.CreateVectCLS(strUrl + "/ds/water/sfcls/rivers", (IVectorCls)null, true, out db));
+            Assert.NotNull(BaseUrlOper.OpenVectCLS(strUrl + "/ds/water/sfcls/rivers", out db));
 
             SFeatureCls pnt, lin, reg;
             AnnotationCls ann;
