@@ -43,11 +43,12 @@ namespace Bridador.BaseGisOper
             else if (type.Equals(XClsType.XClsTypeRasterCatalog))
             {
                 IBasCls ret = svrDsn.GetXClass(type);
-                // The raster catalog is made with no database connection, so the object from
-                // GetXClass is not used for the rename.
-                MapGIS.GeoDataBase.GeoRaster.RasterCatalog rcs = new RasterCatalog();
+                // The raster catalog comes from the database by type, so the catalog of that name
+                // in this database is opened, renamed and closed.
+                MapGIS.GeoDataBase.GeoRaster.RasterCatalog rcs = ret as RasterCatalog;
                 rcs.Open(strOldClsName);
                 rcs.ClsName = strNewClsName;
+                rcs.Close();
 
                 lrst = 1;
             }

@@ -270,9 +270,18 @@ namespace MapGIS.GeoDataBase.GeoRaster
     /// </summary>
     public class RasterCatalog : IBasCls
     {
+        private readonly DataBase m_db;
         private CatalogData m_cat;
 
         public RasterCatalog() { }
+
+        /// <summary>
+        /// 库上的目录对象（GetXClass）：按名打开该库中的目录
+        /// </summary>
+        internal RasterCatalog(DataBase db)
+        {
+            m_db = db;
+        }
 
         public string URL
         {
@@ -338,7 +347,7 @@ namespace MapGIS.GeoDataBase.GeoRaster
         }
 
         /// <summary>
-        /// 按URL或目录名打开（按名时取第一个同名目录）
+        /// 按URL或目录名打开（按名时取库中的目录；无库时取第一个同名目录）
         /// </summary>
         public bool Open(string strName)
         {
@@ -346,8 +355,17 @@ namespace MapGIS.GeoDataBase.GeoRaster
             {
                 return false;
             }
+            if (m_db != null && !strName.Contains("://"))
+            {
+                strName = m_db.URL + "/rcat/" + strName;
+            }
             m_cat = strName.Contains("://") ? RasterStore.FindCatalog(strName) : RasterStore.Catalogs.Find(c => RasterData.NameOf(c.URL) == strName);
             return m_cat != null;
+        }
+
+        public void Close()
+        {
+            m_cat = null;
         }
 
         public bool OpenByURL(string strURL)

@@ -426,6 +426,8 @@ namespace MapGIS.GeoDataBase
                     return new ObjectCls(this);
                 case XClsType.XCT_CADCls:
                     return new CADCls(this);
+                case XClsType.RasterCatalog:
+                    return new RasterCatalog(this);
                 default:
                     return null;
             }

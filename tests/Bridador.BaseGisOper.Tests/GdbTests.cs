@@ -251,6 +251,9 @@ namespace Bridador.BaseGisOper.Tests
         [Fact]
         public void D13_RasterClassesAreListedRemovedAndRenamed()
         {
+            // a catalog of the same name in another database stays as it is
+            string strUrlOther = GdbData.NewGdb();
+            Assert.True(new RasterCatalog().Create(strUrlOther + "/rcat/cat1"));
             string strUrl = GdbData.NewGdb();
             DataBase db = DataBase.OpenByURL(strUrl);
             Assert.True(new RasterCatalog().Create(strUrl + "/rcat/cat1"));
@@ -262,6 +265,7 @@ namespace Bridador.BaseGisOper.Tests
             Assert.False(new RasterDataSet(db).Open("dem1", RasAccessType.AccessReadWrite));
             Assert.Equal(1, new XCLsReName().XClsReName7x(db, "cat1", "cat2", XClsType.RasterCatalog));
             Assert.Equal(new[] { "cat2", "img" }, BaseDbOper.bridadorGetRasterCatalogNames(db));
+            Assert.Equal(new[] { "cat1" }, BaseDbOper.bridadorGetRasterCatalogNames(DataBase.OpenByURL(strUrlOther)));
         }
 
         internal static string[] Names(Fields flds)
