@@ -470,9 +470,8 @@ using Bridador.BaseOper;
 
                 MapGIS.RasAnalysis.RasTrans rasTrans = new MapGIS.RasAnalysis.RasTrans();
 
-                // The format tag passed here differs from the one used by the overloads that do
-                // not return URL and SrID.
-                lRecordCount = rasTrans.RsImgTrans(strSrcUrl, strDanUrl, "MAPGIS7MSI");
+                // The same single-file format tag as the overloads that do not return URL and SrID.
+                lRecordCount = rasTrans.RsImgTrans(strSrcUrl, strDanUrl, "MAPGISMSI");
 		    }
 
 		    return lRecordCount;
@@ -786,8 +785,8 @@ using Bridador.BaseOper;
 		    }
 		    else if (type.Equals(XClsType.XClsTypeRasterCatalog))
 		    {
-                // When the class is new, the raster dataset is never opened, so its URL is read
-                // from an unopened object.
+                // When the class is new, the raster dataset is not opened, so the target is its
+                // URL in the database, where the conversion creates it.
                 MapGIS.GeoDataBase.GeoRaster.RasterDataSet pSrcRasClass = null;
 
 				if (bReCreate)
@@ -802,7 +801,7 @@ using Bridador.BaseOper;
                     pSrcRasClass = new MapGIS.GeoDataBase.GeoRaster.RasterDataSet(svrDsn);
 				}
 
-			    string strSrcUrl = pSrcRasClass.URL;
+			    string strSrcUrl = bReCreate ? pSrcRasClass.URL : svrDsn.URL + "/ras/" + strClsName;
 
 			    pSrcRasClass.Close();
 

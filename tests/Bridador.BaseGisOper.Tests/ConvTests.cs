@@ -5,6 +5,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Bridador.BaseGisOper;
 using MapGIS.GeoDataBase;
+using MapGIS.GeoDataBase.GeoRaster;
 using MapGIS.GeoObjects;
 using MapGIS.GeoObjects.Att;
 using MapGIS.GeoObjects.Geometry;
@@ -298,6 +299,17 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal(3, copy.XClsCopy6x_7x(db, strWp, "imported", XClsType.XClsTypeFeatureCls, 2, true));
             Assert.Equal(3, Open(db, "imported").Count);
             Assert.Equal(0, copy.XClsCopy6x_7x(db, strWp + ".missing", "other", XClsType.XClsTypeFeatureCls, 2, false));
+
+            // a raster file goes into a new raster dataset (the stand-in's engine keeps the cells)
+            string strMsi = Path.Combine(Dir(), "dem.msi");
+            RasterDataSet rdsFile = new RasterDataSet(null);
+            Assert.True(rdsFile.Create(strMsi, 1, 1, 2, new Rect(0, 0, 2, 1), null));
+            rdsFile.SetCell(1, 0, 1, 7);
+            File.WriteAllText(strMsi, "");
+            Assert.Equal(2, copy.XClsCopy6x_7x(db, strMsi, "dem", XClsType.XClsTypeRasterCatalog, 0, false));
+            RasterDataSet rds = new RasterDataSet(db);
+            Assert.True(rds.Open("dem", RasAccessType.AccessReadWrite));
+            Assert.Equal(7, rds.GetCell(1, 0, 1));
         }
 
         [Fact]
