@@ -1741,10 +1741,12 @@ namespace Bridador.BaseGisOper
             DebugTool.yDebugStr("user=" + user);
             DebugTool.yDebugStr("psw=******");
             Server s = new Server();
-            // A failed connect returns false with db still null and without disposing the server
+            // A failed connect returns false with db still null, after releasing the server
             // object.
             if (!s.Connect(serverName, user, pswd))
             {
+                s.DisConnect();
+                s.Dispose();
                 return false;
             }
 
@@ -2199,16 +2201,20 @@ namespace Bridador.BaseGisOper
             string user = "";
             string pwd = "";
             GetLogInfoByGDBUrl(strUrl, out user, out pwd);
+            string serverName, gdbName, dsName, rCatName, d3fdsName;
+            AnalyseURL(strUrl, out serverName, out gdbName, out dsName, out rCatName, out d3fdsName);
 
             MapGIS.GeoDataBase.DataBase db = null;
             MapGIS.GeoDataBase.Server s = new MapGIS.GeoDataBase.Server();
-            if (!s.Connect("orcl_server", "gisdb", "<PASSWORD>"))
+            if (!s.Connect(serverName, user, pwd))
             {
+                s.DisConnect();
+                s.Dispose();
                 DebugTool.yDebugStr("打开MapGislocal失败");
                 return null;
             }
 
-            int dbId = s.GetDBID("gisdb");
+            int dbId = s.GetDBID(gdbName);
             if (dbId > 0)
             {
                 db = s.OpenGDB(dbId);
