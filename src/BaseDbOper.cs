@@ -279,7 +279,10 @@ namespace Bridador.BaseGisOper
                 // When attaching fails and bDeleteInvalid is true, the existing file is deleted
                 // and a new empty database is created in its place, so any data in it is lost.
                 if (svr.AttachGDB(strGdbName, strPath, null, true) > 0)
+                {
+                    svr.DisConnect();
                     return 1;
+                }
                 else if (!bDeleteInvalid)
                 {
                     return 0;
