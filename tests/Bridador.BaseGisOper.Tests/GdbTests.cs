@@ -156,6 +156,9 @@ namespace Bridador.BaseGisOper.Tests
             // an existing class is kept unless asked to delete it
             Assert.Null(BaseUrlOper.CreateVectCLS(strUrl + "/ds/water/sfcls/rivers", GeomType.Line, false, out db, 0));
             Assert.NotNull(BaseUrlOper.CreateVectCLS(strUrl + "/ds/water/sfcls/rivers", GeomType.Line, true, out db, 0));
+            // with no source class nothing is created and the existing class stays
+            Assert.Null(BaseUrlOper.CreateVectCLS(strUrl + "/ds/water/sfcls/rivers", (IVectorCls)null, true, out db));
+            Assert.NotNull(BaseUrlOper.OpenVectCLS(strUrl + "/ds/water/sfcls/rivers", out db));
 
             SFeatureCls pnt, lin, reg;
             AnnotationCls ann;
@@ -273,6 +276,9 @@ namespace Bridador.BaseGisOper.Tests
         [Fact]
         public void D13_RasterClassesAreListedRemovedAndRenamed()
         {
+            // a catalog of the same name in another database stays as it is
+            string strUrlOther = GdbData.NewGdb();
+            Assert.True(new RasterCatalog().Create(strUrlOther + "/rcat/cat1"));
             string strUrl = GdbData.NewGdb();
             DataBase db = DataBase.OpenByURL(strUrl);
             Assert.True(new RasterCatalog().Create(strUrl + "/rcat/cat1"));
@@ -284,6 +290,7 @@ namespace Bridador.BaseGisOper.Tests
             Assert.False(new RasterDataSet(db).Open("dem1", RasAccessType.AccessReadWrite));
             Assert.Equal(1, new XCLsReName().XClsReName7x(db, "cat1", "cat2", XClsType.RasterCatalog));
             Assert.Equal(new[] { "cat2", "img" }, BaseDbOper.bridadorGetRasterCatalogNames(db));
+            Assert.Equal(new[] { "cat1" }, BaseDbOper.bridadorGetRasterCatalogNames(DataBase.OpenByURL(strUrlOther)));
         }
 
         internal static string[] Names(Fields flds)
