@@ -325,7 +325,10 @@ namespace Bridador.BaseGisOper
             }
 
             CBaseOleDb dbSql = Init();
-            // Init can return null, and this call then throws.
+            if (dbSql == null)
+            {
+                return null;
+            }
             DataSet tdfDataSet = dbSql.GetDataSet(strWhere);
 
             if (tdfDataSet == null || !(tdfDataSet.Tables.Count > 0))
@@ -360,6 +363,10 @@ namespace Bridador.BaseGisOper
             }
 
             CBaseOleDb dbSql = Init();
+            if (dbSql == null)
+            {
+                return tdfTaskInfo;
+            }
             DataSet tdfDataSet = dbSql.GetDataSet(strWhere);
 
             if (tdfDataSet == null || !(tdfDataSet.Tables.Count > 0))

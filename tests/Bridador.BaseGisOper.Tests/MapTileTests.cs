@@ -127,5 +127,16 @@ namespace Bridador.BaseGisOper.Tests
                 Assert.False(TDFUpdateTask.RunTask(strTdf, strMap));
             }
         }
+
+        [Fact]
+        public void M16_WithoutASystemDatabaseNoTaskIsFound()
+        {
+            using (ConfigCopy cfg = new ConfigCopy())
+            {
+                File.Delete(cfg.PathOf("SysSet.ini"));
+                Assert.Null(TDFUpdateTask.GetTaskInfo(TaskFlag.All));
+                Assert.Null(TDFUpdateTask.GetTaskInfo("1", TaskFlag.All).m_strTaskID);
+            }
+        }
     }
 }
