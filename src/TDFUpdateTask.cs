@@ -130,6 +130,7 @@ namespace Bridador.BaseGisOper
             if (dbSql == null)
                 return false;
             int iResult = dbSql.Update(dicFieldValues, strWhere);
+            dbSql.Close();
             if (iResult > 0)
                 return true;
             else
@@ -305,8 +306,7 @@ namespace Bridador.BaseGisOper
         #endregion
 
         /// <summary>
-        /// Returns all, run or open tasks ordered by date. The connection stays open when a table
-        /// is returned.
+        /// Returns all, run or open tasks ordered by date.
         /// </summary>
         static public DataTable GetTaskInfo(TaskFlag taskFlag)
         {
@@ -337,6 +337,7 @@ namespace Bridador.BaseGisOper
                 return null;
             }
 
+            dbSql.Close();
             return tdfDataSet.Tables[0];
         }
 
@@ -371,6 +372,7 @@ namespace Bridador.BaseGisOper
 
             if (tdfDataSet == null || !(tdfDataSet.Tables.Count > 0))
             {
+                dbSql.Close();
                 return tdfTaskInfo;
             }
 
@@ -422,6 +424,7 @@ namespace Bridador.BaseGisOper
                     break;
                 }
             }
+            dbSql.Close();
             return tdfTaskInfo;
         }
     }

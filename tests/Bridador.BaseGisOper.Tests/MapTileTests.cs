@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 using Bridador.BaseGisOper;
 using MapGIS.GeoMap;
@@ -36,6 +38,27 @@ namespace Bridador.BaseGisOper.Tests
             GeoTileHDF tdf = new GeoTileHDF();
             Assert.Equal(1, tdf.Open(strTdf));
             return tdf.GetUpdateCount(nLevel, nRow, nCol);
+        }
+
+        [DllImport("libc")]
+        static extern int readlink(string strPath, byte[] buf, int nSize);
+
+        /// <summary>
+        /// How many handles this process holds open on the file (Linux).
+        /// </summary>
+        static int OpenHandles(string strFile)
+        {
+            int nCount = 0;
+            byte[] buf = new byte[4096];
+            foreach (string strFd in Directory.GetFiles("/proc/self/fd"))
+            {
+                int n = readlink(strFd, buf, buf.Length);
+                if (n > 0 && Encoding.UTF8.GetString(buf, 0, n) == strFile)
+                {
+                    nCount++;
+                }
+            }
+            return nCount;
         }
 
         [Fact]
@@ -125,6 +148,22 @@ namespace Bridador.BaseGisOper.Tests
                 Assert.False(TDFUpdateTask.RunTask(strTdf + ".none", strMap));
                 Assert.True(TDFUpdateTask.RemovTask(strOutside));
                 Assert.False(TDFUpdateTask.RunTask(strTdf, strMap));
+            }
+        }
+
+        [Fact]
+        public void M16_TaskCallsLeaveNoConnectionOpen()
+        {
+            using (ConfigCopy cfg = new ConfigCopy())
+            {
+                string strTask = TDFUpdateTask.AppendTask(new Rect(10, 10, 20, 20));
+                Assert.Equal(0, OpenHandles(cfg.PathOf("SysDB.db")));
+                Assert.True(TDFUpdateTask.UpdateTask(strTask, new Rect(10, 10, 30, 30)));
+                Assert.Equal(0, OpenHandles(cfg.PathOf("SysDB.db")));
+                Assert.Equal(30, TDFUpdateTask.GetTaskInfo(strTask, TaskFlag.UnRun).m_dXMax);
+                Assert.Equal(0, OpenHandles(cfg.PathOf("SysDB.db")));
+                Assert.Single(TDFUpdateTask.GetTaskInfo(TaskFlag.All).Rows);
+                Assert.Equal(0, OpenHandles(cfg.PathOf("SysDB.db")));
             }
         }
 
