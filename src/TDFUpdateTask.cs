@@ -222,6 +222,7 @@ namespace Bridador.BaseGisOper
             CBaseOleDb dbSql = Init();
             if (dbSql == null)
             {
+                doc.Close(false);
                 return false;
             }
             String strWhere = null;
@@ -238,9 +239,8 @@ namespace Bridador.BaseGisOper
             DataSet taskDataSet = dbSql.GetDataSet(strWhere);//任务
             if (taskDataSet == null || !(taskDataSet.Tables.Count > 0) || !(taskDataSet.Tables[0].Rows.Count > 0))
             {
-                // When nothing is open the document stays open, since it is closed only further
-                // down.
                 TDFUpdateLog.writeLogS("没有需要执行的任务");
+                doc.Close(false);
                 dbSql.Close();
                 return false;
             }
