@@ -317,8 +317,8 @@ namespace Bridador.BaseGisOper
         /// <returns></returns>
         public bool SaveAnnStyle(TextAnnInfo textAnnInfo, string strAnnLyrName)
         {
-            // A layer with no entry yields a null style name here, and the save step below relies
-            // on finding that style.
+            // A layer with no entry yields a null style name here; the save step below then finds
+            // no style and returns false.
             string strCurAnnStyleName = GetCurAnnStyleName(m_xeFile, strAnnLyrName);
             return SaveTextAnnInfoToCfg(textAnnInfo, strCurAnnStyleName, m_strAnnCfgPath);
         }
@@ -537,6 +537,10 @@ namespace Bridador.BaseGisOper
 
             //获取被更改的AnnStyle节点
             XElement xeAnnStyleOld = GetAnnStyle(m_xeFile, strAnnStyleName);
+            if (xeAnnStyleOld == null)
+            {
+                return false;
+            }
             // The old element is removed and a new one appended, so the edited style moves to the
             // end of AnnStyles. Lookups go by Name, so they still find it.
             xeAnnStyleOld.Remove();

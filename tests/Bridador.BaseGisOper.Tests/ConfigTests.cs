@@ -105,6 +105,7 @@ namespace Bridador.BaseGisOper.Tests
                 info.Height = 6;
                 info.Bold = true;
                 Assert.True(mgr.SaveAnnStyle(info, "地类图斑注记"));
+                Assert.False(mgr.SaveAnnStyle(info, "无此图层"));
                 Assert.True(mgr.SaveFormat("地类图斑注记", "DLBM", "TBBH", "QSXZ", "", 3));
 
                 AnnStyleCfgManager reread = new AnnStyleCfgManager(cfg.Dir + "\\landtool\\ToolBox\\AnnStyle.xml");
