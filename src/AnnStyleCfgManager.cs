@@ -464,6 +464,8 @@ namespace Bridador.BaseGisOper
                 textAnnInfo.StrikeOut = Convert.ToBoolean(xeAnnStyle.Element("StrikeOut").Value);          // 是否为删除线
                 textAnnInfo.UnderLine = Convert.ToBoolean(xeAnnStyle.Element("UnderLine").Value);          // 是否为下划线
                 textAnnInfo.Width = Convert.ToSingle(xeAnnStyle.Element("Width").Value);               // 字宽
+                // Read last, so a style written without ItalicType still gives every value above.
+                textAnnInfo.ItalicType = Convert.ToInt32(xeAnnStyle.Element("ItalicType").Value);
             }
             catch (Exception ex)
             {

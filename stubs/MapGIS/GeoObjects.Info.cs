@@ -98,7 +98,7 @@ namespace MapGIS.GeoObjects.Info
         public bool IsFilled { get; set; }
         public bool IsHzpl { get; set; }
         public bool Italic { get; set; }
-        public int ItalicType { get; internal set; }
+        public int ItalicType { get; set; }
         public float OffsetX { get; set; }
         public float OffsetY { get; set; }
         public bool OutLine { get; set; }

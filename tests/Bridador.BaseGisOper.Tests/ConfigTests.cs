@@ -104,6 +104,7 @@ namespace Bridador.BaseGisOper.Tests
                 Assert.Equal(new[] { "地类图斑注记" }, mgr.GetAllAnnLyr().ToArray());
                 info.Height = 6;
                 info.Bold = true;
+                info.ItalicType = 2;
                 Assert.True(mgr.SaveAnnStyle(info, "地类图斑注记"));
                 Assert.False(mgr.SaveAnnStyle(info, "无此图层"));
                 Assert.True(mgr.SaveFormat("地类图斑注记", "DLBM", "TBBH", "QSXZ", "", 3));
@@ -111,6 +112,7 @@ namespace Bridador.BaseGisOper.Tests
                 AnnStyleCfgManager reread = new AnnStyleCfgManager(cfg.Dir + "\\landtool\\ToolBox\\AnnStyle.xml");
                 Assert.Equal(6f, reread.GetTextAnnInfo("地类图斑注记").Height);
                 Assert.True(reread.GetTextAnnInfo("地类图斑注记").Bold);
+                Assert.Equal(2, reread.GetTextAnnInfo("地类图斑注记").ItalicType);
                 string a, b, c, d;
                 int index;
                 Assert.True(reread.GetTextFormat("地类图斑注记", out a, out b, out c, out d, out index));
