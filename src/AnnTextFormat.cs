@@ -177,7 +177,7 @@ namespace Bridador.BaseGisOper
                             break;
                         }
                         object objCodeValue = drs[0]["代码名称"];
-                        if (objCodeValue == null)
+                        if (objCodeValue == null || objCodeValue == DBNull.Value)
                         {
                             // This early return skips truncation.
                             return strRes;
@@ -188,8 +188,8 @@ namespace Bridador.BaseGisOper
                 }
             }
 
-            // Truncation happens only when 0 < iLen <= length; a null value here would throw.
-            if (iLen <= strRes.Length && iLen > 0)
+            // Truncation happens only when 0 < iLen <= length; a null value stays null.
+            if (strRes != null && iLen <= strRes.Length && iLen > 0)
             {
                 strRes = strRes.Substring(0, iLen);
             }

@@ -101,6 +101,8 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal("abcd", fmt.GetAnnFldText("QS", "abcd", rules));
             Assert.Equal("abcd", fmt.GetAnnFldText("OTHER", "abcd", rules));
             Assert.Equal("013", fmt.GetAnnFldText("DLBM", "013", null));
+            // an empty value with the default empty rule list stays empty
+            Assert.Null(fmt.GetAnnFldText("QS", null, fmt.AnnFromFlds));
         }
     }
 }
