@@ -28,7 +28,8 @@ namespace Bridador.BaseGisOper
                 map = doc.GetMaps().GetMap(0);
                 if (map == null)
                 {
-                    // Returning here skips closing the tile file and the document.
+                    _geoTileHDF.Close();
+                    doc.Close(false);
                     return blResult;
                 }
 
@@ -62,6 +63,10 @@ namespace Bridador.BaseGisOper
                 }
                 _geoTileHDF.Close();
                 doc.Close(false);
+            }
+            else
+            {
+                _geoTileHDF.Close();
             }
             return blResult;
         }
