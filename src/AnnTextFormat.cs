@@ -171,6 +171,7 @@ namespace Bridador.BaseGisOper
                         string strSql = string.Format(@"select  代码名称 from {0} where 代码类型 ='{1}' and 代码 ='{2}'"
                             , "BRIDADOR_DATADICTIONARY", strCodeType, strCode);
                         DataRow[] drs = cBaseOleDb.GetDataRow(strSql);
+                        cBaseOleDb.Close();
                         // No dictionary row keeps the raw value, but truncation still applies.
                         if (drs == null || drs.Length == 0)
                         {

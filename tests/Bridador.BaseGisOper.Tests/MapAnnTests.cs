@@ -104,5 +104,19 @@ namespace Bridador.BaseGisOper.Tests
             // an empty value with the default empty rule list stays empty
             Assert.Null(fmt.GetAnnFldText("QS", null, fmt.AnnFromFlds));
         }
+
+        [Fact]
+        public void M14_DictionaryLookupLeavesNoConnectionOpen()
+        {
+            using (ConfigCopy cfg = new ConfigCopy())
+            {
+                List<StruAnnFromFld> rules = new List<StruAnnFromFld>
+                {
+                    new StruAnnFromFld { strFldName = "DLBM", bLookUpDic = true, strCodeType = "地类" },
+                };
+                Assert.Equal("水田", new AnnTextFormat().GetAnnFldText("DLBM", "011", rules));
+                Assert.Equal(0, MapTileTests.OpenHandles(cfg.PathOf("SysDB.db")));
+            }
+        }
     }
 }

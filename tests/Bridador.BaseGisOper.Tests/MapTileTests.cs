@@ -46,7 +46,7 @@ namespace Bridador.BaseGisOper.Tests
         /// <summary>
         /// How many handles this process holds open on the file (Linux).
         /// </summary>
-        static int OpenHandles(string strFile)
+        internal static int OpenHandles(string strFile)
         {
             int nCount = 0;
             byte[] buf = new byte[4096];
