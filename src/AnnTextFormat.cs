@@ -171,13 +171,14 @@ namespace Bridador.BaseGisOper
                         string strSql = string.Format(@"select  代码名称 from {0} where 代码类型 ='{1}' and 代码 ='{2}'"
                             , "BRIDADOR_DATADICTIONARY", strCodeType, strCode);
                         DataRow[] drs = cBaseOleDb.GetDataRow(strSql);
+                        cBaseOleDb.Close();
                         // No dictionary row keeps the raw value, but truncation still applies.
                         if (drs == null || drs.Length == 0)
                         {
                             break;
                         }
                         object objCodeValue = drs[0]["代码名称"];
-                        if (objCodeValue == null)
+                        if (objCodeValue == null || objCodeValue == DBNull.Value)
                         {
                             // This early return skips truncation.
                             return strRes;
@@ -188,8 +189,8 @@ namespace Bridador.BaseGisOper
                 }
             }
 
-            // Truncation happens only when 0 < iLen <= length; a null value here would throw.
-            if (iLen <= strRes.Length && iLen > 0)
+            // Truncation happens only when 0 < iLen <= length; a null value stays null.
+            if (strRes != null && iLen <= strRes.Length && iLen > 0)
             {
                 strRes = strRes.Substring(0, iLen);
             }

@@ -130,6 +130,7 @@ namespace Bridador.BaseGisOper
             if (dbSql == null)
                 return false;
             int iResult = dbSql.Update(dicFieldValues, strWhere);
+            dbSql.Close();
             if (iResult > 0)
                 return true;
             else
@@ -221,6 +222,7 @@ namespace Bridador.BaseGisOper
             CBaseOleDb dbSql = Init();
             if (dbSql == null)
             {
+                doc.Close(false);
                 return false;
             }
             String strWhere = null;
@@ -237,9 +239,8 @@ namespace Bridador.BaseGisOper
             DataSet taskDataSet = dbSql.GetDataSet(strWhere);//任务
             if (taskDataSet == null || !(taskDataSet.Tables.Count > 0) || !(taskDataSet.Tables[0].Rows.Count > 0))
             {
-                // When nothing is open the document stays open, since it is closed only further
-                // down.
                 TDFUpdateLog.writeLogS("没有需要执行的任务");
+                doc.Close(false);
                 dbSql.Close();
                 return false;
             }
@@ -305,8 +306,7 @@ namespace Bridador.BaseGisOper
         #endregion
 
         /// <summary>
-        /// Returns all, run or open tasks ordered by date. The connection stays open when a table
-        /// is returned.
+        /// Returns all, run or open tasks ordered by date.
         /// </summary>
         static public DataTable GetTaskInfo(TaskFlag taskFlag)
         {
@@ -325,7 +325,10 @@ namespace Bridador.BaseGisOper
             }
 
             CBaseOleDb dbSql = Init();
-            // Init can return null, and this call then throws.
+            if (dbSql == null)
+            {
+                return null;
+            }
             DataSet tdfDataSet = dbSql.GetDataSet(strWhere);
 
             if (tdfDataSet == null || !(tdfDataSet.Tables.Count > 0))
@@ -334,6 +337,7 @@ namespace Bridador.BaseGisOper
                 return null;
             }
 
+            dbSql.Close();
             return tdfDataSet.Tables[0];
         }
 
@@ -360,10 +364,15 @@ namespace Bridador.BaseGisOper
             }
 
             CBaseOleDb dbSql = Init();
+            if (dbSql == null)
+            {
+                return tdfTaskInfo;
+            }
             DataSet tdfDataSet = dbSql.GetDataSet(strWhere);
 
             if (tdfDataSet == null || !(tdfDataSet.Tables.Count > 0))
             {
+                dbSql.Close();
                 return tdfTaskInfo;
             }
 
@@ -415,6 +424,7 @@ namespace Bridador.BaseGisOper
                     break;
                 }
             }
+            dbSql.Close();
             return tdfTaskInfo;
         }
     }

@@ -101,6 +101,22 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal("abcd", fmt.GetAnnFldText("QS", "abcd", rules));
             Assert.Equal("abcd", fmt.GetAnnFldText("OTHER", "abcd", rules));
             Assert.Equal("013", fmt.GetAnnFldText("DLBM", "013", null));
+            // an empty value with the default empty rule list stays empty
+            Assert.Null(fmt.GetAnnFldText("QS", null, fmt.AnnFromFlds));
+        }
+
+        [Fact]
+        public void M14_DictionaryLookupLeavesNoConnectionOpen()
+        {
+            using (ConfigCopy cfg = new ConfigCopy())
+            {
+                List<StruAnnFromFld> rules = new List<StruAnnFromFld>
+                {
+                    new StruAnnFromFld { strFldName = "DLBM", bLookUpDic = true, strCodeType = "地类" },
+                };
+                Assert.Equal("水田", new AnnTextFormat().GetAnnFldText("DLBM", "011", rules));
+                Assert.Equal(0, MapTileTests.OpenHandles(cfg.PathOf("SysDB.db")));
+            }
         }
     }
 }
