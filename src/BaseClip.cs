@@ -2729,14 +2729,15 @@ namespace Bridador.BaseGisOper
                 SFeatureCls sfclsBuff = null;
                 // The buffer result goes into the existing temporary database when there is one,
                 // as a new region class carrying the source fields under a random GUID name.
-                // Otherwise a temporary class is opened for it.
+                // Otherwise a temporary region class is opened for it, and dbTempClsSrc stays
+                // null, so the caller's class is not freed at the end.
                 if (dbTempClsSrc != null)
                 {
                     sfclsBuff = new SFeatureCls(dbTempClsSrc);
                     sfclsBuff.Create(Guid.NewGuid().ToString(), GeomType.Reg, 0, 0, clsSrc.Fields);
                 }
                 else {
-                    IVectorCls clsBuff = BaseClsOper.bridadorOpenTempClsFromCls(clsSrc, out dbTempClsSrc);
+                    IVectorCls clsBuff = BaseClsOper.bridadorTempDb_Open(GeomType.Reg, clsSrc.Fields);
                     if (clsBuff != null)
                         sfclsBuff = clsBuff as SFeatureCls;
                 }

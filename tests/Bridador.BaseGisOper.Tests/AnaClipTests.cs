@@ -170,6 +170,18 @@ namespace Bridador.BaseGisOper.Tests
             linsOut = Out(strGdb, "roadsOutA", GeomType.Lin);
             Assert.Equal(1, BaseClip.bridadorClipSFclsK9((SFeatureCls)lins, linsOut, (SFeatureCls)zoneA));
             Assert.Equal(new[] { "l1/:0 5 10 5" }, Rows(linsOut, Ends));
+            // a hundred clip regions over more than a tenth of the lines' extent: no prefilter,
+            // and the caller's line class stays open for the next clip
+            IVectorCls cells = GdbData.NewCls(strGdb + "/sfcls/cells", GeomType.Reg);
+            for (int i = 0; i < 100; i++)
+            {
+                GdbData.Add(cells, GdbData.Rect(i % 10, i / 10, 1, 1));
+            }
+            linsOut = Out(strGdb, "roadsOutCells", GeomType.Lin);
+            Assert.Equal(1, BaseClip.bridadorClipSFclsK9((SFeatureCls)lins, linsOut, (SFeatureCls)cells));
+            Assert.Equal(10, linsOut.Count);
+            linsOut = Out(strGdb, "roadsOutA2", GeomType.Lin);
+            Assert.Equal(1, BaseClip.bridadorClipSFclsK9((SFeatureCls)lins, linsOut, (SFeatureCls)zoneA));
 
             IVectorCls regs = GdbData.NewCls(strGdb + "/sfcls/parcels", GeomType.Reg, "NAME", FieldType.String);
             GdbData.Add(regs, GdbData.Rect(5, 2, 10, 4), "NAME", "r1");
