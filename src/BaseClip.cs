@@ -1477,7 +1477,7 @@ namespace Bridador.BaseGisOper
                 // replaced by the source layer's ID in the output database.
                 sfclsRes.OpenByURL(strOutURL);
                 SRefData refSrc = srcLayer.GetSrefInfo();
-                int nRefSrcID = sfclsRes.GDataBase.SpatialRefMng.GetID(refSrc.SRSName);
+                int nRefSrcID = refSrc == null ? 0 : sfclsRes.GDataBase.SpatialRefMng.GetID(refSrc.SRSName);
 
                 RcatInfo pInfoOut = sfclsSrc.ClsInfo as RcatInfo;
                 pInfoOut.SrID = nRefSrcID;
@@ -1884,9 +1884,10 @@ namespace Bridador.BaseGisOper
                 //2.1获取裁剪框投影
                 SRefData refClip = sfclsSrcCls.GDataBase.SpatialRefMng.Get(sfclsSrcCls.SrID);
                 SRefData refClipDes = sfclsClip.GDataBase.SpatialRefMng.Get(sfclsClip.SrID);
-                // If the source reference is not found, reading refClip.SRSName throws. The
-                // finally block still closes both classes.
-                sfclsOutCls.SrID = sfclsOutCls.GDataBase.SpatialRefMng.GetID(refClip.SRSName);
+                // If the source reference is not found, the output keeps no reference and the
+                // clip runs without reprojection.
+                if (refClip != null)
+                    sfclsOutCls.SrID = sfclsOutCls.GDataBase.SpatialRefMng.GetID(refClip.SRSName);
                 //存储转换
                 if (refClip != null && refClipDes != null
                     && !isSameSRef(refClip,refClipDes))

@@ -230,7 +230,17 @@ namespace Bridador.BaseGisOper.Tests
             List<string> urls = new List<string> { strSrc + "/sfcls/wells", strSrc + "/acls/labels", strSrc + "/sfcls/none", strSrc + "/sfcls/far" };
 
             string strOut = GdbData.NewGdb();
-            List<string> outs = ClipMapOper.bridadorClipMap(urls, strSrc + "/sfcls/frame", strOut);
+            // a class whose reference its database does not hold is clipped as it is
+            IVectorCls loose = GdbData.NewCls(strSrc + "/sfcls/loose", GeomType.Pnt, "NAME", FieldType.String);
+            ((VectorClsBase)loose).SrID = 999;
+            GdbData.Add(loose, GdbData.Point(114, 27.1), "NAME", "loose");
+            List<string> outs = ClipMapOper.bridadorClipMap(new List<string> { strSrc + "/sfcls/loose" }, strSrc + "/sfcls/frame", strOut);
+            Assert.Single(outs);
+            SFeatureCls looseOut = new SFeatureCls();
+            Assert.True(looseOut.Open(outs[0]));
+            Assert.Equal(new[] { "loose/F:114 27.1" }, Rows(looseOut, Pnt));
+
+            outs = ClipMapOper.bridadorClipMap(urls, strSrc + "/sfcls/frame", strOut);
             Assert.Equal(2, outs.Count);
             Assert.StartsWith(strOut + "/sfcls/wells_", outs[0]);
             Assert.StartsWith(strOut + "/sfcls/far_", outs[1]);
