@@ -800,9 +800,9 @@ namespace Bridador.BaseGisOper
                 //在添加到结果图件前判断是否需要裁剪空栅格数据
                 if (!m_bSaveEmpty)
                 {
-                    RasterCatalog rasCataOut = pRetIRasLayer.GetData() as RasterCatalog;
+                    RasterDataSet rasOut = pRetIRasLayer.GetData() as RasterDataSet;
 
-                    if (rasCataOut != null && rasCataOut.GetItemNum() > 0)
+                    if (rasOut != null && rasOut.GetBandNum() > 0)
                     {
                         if (outMap.Append(pRetIRasLayer) <= 0)
                             continue;
@@ -1492,8 +1492,9 @@ namespace Bridador.BaseGisOper
                 outLayer.SetSrefInfo(sfclsRes.GDataBase.SpatialRefMng.Get(nRefSrcID));
                 outLayer.Name = pName;
                 outLayer.State = srcLayer.State;
+                return 1;
             }
-            return 1;
+            return 0;
         }
 
         /// <summary>
@@ -1594,9 +1595,9 @@ namespace Bridador.BaseGisOper
             // The pyramid prompt is switched off in the configuration file before clipping, so the
             // raster clip does not stop to ask.
             SetRasParam(false);
-            // A return value of 0 or more counts as success here. bridadorClipRds accepts only
-            // values above 0.
-            if (rasImgSub.RsClipImageBySFCls(m_clipSFCls, (byte)0, Convert.ToSByte(emInter), strOutURL) >= 0)
+            // Only a return value above 0 counts as success, as in bridadorClipRds; otherwise 0 is
+            // returned and no layer is made.
+            if (rasImgSub.RsClipImageBySFCls(m_clipSFCls, (byte)0, Convert.ToSByte(emInter), strOutURL) > 0)
             {
 
 
@@ -1618,9 +1619,10 @@ namespace Bridador.BaseGisOper
                         }
                     }
                 }
+                return 1;
             }
 
-            return 1;
+            return 0;
         }
 
         /// <summary>
@@ -1743,7 +1745,7 @@ namespace Bridador.BaseGisOper
 			// Nothing is inserted between folderPath and the name, so folderPath must already end
 			// with a separator. The raster is written to a file outside the database.
 			string outpath = string.Format("{0}{1}.msi", folderPath, strOutName);
-			if (rasImgSub.RsClipImageBySFCls(m_clipSFCls, (byte)0, Convert.ToSByte(emInter), outpath) >= 0)
+			if (rasImgSub.RsClipImageBySFCls(m_clipSFCls, (byte)0, Convert.ToSByte(emInter), outpath) > 0)
 			{
                 // outLayer is replaced by a new raster layer that connects to the .msi file.
                 outLayer = new RasterLayer();

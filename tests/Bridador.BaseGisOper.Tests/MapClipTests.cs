@@ -109,23 +109,31 @@ namespace Bridador.BaseGisOper.Tests
             int nSrId = db.SpatialRefMng.GetID("中国2000_3度带_38");
             RasterCatalog cat = new RasterCatalog();
             Assert.True(cat.Create(strGdb + "/rcat/images"));
-            foreach (string strName in new[] { "a", "b" })
+            // c, and the dataset far, lie outside the clip regions
+            foreach (string strName in new[] { "a", "b", "c" })
             {
                 RasterDataSet rds = new RasterDataSet(db);
-                Assert.True(rds.Create(strName, 1, 4, 4, new Rect(0, 0, 40, 40), db.SpatialRefMng.Get(nSrId)));
+                Assert.True(rds.Create(strName, 1, 4, 4, strName == "c" ? new Rect(100, 100, 140, 140) : new Rect(0, 0, 40, 40), db.SpatialRefMng.Get(nSrId)));
                 cat.Append(rds);
             }
+            Assert.True(new RasterDataSet(db).Create("far", 1, 4, 4, new Rect(100, 100, 140, 140), db.SpatialRefMng.Get(nSrId)));
             SFeatureCls zones = (SFeatureCls)GdbData.NewCls(strGdb + "/sfcls/zones", GeomType.Reg);
             zones.SrID = nSrId;
             GdbData.Add(zones, GdbData.Rect(0, 0, 20, 20));
 
             Map map = new Map();
             map.Append(Lyr(new RasCatalogLayer(), strGdb + "/rcat/images", "images"));
+            map.Append(Lyr(new RasterLayer(), strGdb + "/ras/far", "far"));
             string strOut = GdbData.NewGdb();
+            string[] expected = { (strOut + "/ras/a").ToLower(), (strOut + "/ras/b").ToLower() };
             Map outMap = new Map();
             Assert.Equal(1, ClipMapOper.bridadorClipMap(map, ref outMap, zones, strOut + "/ds/out", null, true, bIsSuffix: false));
-            Assert.Equal(new[] { (strOut + "/ras/a").ToLower(), (strOut + "/ras/b").ToLower() },
-                Enumerable.Range(0, outMap.LayerCount).Select(i => outMap.get_Layer(i).URL.ToLower()));
+            Assert.Equal(expected, Enumerable.Range(0, outMap.LayerCount).Select(i => outMap.get_Layer(i).URL.ToLower()));
+
+            // empty results not kept
+            outMap = new Map();
+            Assert.Equal(1, ClipMapOper.bridadorClipMap(map, ref outMap, zones, strOut + "/ds/out", null, false, bIsSuffix: false));
+            Assert.Equal(expected, Enumerable.Range(0, outMap.LayerCount).Select(i => outMap.get_Layer(i).URL.ToLower()));
         }
     }
 }
