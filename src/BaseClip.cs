@@ -156,8 +156,9 @@ namespace Bridador.BaseGisOper
                 DebugTool.yDebugStr(string.Format("裁剪框url:{0}" , pClipCls.URL));
             }
             m_clipSFCls = pClipCls;
-            // The reference is taken only on the first call. A later call with another clip class
-            // keeps the reference already cached.
+            // The reference is taken again on every call, so a later clip class is compared by its
+            // own reference.
+            m_clipSref = null;
             if (m_clipSref == null)
             {
                 if (m_clipSFCls.GDataBase != null)
@@ -217,8 +218,8 @@ namespace Bridador.BaseGisOper
         /// <returns></returns>
         public bool SetClipLayers(string strLyrNames , char split)
         {
-            // The list is cleared on every call. An empty name string does not reset m_shClipType,
-            // so an earlier selective setting stays in force.
+            // The list is cleared on every call. An empty name string turns selective mode off, so
+            // every layer is clipped.
             if (m_strlist.Count > 0)
             {
                 m_strlist.Clear();
@@ -226,6 +227,7 @@ namespace Bridador.BaseGisOper
 
             if (strLyrNames == null || strLyrNames == "")
             {
+                m_shClipType = 0;
                 return true;
             }
 

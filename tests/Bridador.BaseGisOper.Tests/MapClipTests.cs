@@ -102,6 +102,44 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
+        public void G11_OneClipperTakesNewLayerNamesAndANewClipClass()
+        {
+            // wells in Gauss-Kruger zone 38; a clip region in the same reference holds both, a
+            // frame in degrees only the first
+            string strGdb = GdbData.NewGdb();
+            DataBase db = DataBase.OpenByURL(strGdb);
+            IVectorCls wells = GdbData.NewCls(strGdb + "/sfcls/wells", GeomType.Pnt);
+            ((SFeatureCls)wells).SrID = db.SpatialRefMng.GetID("中国2000_3度带_38");
+            GdbData.Add(wells, GdbData.Point(38500000, 3000000));
+            GdbData.Add(wells, GdbData.Point(38550000, 3000000));
+            IVectorCls zone = GdbData.NewCls(strGdb + "/sfcls/zone", GeomType.Reg);
+            ((SFeatureCls)zone).SrID = db.SpatialRefMng.GetID("中国2000_3度带_38");
+            GdbData.Add(zone, GdbData.Rect(38400000, 2900000, 300000, 300000));
+            IVectorCls frame = GdbData.NewCls(strGdb + "/sfcls/frame", GeomType.Reg);
+            ((SFeatureCls)frame).SrID = db.SpatialRefMng.GetID("中国2000");
+            GdbData.Add(frame, GdbData.Rect(113.9, 27.0, 0.2, 0.2));
+            Map map = new Map();
+            map.Append(Lyr(new VectorLayer(VectorLayerType.Feature), strGdb + "/sfcls/wells", "wells"));
+
+            BaseClip clip = new BaseClip();
+            Map outMap = new Map();
+            string strOut = GdbData.NewGdb();
+            Assert.True(clip.InitMapClipParam(map, outMap) && clip.SetClipCls((SFeatureCls)zone) && clip.SetOutDataURL(strOut));
+            Assert.True(clip.SetClipLayers("wells", '|'));
+            clip.SetClipParam(null, 0.0001);
+            Assert.Equal(1, clip.ClipMap(map, ref outMap));
+            Assert.Equal("wells:2", Tree(outMap, strOut));
+
+            // an empty name list clips every layer again; the frame is taken into the wells' reference
+            outMap = new Map();
+            strOut = GdbData.NewGdb();
+            Assert.True(clip.SetClipCls((SFeatureCls)frame) && clip.SetOutDataURL(strOut));
+            Assert.True(clip.SetClipLayers("", '|'));
+            Assert.Equal(1, clip.ClipMap(map, ref outMap));
+            Assert.Equal("wells:1", Tree(outMap, strOut));
+        }
+
+        [Fact]
         public void G11_EachItemOfARasterCatalogIsClippedIntoItsOwnLayer()
         {
             string strGdb = GdbData.NewGdb();
