@@ -263,7 +263,9 @@ namespace Bridador.BaseGisOper
         /// </summary>
         /// <param name="option"></param>
         /// <param name="dTolerance"></param>
-        public void SetClipParam(OverlayOption option , double dTolerance)
+        /// <param name="dMinLength"></param>
+        /// <param name="dLinLRLength"></param>
+        public void SetClipParam(OverlayOption option , double dTolerance, double dMinLength = 0.0001, double dLinLRLength = 0.001)
         {
             // A null option gives a plain clip that keeps both attribute sets, with node cleaning,
             // region validation and label points switched off.
@@ -283,6 +285,8 @@ namespace Bridador.BaseGisOper
             }
 
             m_dTolerance = dTolerance;
+            m_dMinLength = dMinLength;
+            m_dLinLRLength = dLinLRLength;
         }
 
         /// <summary>
@@ -1143,14 +1147,14 @@ namespace Bridador.BaseGisOper
                 //快速模式
                 if (m_bClipVer)
                 {
-                    // The fixed values passed here are a minimum length of 0.0001 and a left/right
-                    // test length of 0.001. bPickUp is true, so a source that lies wholly inside
-                    // the clip extent is copied without cutting.
-                    lncount = bridadorClipSFclsK9(sfclsSrc, sfclsNewRes, m_clipSFCls, m_option, m_dTolerance, 0.0001, 0.001, true);
+                    // The minimum length and left/right test length are those of SetClipParam.
+                    // bPickUp is true, so a source that lies wholly inside the clip extent is
+                    // copied without cutting.
+                    lncount = bridadorClipSFclsK9(sfclsSrc, sfclsNewRes, m_clipSFCls, m_option, m_dTolerance, m_dMinLength, m_dLinLRLength, true);
                 }
                 else
                 {
-                    lncount = bridadorClipSFcls(sfclsSrc, sfclsNewRes, m_clipSFCls, m_option, m_dTolerance, 0.0001, 0.001, true);
+                    lncount = bridadorClipSFcls(sfclsSrc, sfclsNewRes, m_clipSFCls, m_option, m_dTolerance, m_dMinLength, m_dLinLRLength, true);
                 }
 
                 
@@ -2951,6 +2955,11 @@ namespace Bridador.BaseGisOper
         /// 控制容差对结果参数
         /// </summary>
         private double m_dTolerance = 0;
+
+        /// <summary>
+        /// 最小长度、线左右判断长度
+        /// </summary>
+        private double m_dMinLength = 0.0001, m_dLinLRLength = 0.001;
 
         /// <summary>
         /// 被裁剪数据图层总数

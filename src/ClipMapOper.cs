@@ -71,9 +71,7 @@ namespace Bridador.BaseGisOper
             baseClip.SetSaveEmpty(bSaveEmpty);
             baseClip.SetClipCurTJ(bClipCurTJ);
             baseClip.SetClipVer(bClipK9Ver);
-            // dMinLength and dLinLRLength are accepted but not passed in this overload; only
-            // option and dTolerance reach BaseClip.
-            baseClip.SetClipParam(option,dTolerance);
+            baseClip.SetClipParam(option,dTolerance, dMinLength, dLinLRLength);
             baseClip.SetFolderPath(outfolderpath);
             nRet = baseClip.ClipMap(srcMap, ref outMap);
             // AdjustResultMap runs even when ClipMap returned 0, so outMap may be modified after a
@@ -138,6 +136,7 @@ namespace Bridador.BaseGisOper
                     // No check is made on the ID that is returned; an unknown name leads to
                     // whatever Get returns for it.
                     int nRefID = db.SpatialRefMng.GetID(strDesRefName);
+                    desRefData.Dispose();
                     desRefData = db.SpatialRefMng.Get(nRefID);
                 }
 
