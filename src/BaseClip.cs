@@ -156,8 +156,9 @@ namespace Bridador.BaseGisOper
                 DebugTool.yDebugStr(string.Format("裁剪框url:{0}" , pClipCls.URL));
             }
             m_clipSFCls = pClipCls;
-            // The reference is taken only on the first call. A later call with another clip class
-            // keeps the reference already cached.
+            // The reference is taken again on every call, so a later clip class is compared by its
+            // own reference.
+            m_clipSref = null;
             if (m_clipSref == null)
             {
                 if (m_clipSFCls.GDataBase != null)
@@ -217,8 +218,8 @@ namespace Bridador.BaseGisOper
         /// <returns></returns>
         public bool SetClipLayers(string strLyrNames , char split)
         {
-            // The list is cleared on every call. An empty name string does not reset m_shClipType,
-            // so an earlier selective setting stays in force.
+            // The list is cleared on every call. An empty name string turns selective mode off, so
+            // every layer is clipped.
             if (m_strlist.Count > 0)
             {
                 m_strlist.Clear();
@@ -226,6 +227,7 @@ namespace Bridador.BaseGisOper
 
             if (strLyrNames == null || strLyrNames == "")
             {
+                m_shClipType = 0;
                 return true;
             }
 
@@ -261,7 +263,9 @@ namespace Bridador.BaseGisOper
         /// </summary>
         /// <param name="option"></param>
         /// <param name="dTolerance"></param>
-        public void SetClipParam(OverlayOption option , double dTolerance)
+        /// <param name="dMinLength"></param>
+        /// <param name="dLinLRLength"></param>
+        public void SetClipParam(OverlayOption option , double dTolerance, double dMinLength = 0.0001, double dLinLRLength = 0.001)
         {
             // A null option gives a plain clip that keeps both attribute sets, with node cleaning,
             // region validation and label points switched off.
@@ -281,6 +285,8 @@ namespace Bridador.BaseGisOper
             }
 
             m_dTolerance = dTolerance;
+            m_dMinLength = dMinLength;
+            m_dLinLRLength = dLinLRLength;
         }
 
         /// <summary>
@@ -800,9 +806,9 @@ namespace Bridador.BaseGisOper
                 //在添加到结果图件前判断是否需要裁剪空栅格数据
                 if (!m_bSaveEmpty)
                 {
-                    RasterCatalog rasCataOut = pRetIRasLayer.GetData() as RasterCatalog;
+                    RasterDataSet rasOut = pRetIRasLayer.GetData() as RasterDataSet;
 
-                    if (rasCataOut != null && rasCataOut.GetItemNum() > 0)
+                    if (rasOut != null && rasOut.GetBandNum() > 0)
                     {
                         if (outMap.Append(pRetIRasLayer) <= 0)
                             continue;
@@ -1141,14 +1147,14 @@ namespace Bridador.BaseGisOper
                 //快速模式
                 if (m_bClipVer)
                 {
-                    // The fixed values passed here are a minimum length of 0.0001 and a left/right
-                    // test length of 0.001. bPickUp is true, so a source that lies wholly inside
-                    // the clip extent is copied without cutting.
-                    lncount = bridadorClipSFclsK9(sfclsSrc, sfclsNewRes, m_clipSFCls, m_option, m_dTolerance, 0.0001, 0.001, true);
+                    // The minimum length and left/right test length are those of SetClipParam.
+                    // bPickUp is true, so a source that lies wholly inside the clip extent is
+                    // copied without cutting.
+                    lncount = bridadorClipSFclsK9(sfclsSrc, sfclsNewRes, m_clipSFCls, m_option, m_dTolerance, m_dMinLength, m_dLinLRLength, true);
                 }
                 else
                 {
-                    lncount = bridadorClipSFcls(sfclsSrc, sfclsNewRes, m_clipSFCls, m_option, m_dTolerance, 0.0001, 0.001, true);
+                    lncount = bridadorClipSFcls(sfclsSrc, sfclsNewRes, m_clipSFCls, m_option, m_dTolerance, m_dMinLength, m_dLinLRLength, true);
                 }
 
                 
@@ -1477,7 +1483,7 @@ namespace Bridador.BaseGisOper
                 // replaced by the source layer's ID in the output database.
                 sfclsRes.OpenByURL(strOutURL);
                 SRefData refSrc = srcLayer.GetSrefInfo();
-                int nRefSrcID = sfclsRes.GDataBase.SpatialRefMng.GetID(refSrc.SRSName);
+                int nRefSrcID = refSrc == null ? 0 : sfclsRes.GDataBase.SpatialRefMng.GetID(refSrc.SRSName);
 
                 RcatInfo pInfoOut = sfclsSrc.ClsInfo as RcatInfo;
                 pInfoOut.SrID = nRefSrcID;
@@ -1492,8 +1498,9 @@ namespace Bridador.BaseGisOper
                 outLayer.SetSrefInfo(sfclsRes.GDataBase.SpatialRefMng.Get(nRefSrcID));
                 outLayer.Name = pName;
                 outLayer.State = srcLayer.State;
+                return 1;
             }
-            return 1;
+            return 0;
         }
 
         /// <summary>
@@ -1594,9 +1601,9 @@ namespace Bridador.BaseGisOper
             // The pyramid prompt is switched off in the configuration file before clipping, so the
             // raster clip does not stop to ask.
             SetRasParam(false);
-            // A return value of 0 or more counts as success here. bridadorClipRds accepts only
-            // values above 0.
-            if (rasImgSub.RsClipImageBySFCls(m_clipSFCls, (byte)0, Convert.ToSByte(emInter), strOutURL) >= 0)
+            // Only a return value above 0 counts as success, as in bridadorClipRds; otherwise 0 is
+            // returned and no layer is made.
+            if (rasImgSub.RsClipImageBySFCls(m_clipSFCls, (byte)0, Convert.ToSByte(emInter), strOutURL) > 0)
             {
 
 
@@ -1618,9 +1625,10 @@ namespace Bridador.BaseGisOper
                         }
                     }
                 }
+                return 1;
             }
 
-            return 1;
+            return 0;
         }
 
         /// <summary>
@@ -1743,7 +1751,7 @@ namespace Bridador.BaseGisOper
 			// Nothing is inserted between folderPath and the name, so folderPath must already end
 			// with a separator. The raster is written to a file outside the database.
 			string outpath = string.Format("{0}{1}.msi", folderPath, strOutName);
-			if (rasImgSub.RsClipImageBySFCls(m_clipSFCls, (byte)0, Convert.ToSByte(emInter), outpath) >= 0)
+			if (rasImgSub.RsClipImageBySFCls(m_clipSFCls, (byte)0, Convert.ToSByte(emInter), outpath) > 0)
 			{
                 // outLayer is replaced by a new raster layer that connects to the .msi file.
                 outLayer = new RasterLayer();
@@ -1884,9 +1892,10 @@ namespace Bridador.BaseGisOper
                 //2.1获取裁剪框投影
                 SRefData refClip = sfclsSrcCls.GDataBase.SpatialRefMng.Get(sfclsSrcCls.SrID);
                 SRefData refClipDes = sfclsClip.GDataBase.SpatialRefMng.Get(sfclsClip.SrID);
-                // If the source reference is not found, reading refClip.SRSName throws. The
-                // finally block still closes both classes.
-                sfclsOutCls.SrID = sfclsOutCls.GDataBase.SpatialRefMng.GetID(refClip.SRSName);
+                // If the source reference is not found, the output keeps no reference and the
+                // clip runs without reprojection.
+                if (refClip != null)
+                    sfclsOutCls.SrID = sfclsOutCls.GDataBase.SpatialRefMng.GetID(refClip.SRSName);
                 //存储转换
                 if (refClip != null && refClipDes != null
                     && !isSameSRef(refClip,refClipDes))
@@ -2729,14 +2738,15 @@ namespace Bridador.BaseGisOper
                 SFeatureCls sfclsBuff = null;
                 // The buffer result goes into the existing temporary database when there is one,
                 // as a new region class carrying the source fields under a random GUID name.
-                // Otherwise a temporary class is opened for it.
+                // Otherwise a temporary region class is opened for it, and dbTempClsSrc stays
+                // null, so the caller's class is not freed at the end.
                 if (dbTempClsSrc != null)
                 {
                     sfclsBuff = new SFeatureCls(dbTempClsSrc);
                     sfclsBuff.Create(Guid.NewGuid().ToString(), GeomType.Reg, 0, 0, clsSrc.Fields);
                 }
                 else {
-                    IVectorCls clsBuff = BaseClsOper.bridadorOpenTempClsFromCls(clsSrc, out dbTempClsSrc);
+                    IVectorCls clsBuff = BaseClsOper.bridadorTempDb_Open(GeomType.Reg, clsSrc.Fields);
                     if (clsBuff != null)
                         sfclsBuff = clsBuff as SFeatureCls;
                 }
@@ -2945,6 +2955,11 @@ namespace Bridador.BaseGisOper
         /// 控制容差对结果参数
         /// </summary>
         private double m_dTolerance = 0;
+
+        /// <summary>
+        /// 最小长度、线左右判断长度
+        /// </summary>
+        private double m_dMinLength = 0.0001, m_dLinLRLength = 0.001;
 
         /// <summary>
         /// 被裁剪数据图层总数

@@ -170,6 +170,18 @@ namespace Bridador.BaseGisOper.Tests
             linsOut = Out(strGdb, "roadsOutA", GeomType.Lin);
             Assert.Equal(1, BaseClip.bridadorClipSFclsK9((SFeatureCls)lins, linsOut, (SFeatureCls)zoneA));
             Assert.Equal(new[] { "l1/:0 5 10 5" }, Rows(linsOut, Ends));
+            // a hundred clip regions over more than a tenth of the lines' extent: no prefilter,
+            // and the caller's line class stays open for the next clip
+            IVectorCls cells = GdbData.NewCls(strGdb + "/sfcls/cells", GeomType.Reg);
+            for (int i = 0; i < 100; i++)
+            {
+                GdbData.Add(cells, GdbData.Rect(i % 10, i / 10, 1, 1));
+            }
+            linsOut = Out(strGdb, "roadsOutCells", GeomType.Lin);
+            Assert.Equal(1, BaseClip.bridadorClipSFclsK9((SFeatureCls)lins, linsOut, (SFeatureCls)cells));
+            Assert.Equal(10, linsOut.Count);
+            linsOut = Out(strGdb, "roadsOutA2", GeomType.Lin);
+            Assert.Equal(1, BaseClip.bridadorClipSFclsK9((SFeatureCls)lins, linsOut, (SFeatureCls)zoneA));
 
             IVectorCls regs = GdbData.NewCls(strGdb + "/sfcls/parcels", GeomType.Reg, "NAME", FieldType.String);
             GdbData.Add(regs, GdbData.Rect(5, 2, 10, 4), "NAME", "r1");
@@ -218,7 +230,17 @@ namespace Bridador.BaseGisOper.Tests
             List<string> urls = new List<string> { strSrc + "/sfcls/wells", strSrc + "/acls/labels", strSrc + "/sfcls/none", strSrc + "/sfcls/far" };
 
             string strOut = GdbData.NewGdb();
-            List<string> outs = ClipMapOper.bridadorClipMap(urls, strSrc + "/sfcls/frame", strOut);
+            // a class whose reference its database does not hold is clipped as it is
+            IVectorCls loose = GdbData.NewCls(strSrc + "/sfcls/loose", GeomType.Pnt, "NAME", FieldType.String);
+            ((VectorClsBase)loose).SrID = 999;
+            GdbData.Add(loose, GdbData.Point(114, 27.1), "NAME", "loose");
+            List<string> outs = ClipMapOper.bridadorClipMap(new List<string> { strSrc + "/sfcls/loose" }, strSrc + "/sfcls/frame", strOut);
+            Assert.Single(outs);
+            SFeatureCls looseOut = new SFeatureCls();
+            Assert.True(looseOut.Open(outs[0]));
+            Assert.Equal(new[] { "loose/F:114 27.1" }, Rows(looseOut, Pnt));
+
+            outs = ClipMapOper.bridadorClipMap(urls, strSrc + "/sfcls/frame", strOut);
             Assert.Equal(2, outs.Count);
             Assert.StartsWith(strOut + "/sfcls/wells_", outs[0]);
             Assert.StartsWith(strOut + "/sfcls/far_", outs[1]);

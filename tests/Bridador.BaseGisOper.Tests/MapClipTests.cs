@@ -102,6 +102,44 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
+        public void G11_OneClipperTakesNewLayerNamesAndANewClipClass()
+        {
+            // wells in Gauss-Kruger zone 38; a clip region in the same reference holds both, a
+            // frame in degrees only the first
+            string strGdb = GdbData.NewGdb();
+            DataBase db = DataBase.OpenByURL(strGdb);
+            IVectorCls wells = GdbData.NewCls(strGdb + "/sfcls/wells", GeomType.Pnt);
+            ((SFeatureCls)wells).SrID = db.SpatialRefMng.GetID("中国2000_3度带_38");
+            GdbData.Add(wells, GdbData.Point(38500000, 3000000));
+            GdbData.Add(wells, GdbData.Point(38550000, 3000000));
+            IVectorCls zone = GdbData.NewCls(strGdb + "/sfcls/zone", GeomType.Reg);
+            ((SFeatureCls)zone).SrID = db.SpatialRefMng.GetID("中国2000_3度带_38");
+            GdbData.Add(zone, GdbData.Rect(38400000, 2900000, 300000, 300000));
+            IVectorCls frame = GdbData.NewCls(strGdb + "/sfcls/frame", GeomType.Reg);
+            ((SFeatureCls)frame).SrID = db.SpatialRefMng.GetID("中国2000");
+            GdbData.Add(frame, GdbData.Rect(113.9, 27.0, 0.2, 0.2));
+            Map map = new Map();
+            map.Append(Lyr(new VectorLayer(VectorLayerType.Feature), strGdb + "/sfcls/wells", "wells"));
+
+            BaseClip clip = new BaseClip();
+            Map outMap = new Map();
+            string strOut = GdbData.NewGdb();
+            Assert.True(clip.InitMapClipParam(map, outMap) && clip.SetClipCls((SFeatureCls)zone) && clip.SetOutDataURL(strOut));
+            Assert.True(clip.SetClipLayers("wells", '|'));
+            clip.SetClipParam(null, 0.0001);
+            Assert.Equal(1, clip.ClipMap(map, ref outMap));
+            Assert.Equal("wells:2", Tree(outMap, strOut));
+
+            // an empty name list clips every layer again; the frame is taken into the wells' reference
+            outMap = new Map();
+            strOut = GdbData.NewGdb();
+            Assert.True(clip.SetClipCls((SFeatureCls)frame) && clip.SetOutDataURL(strOut));
+            Assert.True(clip.SetClipLayers("", '|'));
+            Assert.Equal(1, clip.ClipMap(map, ref outMap));
+            Assert.Equal("wells:1", Tree(outMap, strOut));
+        }
+
+        [Fact]
         public void G11_EachItemOfARasterCatalogIsClippedIntoItsOwnLayer()
         {
             string strGdb = GdbData.NewGdb();
@@ -109,23 +147,31 @@ namespace Bridador.BaseGisOper.Tests
             int nSrId = db.SpatialRefMng.GetID("中国2000_3度带_38");
             RasterCatalog cat = new RasterCatalog();
             Assert.True(cat.Create(strGdb + "/rcat/images"));
-            foreach (string strName in new[] { "a", "b" })
+            // c, and the dataset far, lie outside the clip regions
+            foreach (string strName in new[] { "a", "b", "c" })
             {
                 RasterDataSet rds = new RasterDataSet(db);
-                Assert.True(rds.Create(strName, 1, 4, 4, new Rect(0, 0, 40, 40), db.SpatialRefMng.Get(nSrId)));
+                Assert.True(rds.Create(strName, 1, 4, 4, strName == "c" ? new Rect(100, 100, 140, 140) : new Rect(0, 0, 40, 40), db.SpatialRefMng.Get(nSrId)));
                 cat.Append(rds);
             }
+            Assert.True(new RasterDataSet(db).Create("far", 1, 4, 4, new Rect(100, 100, 140, 140), db.SpatialRefMng.Get(nSrId)));
             SFeatureCls zones = (SFeatureCls)GdbData.NewCls(strGdb + "/sfcls/zones", GeomType.Reg);
             zones.SrID = nSrId;
             GdbData.Add(zones, GdbData.Rect(0, 0, 20, 20));
 
             Map map = new Map();
             map.Append(Lyr(new RasCatalogLayer(), strGdb + "/rcat/images", "images"));
+            map.Append(Lyr(new RasterLayer(), strGdb + "/ras/far", "far"));
             string strOut = GdbData.NewGdb();
+            string[] expected = { (strOut + "/ras/a").ToLower(), (strOut + "/ras/b").ToLower() };
             Map outMap = new Map();
             Assert.Equal(1, ClipMapOper.bridadorClipMap(map, ref outMap, zones, strOut + "/ds/out", null, true, bIsSuffix: false));
-            Assert.Equal(new[] { (strOut + "/ras/a").ToLower(), (strOut + "/ras/b").ToLower() },
-                Enumerable.Range(0, outMap.LayerCount).Select(i => outMap.get_Layer(i).URL.ToLower()));
+            Assert.Equal(expected, Enumerable.Range(0, outMap.LayerCount).Select(i => outMap.get_Layer(i).URL.ToLower()));
+
+            // empty results not kept
+            outMap = new Map();
+            Assert.Equal(1, ClipMapOper.bridadorClipMap(map, ref outMap, zones, strOut + "/ds/out", null, false, bIsSuffix: false));
+            Assert.Equal(expected, Enumerable.Range(0, outMap.LayerCount).Select(i => outMap.get_Layer(i).URL.ToLower()));
         }
     }
 }
