@@ -317,8 +317,8 @@ namespace Bridador.BaseGisOper
             // The source field structure is passed to Create for the new class and disposed right
             // after, so the temp class starts with the same fields as the source.
             Fields flds = vcls.Fields;
-            // This temp database is never freed in this method; the returned class stays attached
-            // to it.
+            // This temp database is freed once the new class is reopened by its URL, so the
+            // returned class does not rest on it.
             DataBase dbTemp = DataBase.OpenTempDB();
             IVectorCls vc_dst = null;
             switch (vcls.ClsType)
@@ -345,6 +345,13 @@ namespace Bridador.BaseGisOper
             // flds.
             if (flds != null)
                 flds.Dispose();
+            if (vc_dst != null)
+            {
+                string strUrl = vc_dst.URL;
+                vc_dst.Close();
+                vc_dst.Open(strUrl);
+            }
+            DataBase.FreeTempDB(dbTemp);
             if (vc_dst != null)
             {
                 // With a filter only matching records are selected; without one every record is
@@ -617,9 +624,13 @@ namespace Bridador.BaseGisOper
             }
             finally
             {
-                // The database handle is disposed in every path, including when it is the source's
-                // own database under bKeepSref; the reopened class does not depend on this handle.
-                dbTemp.Dispose();
+                // The temp database handle is disposed in every path; under bKeepSref it is the
+                // source's own database and stays open for the caller. The reopened class does not
+                // depend on this handle.
+                if (!bKeepSref)
+                {
+                    dbTemp.Dispose();
+                }
             }
             return null;
 
@@ -637,7 +648,8 @@ namespace Bridador.BaseGisOper
             {
                 return null;
             }
-            // The temp database is freed in finally, even when the class is returned.
+            // The temp database is freed in finally, even when the class is returned; the class
+            // is reopened by its URL first, so it does not rest on the freed handle.
             DataBase dbTemp = DataBase.OpenTempDB();
             try
             {
@@ -662,6 +674,9 @@ namespace Bridador.BaseGisOper
                 }
                 if (vc_dst != null)
                 {
+                    string strUrl = vc_dst.URL;
+                    vc_dst.Close();
+                    vc_dst.Open(strUrl);
                     // A null id list returns the empty new class; an empty list also returns an
                     // empty class after an empty batch.
                     if (oIds != null)

@@ -195,10 +195,14 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal(2, kept.Count);
             Assert.Equal(vcls.SrID, kept.SrID);
             Assert.Equal(2, BaseDbOper.bridadorGetSfclsName(db).Count);
+            // the source's database stays open for a second kept copy
+            Assert.Equal(1, BaseClsOper.bridadorGetTempClsFromCls(vcls, BaseClsOper.bridadorGetRecordSetByExp(vcls, "DLBM = '00'"), true).Count);
             Assert.Equal(0, BaseClsOper.bridadorGetTempClsFromCls(vcls, (RecordSet)null).Count);
 
             IVectorCls tmp1 = BaseClsOper.bridadorGetTempClsFromCls1(vcls, new List<long> { 1, 1 });
             Assert.Equal(2, tmp1.Count);
+            // the class and its temporary database are freed together
+            Assert.True(BaseClsOper.bridadorFreeTempCls(tmp1, tmp1.GDataBase));
 
             DataBase dbTemp;
             SFeatureCls sfTemp = BaseClsOper.bridadorOpenTempSFCls(GeomType.Lin, vcls.Fields, out dbTemp);
