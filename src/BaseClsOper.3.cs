@@ -1043,9 +1043,8 @@ namespace Bridador.BaseGisOper
             DataBase dbTemp = vcls.GDataBase;
             string strName = vcls.ClsName;
             vcls.Close();
-            // A feature-class source is disposed here, so the caller's vclsFrom is no longer
-            // usable after this overload returns.
-            SFeatureCls sfcls= vclsFrom as SFeatureCls;
+            // A feature-class temp class is disposed here; the caller's vclsFrom stays usable.
+            SFeatureCls sfcls= vcls as SFeatureCls;
             if (sfcls != null)
             {
                 sfcls.Dispose();

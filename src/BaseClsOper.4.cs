@@ -371,7 +371,8 @@ namespace Bridador.BaseGisOper
 
 
             // The source fields are reordered to the target order, so both tables keep the same
-            // field at the same position when the records are converted.
+            // field at the same position when the records are converted. A target field still
+            // missing from the source (a skipped pair) is appended to the source first.
             index = 0;
             int count = fldsTo.Count;
             for (int i = 0; i < count; i++)
@@ -379,7 +380,10 @@ namespace Bridador.BaseGisOper
                 string fldName = fldsTo.GetItem(i).FieldName;
                 index = BaseFldOper.bridadorGetFieldNo(fldsFrom, fldName, false);
                 if (index < 0)
-                    continue;
+                {
+                    fldsFrom.AppendField(fldsTo.GetItem(i));
+                    index = fldsFrom.Count - 1;
+                }
                 if (index != i)
                 {
                     fldsFrom.Move(index, i);
@@ -697,14 +701,19 @@ namespace Bridador.BaseGisOper
             Field fldTo_at_i = null;
             index = 0;
             int countTo = fldsTo.Count;
-            // The source is reordered to the target order. This loop assumes every target name
-            // exists in the source, which the earlier append of unmatched target fields is meant
-            // to ensure.
+            // The source is reordered to the target order. A target name still missing from the
+            // source (a skipped pair) is appended to the source first, so every target name
+            // exists there.
             for (int i = 0; i < countTo; i++)
             {
                 fldTo_at_i = fldsTo.GetItem(i);
                 string fldName = fldTo_at_i.FieldName;
                 index = fldsFrom.IndexOf(fldName);
+                if (index < 0)
+                {
+                    fldsFrom.AppendField(fldTo_at_i);
+                    index = fldsFrom.Count - 1;
+                }
                 if (index != i)
                 {
                     fldsFrom.Move(index, i);

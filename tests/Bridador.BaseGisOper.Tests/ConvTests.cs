@@ -433,6 +433,11 @@ namespace Bridador.BaseGisOper.Tests
             Assert.True(BaseClsOper.bridadorClsCopy(byIds, land, new List<long> { 3 }, false, false));
             Assert.Equal(new object[] { "999", "水田" }, Column(byIds, "DLBM"));
             Assert.False(BaseClsOper.bridadorClsCopy(byIds, land, new List<long>(), false, false));
+            IVectorCls byRcds = Target(strGdb);
+            Assert.True(BaseClsOper.bridadorClsCopy(byRcds, land, BaseClsOper.bridadorGetRecordSetByExp(land, "N=1"), false, false));
+            Assert.Equal(new object[] { "999", "011" }, Column(byRcds, "DLBM"));
+            // the source class stays open for the caller
+            Assert.Equal(3, land.Count);
             IVectorCls byUrl = Target(strGdb);
             Assert.True(BaseClsOper.bridadorClsCopy(byUrl.URL, land.URL, "N=2", true, true));
             Assert.Equal(new object[] { 2.5 }, Column(Open(DataBase.OpenByURL(strGdb), byUrl.ClsName), "AREA"));
@@ -460,10 +465,18 @@ namespace Bridador.BaseGisOper.Tests
             Assert.True(BaseClsOper.bridadorClsMapImportEx(to2, BaseClsOper.bridadorGetTempClsFromCls(land), ht, false, false));
             Assert.Equal(new object[] { "old", "011", "011", "水田" }, Column(to2, "NAME"));
             Assert.Equal(new object[] { "999", null, null, null }, Column(to2, "DLBM"));
+            // a pair with no source field leaves its target field empty
+            IVectorCls to4 = Target(strGdb);
+            Assert.True(BaseClsOper.bridadorClsMapImportEx(to4, BaseClsOper.bridadorGetTempClsFromCls(land), new System.Collections.Hashtable { { 0, null } }, false, false));
+            Assert.Equal(new object[] { "999", "011", "011", "水田" }, Column(to4, "DLBM"));
+            Assert.Equal(new object[] { "old", null, null, null }, Column(to4, "NAME"));
             IVectorCls to3 = Target(strGdb);
             Assert.True(BaseClsOper.bridadorClsMapImportEx2(to3, BaseClsOper.bridadorGetTempClsFromCls(land), new System.Collections.Hashtable { { 1, 2 } }, true, true));
             Assert.Equal(new[] { "NAME", "DLBM", "AREA" }, Names(to3));
             Assert.Equal(new object[] { "1", "2", "3" }, Column(to3, "DLBM"));
+            IVectorCls to5 = Target(strGdb);
+            Assert.True(BaseClsOper.bridadorClsMapImportEx2(to5, BaseClsOper.bridadorGetTempClsFromCls(land), new System.Collections.Hashtable { { 0, 9 } }, false, false));
+            Assert.Equal(new object[] { "999", "011", "011", "水田" }, Column(to5, "DLBM"));
         }
 
         [Fact]
