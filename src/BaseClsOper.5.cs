@@ -199,7 +199,7 @@ namespace Bridador.BaseGisOper
                 for (int j = 0; j < nCnt; ++j)
                 {
                     if (strListFlds == null || strListFlds.Contains(set.Fields.GetItem(j).FieldName))
-                    row[set.Fields.GetItem(j).FieldName] = set.Att.get_FldVal(j);
+                    row[set.Fields.GetItem(j).FieldName] = set.Att.get_FldVal(j) ?? DBNull.Value;
                 }
 
                 table.Rows.Add(row);
@@ -536,7 +536,8 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
                             if (strFlds.Contains(fld.FieldName))
                             {
                                 var fldres = fld.GetExtField();
-                                if (null != fldres && !string.IsNullOrWhiteSpace(fldres.Alias))
+                                // An empty id list gives a table with no columns to name.
+                                if (null != fldres && !string.IsNullOrWhiteSpace(fldres.Alias) && table.Columns.Contains(fld.FieldName))
                                     table.Columns[fld.FieldName].Caption = fldres.Alias;
                             }
 
@@ -554,7 +555,7 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
                             var fld = field.GetItem(i);
 
                             var fldres = fld.GetExtField();
-                            if (null != fldres && !string.IsNullOrWhiteSpace(fldres.Alias))
+                            if (null != fldres && !string.IsNullOrWhiteSpace(fldres.Alias) && table.Columns.Contains(fld.FieldName))
                                 table.Columns[fld.FieldName].Caption = fldres.Alias;
 
                             fld.Dispose();
@@ -835,7 +836,7 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
                    foreach (string strFld in listFields)
                    {
 
-                       if (string.Compare((objRecord.get_FldVal(strFld)).ToString(), (testRecord.get_FldVal(strFld)).ToString(),true) != 0)
+                       if (string.Compare((objRecord.get_FldVal(strFld))?.ToString(), (testRecord.get_FldVal(strFld))?.ToString(),true) != 0)
                        {
                            bValuseEqual = false;
                            break;
@@ -888,14 +889,14 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
             if (null != listOIDs && listOIDs.Count > 0)
             {
                 long lngMaxOid = listOIDs[0];
-                MapGIS.GeoObjects.Geometry.GeoPolygon pGeoPg = sFeatureCls.GetGeometry(listOIDs[0]) as MapGIS.GeoObjects.Geometry.GeoPolygon;
+                IGeometry pGeoPg = sFeatureCls.GetGeometry(listOIDs[0]);
 
-                double Dbl_Area_Max = pGeoPg.CalArea();
+                double Dbl_Area_Max = RegArea(pGeoPg);
 
                 foreach (long templng  in listOIDs)
                 {
               
-                    double dblTempArea =( sFeatureCls.GetGeometry(templng) as MapGIS.GeoObjects.Geometry.GeoPolygon).CalArea();
+                    double dblTempArea = RegArea(sFeatureCls.GetGeometry(templng));
                     if (dblTempArea > Dbl_Area_Max)
                     {
                Dbl_Area_Max = dblTempArea;
@@ -908,6 +909,24 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
             }
 
             return -1;
+        }
+
+        /// <summary>
+        /// 区的面积：多部分的区（GeoPolygons）取各部分面积之和
+        /// </summary>
+        private static double RegArea(IGeometry geo)
+        {
+            GeoPolygons geoPolys = geo as GeoPolygons;
+            if (null == geoPolys)
+            {
+                return (geo as GeoPolygon).CalArea();
+            }
+            double dArea = 0;
+            for (int j = 0; j < geoPolys.Count; j++)
+            {
+                dArea += geoPolys[j].CalArea();
+            }
+            return dArea;
         }
 
         /// <summary>
@@ -927,13 +946,18 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
             }
 
              MapGIS.GeoObjects.Geometry.GeoPolygon pGeoPg  = sFeatureCls.GetGeometry(oID) as MapGIS.GeoObjects.Geometry.GeoPolygon ;
+             // A multi-part region touches a region that one of its parts touches and none
+             // overlaps.
+             GeoPolygons pGeoPgs = sFeatureCls.GetGeometry(oID) as GeoPolygons;
+             List<GeoPolygon> listParts = null == pGeoPgs ? new List<GeoPolygon> { pGeoPg } : Enumerable.Range(0, pGeoPgs.Count).Select(j => pGeoPgs[j]).ToList();
 
              List<long> rtnList = new List<long>();
              foreach (long lngOID in listOIDs)
              {
                  if (lngOID == oID) continue;
 
-                 if (pGeoPg.Touches(sFeatureCls.GetGeometry(lngOID)))
+                 IGeometry geoTest = sFeatureCls.GetGeometry(lngOID);
+                 if (listParts.Any(pg => pg.Touches(geoTest)) && listParts.All(pg => pg.Touches(geoTest) || !pg.Intersects(geoTest)))
                  {
                      rtnList.Add(lngOID);
                  }

@@ -105,6 +105,11 @@ namespace Bridador.BaseGisOper.Tests
             GeoPolygons parts = Assert.IsType<GeoPolygons>(regs.GetGeometry(idLyr));
             Assert.Equal(2, parts.Count);
             Assert.Equal("A", regs.GetAtt(idLyr).get_FldVal("OWNER"));
+            // a two-part region is measured too; regions with no owner group together
+            Assert.Equal(idNew, BaseClsOper.GetMaxRegOid(regs, new List<long> { idLyr, idNew }));
+            Assert.Equal(new[] { idNew }, BaseClsOper.GetCloseRegOids(regs, new List<long> { idNew, idLyr }, idLyr));
+            ids = new List<long> { idLyr, GdbData.Add(regs, GdbData.Rect(70, 0, 1, 1)), GdbData.Add(regs, GdbData.Rect(80, 0, 1, 1)) };
+            Assert.Equal(new[] { new long[] { ids[1], ids[2] } }, BaseClsOper.GetOIDsByFields(regs, ids, new List<string> { "OWNER" }).Select(g => g.ToArray()));
         }
 
         [Fact]

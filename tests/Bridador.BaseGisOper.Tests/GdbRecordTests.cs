@@ -97,6 +97,10 @@ namespace Bridador.BaseGisOper.Tests
             // without a list every field is taken
             Assert.True(BaseClsOper.bridadorRcdSetToTableEx(vcls.Select(), out dt));
             Assert.Equal(3, dt.Columns.Count);
+            // an empty value becomes DBNull
+            GdbData.Add(vcls, GdbData.Rect(3, 0, 1, 1), "DLBM", "013");
+            Assert.True(BaseClsOper.bridadorRcdSetToTableEx(vcls.Select(), out dt, new List<string> { "AREA" }));
+            Assert.Equal(DBNull.Value, dt.Rows[3]["AREA"]);
         }
 
         [Fact]
