@@ -624,7 +624,7 @@ namespace Bridador.BaseGisOper
             }
             finally
             {
-                // The temp database handle is disposed in every path; under bKeepSref it is the
+                // The temp database handle is disposed in every path but bKeepSref, where it is the
                 // source's own database and stays open for the caller. The reopened class does not
                 // depend on this handle.
                 if (!bKeepSref)
