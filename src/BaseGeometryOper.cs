@@ -1398,7 +1398,7 @@ namespace Bridador.BaseGisOper
             // lMid is reset to -1 first, so it stays -1 whenever the method returns false after
             // the null checks.
             lMid = -1;
-            double dDistanceMin = DistancePnt2Segment(dot1, dot2, dot3);
+            double dDistanceMin = DistancePnt2Segment(dot3, dot1, dot2);
             if (dDistanceMin < dEsp)
             {
                 if (GisMath.DistanceOf2Pnt(dot1.X, dot1.Y, dot2.X, dot2.Y) < GisMath.DistanceOf2Pnt(dot1.X, dot1.Y, dot3.X, dot3.Y))

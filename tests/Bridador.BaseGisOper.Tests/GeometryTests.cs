@@ -26,6 +26,9 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal(Math.Sqrt(2), BaseGeometryOper.DistancePnt2Segment(new Dot(3, 1), new Dot(0, 0), new Dot(2, 0)), 9);
             Assert.Equal(0.5, BaseGeometryOper.DistancePnt2Lin(new Dot(2.5, 1), Line(0, 0, 2, 0, 2, 2)), 9);
             Assert.Equal(-1, BaseGeometryOper.DistancePnt2Lin(new Dot(0, 0), Line(1, 1)));
+            // a point midway along the line from the first dot to the second lies on it
+            short lMid = 0;
+            Assert.True(BaseGeometryOper.IsDotAtLin0(new Dot(0, 0), new Dot(10, 0), new Dot(5, 0), ref lMid, 0.001));
         }
 
         [Fact]
