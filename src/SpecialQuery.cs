@@ -223,7 +223,7 @@ namespace Bridador.BaseGisOper
         }
 
         /// <summary>
-        /// Unlike the overload above, a null record set here is not checked before MoveFirst.
+        /// Like the overload above, a null record set is a failure; here it gives null.
         /// </summary>
         public static List<long> Query(IVectorCls cls, IGeometry geometryFrm, SpaQueryMode sqMode)
         {
@@ -241,6 +241,10 @@ namespace Bridador.BaseGisOper
             //查询得到记录集
             RecordSet rdset = cls.Select(queryDef);
             queryDef.Dispose();
+            if (rdset == null)
+            {
+                return null;
+            }
             //遍历记录集得到所有记录ID
             rdset.MoveFirst();
             while (!rdset.IsEOF)
@@ -292,17 +296,17 @@ namespace Bridador.BaseGisOper
 
                 //处理投影变换（因为两个类在同一个数据库中，因此不需要投影变换，直接取要素类的第一张表示的投影类型即可）
                 SRefData sRef = sFeatureCls.GDataBase.SpatialRefMng.Get(sFeatureCls.SrID);
-                int nSRID = database.SpatialRefMng.GetID(sRef.SRSName);
+                int nSRID = sRef == null ? 0 : database.SpatialRefMng.GetID(sRef.SRSName);
                 int nParentSecID = 0;
 
                 //创建简单要素类
-                if (strOutResultPath.ToLower().Contains("ds"))
+                if (strOutResultPath.ToLower().Contains("/ds/"))
                 {
                     //下面是设置成果图所在文件夹
 
-                    int index1 = strOutResultPath.ToLower().IndexOf("ds/");
+                    int index1 = strOutResultPath.ToLower().IndexOf("/ds/");
                     int index2 = strOutResultPath.ToLower().IndexOf("/sfcls");
-                    string strParentSecName = strOutResultPath.Substring(index1 + 3, index2 - index1 - 3);
+                    string strParentSecName = strOutResultPath.Substring(index1 + 4, index2 - index1 - 4);
                     List<int> xclsIDDss = database.GetXclses(XClsType.xcSectionDB, -1);
                     foreach (int xcID in xclsIDDss)
                     {
@@ -503,7 +507,10 @@ namespace Bridador.BaseGisOper
                         //投影转换
                         SRefData refSrc = pSrcCls.GDataBase.SpatialRefMng.Get(pSrcCls.SrID);
                         SRefData refClip = sfclsClip.GDataBase.SpatialRefMng.Get(sfclsClip.SrID);
-                        pOutCls.SrID = pOutCls.GDataBase.SpatialRefMng.GetID(refSrc.SRSName);
+                        if (refSrc != null)
+                        {
+                            pOutCls.SrID = pOutCls.GDataBase.SpatialRefMng.GetID(refSrc.SRSName);
+                        }
                         // The clip class is reprojected in place into the source system, so the
                         // caller's clip object stays changed for later layers.
                         if (refSrc != null && refClip != null && !BaseClip.isSameSRef(refSrc, refClip))

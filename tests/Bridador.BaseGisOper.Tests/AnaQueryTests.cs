@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Bridador.BaseGisOper;
 using MapGIS.GeoDataBase;
@@ -128,6 +129,26 @@ namespace Bridador.BaseGisOper.Tests
             SFeatureCls outCls = (SFeatureCls)GdbData.NewCls(strOut + "/sfcls/within", GeomType.Reg, "NAME", FieldType.String);
             Assert.Equal(1, SpecialQuery.BridadorQuerySfcls(parcels, outCls, frame, SpaQueryMode.Within));
             Assert.Equal(new[] { "around" }, Names(outCls));
+
+            // an output database whose name ends in "ds", at its root and in a feature dataset
+            string strPath;
+            GdbData.NewGdb(out strPath);
+            string strName = Path.GetFileNameWithoutExtension(strPath) + "ds";
+            Assert.True(BaseDbOper.AttatchOrCreatGdb(Path.Combine(Path.GetDirectoryName(strPath), strName + ".hdf"), strName) > 0);
+            string strOutDs = "gdbp://MapGisLocal/" + strName;
+            GdbData.NewCls(strOutDs + "/ds/set/sfcls/other", GeomType.Reg);
+            SpecialQuery.Query(parcels, frame, SpaQueryMode.Within, strOutDs + "/sfcls/hits");
+            SpecialQuery.Query(parcels, frame, SpaQueryMode.Within, strOutDs + "/ds/set/sfcls/hits2");
+            Assert.True(hits.Open(strOutDs + "/sfcls/hits"));
+            Assert.Equal(new[] { "around" }, Names(hits));
+            Assert.Contains(strOutDs + "/ds/set/sfcls/hits2", BaseDbOper.bridadorGetSfclsUrl(hits.GDataBase));
+
+            // a class with no spatial reference
+            SFeatureCls plain = (SFeatureCls)GdbData.NewCls(strGdb + "/sfcls/plain", GeomType.Reg, "NAME", FieldType.String);
+            GdbData.Add(plain, GdbData.Rect(2, 2, 1, 1), "NAME", "plain");
+            SpecialQuery.Query(plain, frame, SpaQueryMode.Intersect, strOut + "/sfcls/plainhits");
+            Assert.True(hits.Open(strOut + "/sfcls/plainhits"));
+            Assert.Equal(new[] { "plain" }, Names(hits));
         }
 
         [Fact]
@@ -153,6 +174,14 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Single(outs);
             Assert.True(hits.Open(outs[0]));
             Assert.Equal(new[] { "inside", "across", "around" }, Names(hits));
+
+            // a class with no spatial reference
+            IVectorCls plain = GdbData.NewCls(strGdb + "/sfcls/plain", GeomType.Reg, "NAME", FieldType.String);
+            GdbData.Add(plain, GdbData.Rect(2, 2, 1, 1), "NAME", "plain");
+            outs = SpecialQuery.BridadorQuery(new List<string> { strGdb + "/sfcls/plain" }, strGdb + "/sfcls/frame", strOut, null, 0);
+            Assert.Single(outs);
+            Assert.True(hits.Open(outs[0]));
+            Assert.Equal(new[] { "plain" }, Names(hits));
         }
     }
 }
