@@ -398,6 +398,10 @@ namespace Bridador.BaseGisOper
                 eIdx += m_pXIdxLst[lRow].IdxMin;
             }
 
+            // The clamp or the search can end on entries whose XMin is past xe (xe left of the
+            // entries looked at); they lie outside the window, so the end steps back over them.
+            while (eIdx >= 0 && m_xMinList[eIdx].min > xe) eIdx--;
+
             return 1;
         }
         protected short GetxMaxLstIdx(double xs, double xe, ref long sIdx, ref long eIdx)           //按X最大值列表时
@@ -437,6 +441,10 @@ namespace Bridador.BaseGisOper
 
                 eIdx += m_pXIdxLst[lRow].IdxMax;
             }
+
+            // The clamp or the search can start on entries whose XMax is short of xs (xs right of
+            // the entries looked at); they lie outside the window, so the start steps over them.
+            while (sIdx < m_len && m_xMaxList[sIdx].max < xs) sIdx++;
 
             return 1;
         }
@@ -478,6 +486,8 @@ namespace Bridador.BaseGisOper
                 eIdx += m_pYIdxLst[lCol].IdxMin;
             }
 
+            while (eIdx >= 0 && m_yMinList[eIdx].min > xe) eIdx--;
+
             return 1;
         }
         protected short GetyMaxLstIdx(double xs, double xe, ref long sIdx, ref long eIdx)           //按Y最大值列表时
@@ -517,6 +527,8 @@ namespace Bridador.BaseGisOper
 
                 eIdx += m_pYIdxLst[lCol].IdxMax;
             }
+
+            while (sIdx < m_len && m_yMaxList[sIdx].max < xs) sIdx++;
 
             return 1;
         }
@@ -671,8 +683,8 @@ namespace Bridador.BaseGisOper
         }
 
         /// <summary>
-        /// Loads and caches a point's coordinates on first use. A failed read still leaves an empty
-        /// PNTPARM cached, so later calls return 1 with a null xy.
+        /// Loads and caches a point's coordinates on first use. A failed read leaves an empty
+        /// PNTPARM cached, and later calls return 0 for it too.
         /// </summary>
         protected short GetDotParm(long lNo)
         {
@@ -693,7 +705,7 @@ namespace Bridador.BaseGisOper
                 return 0;
             }
 
-            return 1;
+            return (short)(m_parmList[lNo].xy == null ? 0 : 1);
         }
 
 
@@ -714,8 +726,9 @@ namespace Bridador.BaseGisOper
             Rect rc;
 
             // The loop continues while no candidate has been taken, so hits that are all excluded
-            // make the search widen again.
-            while (pntEnd <= 0)
+            // make the search widen again, and while the best distance reaches past the last
+            // window, so a nearer point just outside a window's side is still found.
+            while (pntEnd <= 0 || dDist > esp / 2)
             {
                 rc = new Rect();
 

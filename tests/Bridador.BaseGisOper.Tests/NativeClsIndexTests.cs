@@ -55,6 +55,8 @@ namespace Bridador.BaseGisOper.Tests
             GdbData.Add(pnts, GdbData.Point(100, 103));
             GdbData.Add(pnts, GdbData.Point(100, 96));
             GdbData.Add(pnts, GdbData.Point(400, 400));
+            GdbData.Add(pnts, GdbData.Point(304.5, 304.5));
+            GdbData.Add(pnts, GdbData.Point(294.4, 300));
             PntIndex index = new PntIndex(pnts);
             double dX = 0, dY = 0;
             Assert.Equal(2, index.GetNearestDot(100, 100.5, ref dX, ref dY, 50));
@@ -69,6 +71,14 @@ namespace Bridador.BaseGisOper.Tests
             // none within the radius
             Assert.Equal(0, index.GetNearestDot(160, 100, ref dX, ref dY, 20));
             Assert.Equal(new long[] { 2, 3 }, index.RectAskToList(new Rect(90, 90, 110, 110), true));
+            // a point in the first window's corner is farther than one just outside it
+            Assert.Equal(6, index.GetNearestDot(300, 300, ref dX, ref dY, 50));
+            // rectangles right and left of all points, level with some of them
+            Assert.Empty(index.RectAskToList(new Rect(600, 390, 610, 410), false));
+            Assert.Empty(index.RectAskToList(new Rect(50, 95, 60, 105), false));
+            // a point deleted after the index was built is passed over as the window widens
+            pnts.Delete(4);
+            Assert.Equal(0, index.GetNearestDot(401, 401, ref dX, ref dY, 50));
         }
 
         [Fact]
