@@ -114,8 +114,8 @@ namespace Bridador.BaseGisOper
                             rcdset.MoveNext();
                             continue;
                         }
-                        // For a multi-polygon only the first polygon is cached. Later parts take
-                        // no part in point or edge tests.
+                        // The first polygon stands for the rings' check; the rings of every part
+                        // are cached below.
                         geoPoly = geoPolyS[0];
                     }
                     if (geoPoly == null)
@@ -132,12 +132,17 @@ namespace Bridador.BaseGisOper
                     }
                     else
                     {
-                        Dots3D[] dots = geoPoly.Dots;
+                        // A multi-polygon gives the rings of all its parts; the even-odd point
+                        // test tells the parts apart.
+                        Dots3D[] dots = geo is GeoPolygons
+                            ? Enumerable.Range(0, (geo as GeoPolygons).Count).SelectMany(k => (geo as GeoPolygons)[k].Dots).ToArray()
+                            : geoPoly.Dots;
                         Dots[] xy = null;
                         // Rings are flattened to 2D, so Z values play no part in any test in this
                         // class.
                         BaseGeometryOper.Convert3DTo2D(dots, ref xy);
                         m_parmList[lNo].xy = xy;
+                        m_parmList[lNo].CirNum = dots.Length;
                     }
                     rcdset.MoveNext();
                 }
@@ -318,10 +323,13 @@ namespace Bridador.BaseGisOper
                     // not "outside".
                     return 0;
                 }
-                Dots3D[] dots = geoPoly.Dots;
+                Dots3D[] dots = geo is GeoPolygons
+                    ? Enumerable.Range(0, (geo as GeoPolygons).Count).SelectMany(k => (geo as GeoPolygons)[k].Dots).ToArray()
+                    : geoPoly.Dots;
                 Dots[] xy = null;
                 BaseGeometryOper.Convert3DTo2D(dots, ref xy);
                 m_parmList[lNo].xy = xy;
+                m_parmList[lNo].CirNum = dots.Length;
             }
             return 1;
         }
@@ -347,8 +355,8 @@ namespace Bridador.BaseGisOper
             {
                 return -1;
             }
-            // The test reads xyEx, not xy. GetRegEdgeParm fills only xy, so the result depends on
-            // xyEx having been filled elsewhere.
+            // The test reads xyEx, which EDGEPARM's xy setter fills from the same rings whenever
+            // GetRegEdgeParm or CacheDots sets xy.
             return BaseGeometryOper.IsDotInReg(xy, m_parmList[lNo].xyEx, flg);
         }
 

@@ -119,6 +119,8 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal(1, index.SeekReg(new Dot(50, 50)));
             Assert.Equal(2, index.SeekReg(new Dot(150, 50)));
             Assert.Equal(3, index.SeekReg(new Dot(525, 525)));
+            // in the second part of a two-part region
+            Assert.Equal(3, index.SeekReg(new Dot(625, 525)));
             Assert.Equal(0, index.SeekReg(new Dot(300, 50)));
             Assert.Equal(new long[] { 2 }, index.SeekRegs(new Dot(150, 50)));
             Assert.Empty(index.SeekRegs(new Dot(300, 50)));
