@@ -1228,11 +1228,13 @@ namespace Bridador.BaseGisOper
                 //删除临时要素类               
                 if (cls1 != null)
                 {                     
-                    // The temporary class from bridadorGetTempClsFromCls is removed by name from
-                    // its own database once the copy is done, so it does not outlive this call.
-                    SFeatureCls.Remove(cls1.GDataBase, cls1.ClsName);
+                    // The temporary class from bridadorGetTempClsFromCls is closed, then removed by
+                    // name from its own database once the copy is done, so it does not outlive this call.
+                    DataBase dbTemp = cls1.GDataBase;
+                    string strTemp = cls1.ClsName;
+                    cls1.Close();
+                    SFeatureCls.Remove(dbTemp, strTemp);
                 }
-                cls1.Close();
             }
 
             return bIsSucce;
