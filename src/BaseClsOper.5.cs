@@ -891,12 +891,12 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
                 long lngMaxOid = listOIDs[0];
                 IGeometry pGeoPg = sFeatureCls.GetGeometry(listOIDs[0]);
 
-                double Dbl_Area_Max = RegArea(pGeoPg);
+                double Dbl_Area_Max = BaseGeometryOper.RegParts(pGeoPg).Sum(pg => pg.CalArea());
 
                 foreach (long templng  in listOIDs)
                 {
               
-                    double dblTempArea = RegArea(sFeatureCls.GetGeometry(templng));
+                    double dblTempArea = BaseGeometryOper.RegParts(sFeatureCls.GetGeometry(templng)).Sum(pg => pg.CalArea());
                     if (dblTempArea > Dbl_Area_Max)
                     {
                Dbl_Area_Max = dblTempArea;
@@ -909,24 +909,6 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
             }
 
             return -1;
-        }
-
-        /// <summary>
-        /// 区的面积：多部分的区（GeoPolygons）取各部分面积之和
-        /// </summary>
-        private static double RegArea(IGeometry geo)
-        {
-            GeoPolygons geoPolys = geo as GeoPolygons;
-            if (null == geoPolys)
-            {
-                return (geo as GeoPolygon).CalArea();
-            }
-            double dArea = 0;
-            for (int j = 0; j < geoPolys.Count; j++)
-            {
-                dArea += geoPolys[j].CalArea();
-            }
-            return dArea;
         }
 
         /// <summary>
@@ -945,11 +927,9 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
                 return null;
             }
 
-             MapGIS.GeoObjects.Geometry.GeoPolygon pGeoPg  = sFeatureCls.GetGeometry(oID) as MapGIS.GeoObjects.Geometry.GeoPolygon ;
              // A multi-part region touches a region that one of its parts touches and none
              // overlaps.
-             GeoPolygons pGeoPgs = sFeatureCls.GetGeometry(oID) as GeoPolygons;
-             List<GeoPolygon> listParts = null == pGeoPgs ? new List<GeoPolygon> { pGeoPg } : Enumerable.Range(0, pGeoPgs.Count).Select(j => pGeoPgs[j]).ToList();
+             List<GeoPolygon> listParts = BaseGeometryOper.RegParts(sFeatureCls.GetGeometry(oID));
 
              List<long> rtnList = new List<long>();
              foreach (long lngOID in listOIDs)

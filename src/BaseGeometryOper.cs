@@ -2284,6 +2284,24 @@ namespace Bridador.BaseGisOper
         }
         #endregion
 
+        /// <summary>
+        /// 区的各部分：多部分的区（GeoPolygons）取其每个部分，单个区取其自身
+        /// </summary>
+        internal static List<MapGIS.GeoObjects.Geometry.GeoPolygon> RegParts(MapGIS.GeoObjects.Geometry.IGeometry geo)
+        {
+            MapGIS.GeoObjects.Geometry.GeoPolygons geoPolys = geo as MapGIS.GeoObjects.Geometry.GeoPolygons;
+            List<MapGIS.GeoObjects.Geometry.GeoPolygon> listParts = new List<MapGIS.GeoObjects.Geometry.GeoPolygon>();
+            if (null == geoPolys)
+            {
+                listParts.Add(geo as MapGIS.GeoObjects.Geometry.GeoPolygon);
+                return listParts;
+            }
+            for (int j = 0; j < geoPolys.Count; j++)
+            {
+                listParts.Add(geoPolys[j]);
+            }
+            return listParts;
+        }
 
     }
 }

@@ -134,9 +134,7 @@ namespace Bridador.BaseGisOper
                     {
                         // A multi-polygon gives the rings of all its parts; the even-odd point
                         // test tells the parts apart.
-                        Dots3D[] dots = geo is GeoPolygons
-                            ? Enumerable.Range(0, (geo as GeoPolygons).Count).SelectMany(k => (geo as GeoPolygons)[k].Dots).ToArray()
-                            : geoPoly.Dots;
+                        Dots3D[] dots = geo is GeoPolygons ? BaseGeometryOper.RegParts(geo).SelectMany(pg => pg.Dots).ToArray() : geoPoly.Dots;
                         Dots[] xy = null;
                         // Rings are flattened to 2D, so Z values play no part in any test in this
                         // class.
@@ -323,9 +321,7 @@ namespace Bridador.BaseGisOper
                     // not "outside".
                     return 0;
                 }
-                Dots3D[] dots = geo is GeoPolygons
-                    ? Enumerable.Range(0, (geo as GeoPolygons).Count).SelectMany(k => (geo as GeoPolygons)[k].Dots).ToArray()
-                    : geoPoly.Dots;
+                Dots3D[] dots = geo is GeoPolygons ? BaseGeometryOper.RegParts(geo).SelectMany(pg => pg.Dots).ToArray() : geoPoly.Dots;
                 Dots[] xy = null;
                 BaseGeometryOper.Convert3DTo2D(dots, ref xy);
                 m_parmList[lNo].xy = xy;
