@@ -1760,9 +1760,9 @@ namespace Bridador.BaseGisOper
             }
             //由于可能损坏数据，每次重新打开gdb
 
-            string lowerCase = string.Format("gdbp://{0}:{1}@{2}/{3}", user, pswd, serverName, gdbName);
+            string strGdbUrl = string.Format("gdbp://{0}:{1}@{2}/{3}", user, pswd, serverName, gdbName);
             db.Close();
-            db = DataBase.OpenByURL(lowerCase);
+            db = DataBase.OpenByURL(strGdbUrl);
 
             // The server connection is released after the URL reopen. From here on, db does not
             // depend on s.
