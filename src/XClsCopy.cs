@@ -826,19 +826,19 @@ using Bridador.BaseOper;
             IVectorCls srcVcls, 
             string destFileUrl)
 	    {
-		    bool bLabelResult = false;
+		    bool bResult = false;
 
             MapGIS.GeoDataBase.Convert.MPDNativeInterface cBp = new MapGIS.GeoDataBase.Convert.MPDNativeInterface();
             // The native callback is registered before Convert runs.
             cBp.RegisterCallback();
 
-            bLabelResult = dc.Convert() > 0;
+            bResult = dc.Convert() > 0;
 
             //资源关闭
             dc.Close();
             dc.Dispose();
 
-		    return bLabelResult;
+		    return bResult;
 	    }
 
 	    /// <summary>
@@ -851,7 +851,7 @@ using Bridador.BaseOper;
                 return false;
 		    }
 
-		    bool bLabelResult = false;
+		    bool bResult = false;
 		    SFeatureCls pFeatureCls = null; //源为注记，生成矢量图形临时变量
             MapGIS.GeoDataBase.Convert.DataConvert pDataConvert = new MapGIS.GeoDataBase.Convert.DataConvert();
 		
@@ -885,7 +885,7 @@ using Bridador.BaseOper;
                 MapGIS.GeoDataBase.Convert.MPDNativeInterface cBp = new MapGIS.GeoDataBase.Convert.MPDNativeInterface();
                 cBp.RegisterCallback();
 
-                bLabelResult = pDataConvert.Convert() > 0;
+                bResult = pDataConvert.Convert() > 0;
             }
 
 		    //资源关闭
@@ -899,7 +899,7 @@ using Bridador.BaseOper;
                 pFeatureCls.Dispose();
 		    }
 
-		    return bLabelResult;
+		    return bResult;
 	    }
 
         /// <summary>
