@@ -722,9 +722,7 @@ namespace Bridador.BaseGisOper
                 return null;
             }
 
-            DataTable dtSfcls = new DataTable();
-            dtSfcls = bridadorGetBasclsInfo(db, XClsType.SFeatureCls, nDsId, strPrefix, strPostfix);
-            return dtSfcls;
+            return bridadorGetBasclsInfo(db, XClsType.SFeatureCls, nDsId, strPrefix, strPostfix);
         }
         /// <summary>
         /// 获取数据库中符合条件的注记类的信息
@@ -741,9 +739,7 @@ namespace Bridador.BaseGisOper
                 return null;
             }
 
-            DataTable dtSfcls = new DataTable();
-            dtSfcls = bridadorGetBasclsInfo(db, XClsType.AnnotationCls, nDsId, strPrefix, strPostfix);
-            return dtSfcls;
+            return bridadorGetBasclsInfo(db, XClsType.AnnotationCls, nDsId, strPrefix, strPostfix);
         }
 
         /// <summary>
@@ -854,9 +850,7 @@ namespace Bridador.BaseGisOper
         {
             if (db == null)
                 return null;
-            DataTable dtObjcls = new DataTable();
-            dtObjcls = bridadorGetBasclsInfo(db, XClsType.ObjectCls, nDsId, strPrefix, strPostfix);
-            return dtObjcls;
+            return bridadorGetBasclsInfo(db, XClsType.ObjectCls, nDsId, strPrefix, strPostfix);
         }
         /// <summary>
         /// 获取地理数据库FeatureDataSet的信息
