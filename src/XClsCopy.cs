@@ -787,28 +787,28 @@ using Bridador.BaseOper;
 		    {
                 // When the class is new, the raster dataset is not opened, so the target is its
                 // URL in the database, where the conversion creates it.
-                MapGIS.GeoDataBase.GeoRaster.RasterDataSet pSrcRasClass = null;
+                MapGIS.GeoDataBase.GeoRaster.RasterDataSet pDesRasClass = null;
 
 				if (bReCreate)
 				{
-                    pSrcRasClass = new MapGIS.GeoDataBase.GeoRaster.RasterDataSet(svrDsn);
+                    pDesRasClass = new MapGIS.GeoDataBase.GeoRaster.RasterDataSet(svrDsn);
 					// 打开数据类
-					pSrcRasClass.Open(strClsName, MapGIS.GeoDataBase.GeoRaster.RasAccessType.AccessReadWrite);
+					pDesRasClass.Open(strClsName, MapGIS.GeoDataBase.GeoRaster.RasAccessType.AccessReadWrite);
 				}
 				else
 				{
 					// 数据类的集合(因为6x支持一库一窗口多文件导出，所以设置要素类集合拷贝及文件名过滤拷贝)
-                    pSrcRasClass = new MapGIS.GeoDataBase.GeoRaster.RasterDataSet(svrDsn);
+                    pDesRasClass = new MapGIS.GeoDataBase.GeoRaster.RasterDataSet(svrDsn);
 				}
 
-			    string strSrcUrl = bReCreate ? pSrcRasClass.URL : svrDsn.URL + "/ras/" + strClsName;
+			    string strDesUrl = bReCreate ? pDesRasClass.URL : svrDsn.URL + "/ras/" + strClsName;
 
-			    pSrcRasClass.Close();
+			    pDesRasClass.Close();
 
                 MapGIS.RasAnalysis.RasTrans rasTrans = new MapGIS.RasAnalysis.RasTrans();
                 // Here the source is the single file and the target is the dataset URL, the
                 // reverse of the export methods.
-                lRecordCount = rasTrans.RsImgTrans(str6XPath, strSrcUrl, "MAPGISMSI");
+                lRecordCount = rasTrans.RsImgTrans(str6XPath, strDesUrl, "MAPGISMSI");
   		    }
 
 		    return lRecordCount;
