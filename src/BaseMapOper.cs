@@ -277,7 +277,7 @@ namespace Bridador.BaseGisOper
                         }
                         else
                         {
-                            return layer as MapLayer;
+                            return layer;
                         }
                     }
                     // Every group is searched whether or not its name matched, so a matching layer
@@ -329,7 +329,7 @@ namespace Bridador.BaseGisOper
                         }
                         else
                         {
-                            return layer as MapLayer;
+                            return layer;
                         }
                     }
                     if (layer != null)
@@ -615,8 +615,7 @@ namespace Bridador.BaseGisOper
                     {
                         if (mLayer is GroupLayer)
                         {
-                            var temp = mLayer as GroupLayer;
-                            MapLayer layerTemp = bridadorMapGetFirstLayer(temp, bIsVectLyr);
+                            MapLayer layerTemp = bridadorMapGetFirstLayer(mLayer as GroupLayer, bIsVectLyr);
                             if (layerTemp != null)
                             {
                                 return layerTemp;
