@@ -836,11 +836,11 @@ namespace Bridador.BaseGisOper
                 List<MapLayer> lyrList = new List<MapLayer>();
                 List<MapLayer> lyr = new List<MapLayer>();
                 bridadorMapGetAllLayer(map, ref lyrList);
-                foreach (MapLayer var in lyrList)
+                foreach (MapLayer layer in lyrList)
                 {
-                    if(var.GeometryType == GeomType.Point)
+                    if(layer.GeometryType == GeomType.Point)
                     {
-                        lyr.Add(var);
+                        lyr.Add(layer);
                     }
                 }
                 return lyr;
@@ -860,11 +860,11 @@ namespace Bridador.BaseGisOper
                 List<MapLayer> lyrList = new List<MapLayer>();
                 List<MapLayer> lyr = new List<MapLayer>();
                 bridadorMapGetAllLayer(map, ref lyrList);
-                foreach (MapLayer var in lyrList)
+                foreach (MapLayer layer in lyrList)
                 {
-                    if (var.GeometryType == GeomType.Line)
+                    if (layer.GeometryType == GeomType.Line)
                     {
-                        lyr.Add(var);
+                        lyr.Add(layer);
                     }
                 }
                 return lyr;
@@ -884,11 +884,11 @@ namespace Bridador.BaseGisOper
                 List<MapLayer> lyrList = new List<MapLayer>();
                 List<MapLayer> lyr = new List<MapLayer>();
                 bridadorMapGetAllLayer(map, ref lyrList);
-                foreach (MapLayer var in lyrList)
+                foreach (MapLayer layer in lyrList)
                 {
-                    if (var.GeometryType == GeomType.Region)
+                    if (layer.GeometryType == GeomType.Region)
                     {
-                        lyr.Add(var);
+                        lyr.Add(layer);
                     }
                 }
                 return lyr;
@@ -909,11 +909,11 @@ namespace Bridador.BaseGisOper
                 List<MapLayer> lyrList = new List<MapLayer>();
                 List<MapLayer> lyr = new List<MapLayer>();
                 bridadorMapGetAllLayer(map, ref lyrList);
-                foreach (MapLayer var in lyrList)
+                foreach (MapLayer layer in lyrList)
                 {
-                    if (var.GeometryType == GeomType.Annotation)
+                    if (layer.GeometryType == GeomType.Annotation)
                     {
-                        lyr.Add(var);
+                        lyr.Add(layer);
                     }
                 }
                 return lyr;
@@ -933,11 +933,11 @@ namespace Bridador.BaseGisOper
                 List<MapLayer> lyrList = new List<MapLayer>();
                 List<MapLayer> lyr = new List<MapLayer>();
                 bridadorMapGetAllLayer(map, ref lyrList);
-                foreach (MapLayer var in lyrList)
+                foreach (MapLayer layer in lyrList)
                 {
-                    if (var.GeometryType == GeomType.Point || var.GeometryType == GeomType.Line || var.GeometryType == GeomType.Region)
+                    if (layer.GeometryType == GeomType.Point || layer.GeometryType == GeomType.Line || layer.GeometryType == GeomType.Region)
                     {
-                        lyr.Add(var);
+                        lyr.Add(layer);
                     }
                 }
                 return lyr;
