@@ -37,20 +37,20 @@ namespace Bridador.BaseGisOper
             }
             //
             string strTmp = "";
-            List<int> typeLst = db.GetXclses(XClsType.Fds);
+            List<int> fdsLst = db.GetXclses(XClsType.Fds);
             List<int> soidLst = new List<int>();
             List<int> anosidLst = db.GetXclses(XClsType.AnnotationCls);
 
             ArrayList urlList = new ArrayList();        //存储url列表
             ArrayList urlListNew = new ArrayList();     //保存url列表
             //获取要素集中的所有矢量类
-            if (typeLst == null) { typeLst = new List<int>(); }
+            if (fdsLst == null) { fdsLst = new List<int>(); }
             // Id 0 is added to the dataset ids so that classes not inside any dataset are also
             // scanned.
-            typeLst.Add(0);
-            foreach (int anoid in typeLst)
+            fdsLst.Add(0);
+            foreach (int fdsid in fdsLst)
             {
-                soidLst = db.GetXclses(XClsType.FeatureCls, anoid);
+                soidLst = db.GetXclses(XClsType.FeatureCls, fdsid);
                 if (soidLst != null)
                 {
                     foreach (int sOid in soidLst)
@@ -83,10 +83,10 @@ namespace Bridador.BaseGisOper
             #region 标注要素
             // The same dataset list is used here, including the extra id 0, to collect annotation
             // classes. Annotation classes that fail to open are skipped without logging.
-            int anocnt = typeLst.Count;
-            for (int i = 0; i < anocnt; i++)
+            int fdscnt = fdsLst.Count;
+            for (int i = 0; i < fdscnt; i++)
             {
-                anosidLst = db.GetXclses(XClsType.AnnotationCls, typeLst[i]);
+                anosidLst = db.GetXclses(XClsType.AnnotationCls, fdsLst[i]);
                 if (anosidLst != null)
                 {
                     int cnt = anosidLst.Count;
@@ -95,13 +95,13 @@ namespace Bridador.BaseGisOper
                         strTmp = db.GetXclsName(XClsType.AnnotationCls, anosidLst[j]);
                         if (strTmp != null && strTmp != string.Empty)
                         {
-                            var sfCls = new AnnotationCls(db);
-                            if (sfCls.Open(anosidLst[j], 1))
+                            var annCls = new AnnotationCls(db);
+                            if (annCls.Open(anosidLst[j], 1))
                             {
-                                if (sfCls.ClsName != null && sfCls.URL != null && !urlList.Contains(sfCls.ClsName) && !urlListNew.Contains(sfCls.URL))
+                                if (annCls.ClsName != null && annCls.URL != null && !urlList.Contains(annCls.ClsName) && !urlListNew.Contains(annCls.URL))
                                 {
-                                    urlList.Add(sfCls.ClsName);
-                                    urlListNew.Add(sfCls.URL);
+                                    urlList.Add(annCls.ClsName);
+                                    urlListNew.Add(annCls.URL);
                                 }
                             }
                         }
