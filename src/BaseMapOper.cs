@@ -1965,13 +1965,11 @@ namespace Bridador.BaseGisOper
             }
 
             //----------
-            double dLeft = 0, dRight = 0, dTop = 0, dBottom = 0;
-            // LpToDp writes x then y, so dLeft/dRight hold the min corner and dTop/dBottom hold
-            // the max corner. The Rect constructor then receives them in xmin, ymin, xmax, ymax
-            // order, whatever the names say.
-            mapCtrl.Transformation.LpToDp(rect_lp.XMin, rect_lp.YMin, ref dLeft, ref dRight);
-            mapCtrl.Transformation.LpToDp(rect_lp.XMax, rect_lp.YMax, ref dTop, ref dBottom);
-            rect = new Rect(dLeft, dRight, dTop, dBottom);
+            double dXMin = 0, dYMin = 0, dXMax = 0, dYMax = 0;
+            // LpToDp writes x then y, one corner per call, in the order the Rect constructor takes.
+            mapCtrl.Transformation.LpToDp(rect_lp.XMin, rect_lp.YMin, ref dXMin, ref dYMin);
+            mapCtrl.Transformation.LpToDp(rect_lp.XMax, rect_lp.YMax, ref dXMax, ref dYMax);
+            rect = new Rect(dXMin, dYMin, dXMax, dYMax);
             //
             if (geometry.Type == GeometryType.GeoPoint || geometry.Type == GeometryType.GeoText)//点 点
             {
@@ -2051,10 +2049,10 @@ namespace Bridador.BaseGisOper
                     var temp_dot_min = new GeoPoint(dot_min);
                     var temp_dot_max = new GeoPoint(dot_max);
                     var trans1 = temp_dot_min.TransSRS(srcsr, desc) as GeoPoint;
-                    var Dot_min = trans1.Get();
+                    var dot_min_trans = trans1.Get();
                     var trans2 = temp_dot_max.TransSRS(srcsr,desc) as GeoPoint;
-                    var Dot_max = trans2.Get();
-                    rect_lp = new Rect(Dot_min.X,Dot_min.Y,Dot_max.X,Dot_max.Y);
+                    var dot_max_trans = trans2.Get();
+                    rect_lp = new Rect(dot_min_trans.X,dot_min_trans.Y,dot_max_trans.X,dot_max_trans.Y);
                 }
                 else
                 {
@@ -2062,10 +2060,10 @@ namespace Bridador.BaseGisOper
                 }
 
                 //----------
-                double dLeft = 0, dRight = 0, dTop = 0, dBottom = 0;
-                mapCtrl.Transformation.LpToDp(rect_lp.XMin, rect_lp.YMin, ref dLeft, ref dRight);
-                mapCtrl.Transformation.LpToDp(rect_lp.XMax, rect_lp.YMax, ref dTop, ref dBottom);
-                rect = new Rect(dLeft, dRight, dTop, dBottom);
+                double dXMin = 0, dYMin = 0, dXMax = 0, dYMax = 0;
+                mapCtrl.Transformation.LpToDp(rect_lp.XMin, rect_lp.YMin, ref dXMin, ref dYMin);
+                mapCtrl.Transformation.LpToDp(rect_lp.XMax, rect_lp.YMax, ref dXMax, ref dYMax);
+                rect = new Rect(dXMin, dYMin, dXMax, dYMax);
 
                 mapCtrl.JumpTo(rect);
 
@@ -2155,14 +2153,14 @@ namespace Bridador.BaseGisOper
             }
 
             //----------
-            double dLeft = 0, dRight = 0, dTop = 0, dBottom = 0;
+            double dXMin = 0, dYMin = 0, dXMax = 0, dYMax = 0;
             if (rect_lp == null)
             {
                 return;
             }
-            Transformation.LpToDp(rect_lp.XMin, rect_lp.YMin, ref dLeft, ref dRight);
-            Transformation.LpToDp(rect_lp.XMax, rect_lp.YMax, ref dTop, ref dBottom);
-            rect = new Rect(dLeft, dRight, dTop, dBottom);
+            Transformation.LpToDp(rect_lp.XMin, rect_lp.YMin, ref dXMin, ref dYMin);
+            Transformation.LpToDp(rect_lp.XMax, rect_lp.YMax, ref dXMax, ref dYMax);
+            rect = new Rect(dXMin, dYMin, dXMax, dYMax);
             //
             if (geometry.Type == GeometryType.GeoPoint || geometry.Type == GeometryType.GeoText)//点 点
             {
@@ -2241,19 +2239,18 @@ namespace Bridador.BaseGisOper
 
         /// <summary>
         /// Converts a logical rectangle to device coordinates using two LpToDp calls, one per
-        /// corner. The out-parameter names do not match what they hold: each call fills an (x, y)
-        /// pair. So `r` receives the min-corner y and `t` the max-corner x, and Rect(l, r, t, b) is
-        /// read as (xmin, ymin, xmax, ymax). A null transformation or a null rectangle gives null.
+        /// corner, each filling an (x, y) pair. A null transformation or a null rectangle gives
+        /// null.
         /// </summary>
         static Rect Lp2Dp(MapGIS.GeoMap.Transformation tran, Rect lpRect)
         {
             Rect re = null;
             if (tran != null && lpRect != null)
             {
-                double l = 0, r = 0, t = 0, b = 0;
-                tran.LpToDp(lpRect.XMin, lpRect.YMin, ref l, ref r);
-                tran.LpToDp(lpRect.XMax, lpRect.YMax, ref t, ref b);
-                re = new Rect(l, r, t, b);
+                double xMin = 0, yMin = 0, xMax = 0, yMax = 0;
+                tran.LpToDp(lpRect.XMin, lpRect.YMin, ref xMin, ref yMin);
+                tran.LpToDp(lpRect.XMax, lpRect.YMax, ref xMax, ref yMax);
+                re = new Rect(xMin, yMin, xMax, yMax);
             }
             return re;
         }
