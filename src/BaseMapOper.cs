@@ -1793,7 +1793,7 @@ namespace Bridador.BaseGisOper
                 XmlText xmlElem_tilePathText = xmlDoc.CreateTextNode(strFolderPath);    //
                 // tileType is written as a fixed "2", and tilePath is the folder that contains the
                 // given path.
-                XmlText xmlElem_tilePathType = xmlDoc.CreateTextNode(@"2");         //
+                XmlText xmlElem_tileTypeText = xmlDoc.CreateTextNode(@"2");         //
 
                 //====== 层次结构
                 NodeMap.AppendChild(xmlElem_NodeMap);
@@ -1813,7 +1813,7 @@ namespace Bridador.BaseGisOper
 
                 //--
                 xmlElem_tilePath.AppendChild(xmlElem_tilePathText);
-                xmlElem_tileType.AppendChild(xmlElem_tilePathType);
+                xmlElem_tileType.AppendChild(xmlElem_tileTypeText);
                 xmlDoc.Save(strXmlPath);
 
                 nSuc++;
@@ -1875,12 +1875,12 @@ namespace Bridador.BaseGisOper
 
 
             //(2）检查是否已经有该节点，如果有直接删除,，如果没有不删除
-            XmlNode WindowVertexNode = NodeMap.SelectSingleNode(string.Format("subnode[@name='{0}']", strName));
-            if (WindowVertexNode == null)
+            XmlNode NodeMapTemp = NodeMap.SelectSingleNode(string.Format("subnode[@name='{0}']", strName));
+            if (NodeMapTemp == null)
             {
                 return -1;
             }
-            NodeMap.RemoveChild(WindowVertexNode);
+            NodeMap.RemoveChild(NodeMapTemp);
             xmlDoc.Save(strXmlPath);
             return 1;
 
@@ -2304,7 +2304,7 @@ namespace Bridador.BaseGisOper
         /// <returns></returns>
         public static bool bridadorMapURLIsExist(Document doc, string strURL)
         {
-            bool bIsTrue = false;
+            bool bIsExist = false;
             // URLs are compared case-insensitively, across every map in the document, over leaf
             // layers only.
             if (!(doc != null && doc.GetMaps().Count > 0) || string.IsNullOrEmpty(strURL))
@@ -2330,16 +2330,16 @@ namespace Bridador.BaseGisOper
                 {
                     if (lyr.URL.ToUpper() == strURL.ToUpper())
                     {
-                        bIsTrue = true;
+                        bIsExist = true;
                         break;
                     }
                 }
-                if (bIsTrue)
+                if (bIsExist)
                 {
                     break;
                 }
             }
-            return bIsTrue;
+            return bIsExist;
         }
 
 
