@@ -49,7 +49,7 @@ namespace Bridador.BaseGisOper
             string connectionString = BaseClsOper.bridadorGetConnetionStr(vectorCls);
             if (string.IsNullOrEmpty(connectionString) || vectorCls is AnnotationCls)
             {// 若简单要素类的连接字符串为空，则走简单要素类更新通道
-                return UpdateGeomInfoNormal(vectorCls, geomInfo, attFilter, filterOIDs, operType); ;
+                return UpdateGeomInfoNormal(vectorCls, geomInfo, attFilter, filterOIDs, operType);
             }
 
             DebugTool.yDebugStrTime("UpdateGeomInfoBySql 开始");
@@ -81,7 +81,7 @@ namespace Bridador.BaseGisOper
             string connectionString = BaseClsOper.bridadorGetConnetionStr(vectorCls);
             if (string.IsNullOrEmpty(connectionString) || vectorCls is AnnotationCls)
             {// 若简单要素类的连接字符串为空，则走简单要素类更新通道
-                return UpdateGeomInfoNormal(vectorCls, geomInfo, attFilter,null,operType); ;
+                return UpdateGeomInfoNormal(vectorCls, geomInfo, attFilter,null,operType);
             }
 
             return UpdateGeomInfoBySql(connectionString, vectorCls as SFeatureCls, geomInfo, attFilter,null,operType);
@@ -618,7 +618,6 @@ namespace Bridador.BaseGisOper
 
             if (dicUniqueInfo != null && dicUniqueInfo.Count > 0)
             {
-                string connectionString = null;
                 OleDbConnection con = null;
 
                 // The delete through strTableName applies only to point, line and polygon classes.
@@ -644,26 +643,25 @@ namespace Bridador.BaseGisOper
  
                     foreach (var keyValue in dicUniqueInfo.Keys)
                     {
-                        // This variable holds the destination filter, not a connection string.
-                        connectionString = FormatFilter(strFormat, desFldName, keyValue);
-                        if (string.IsNullOrEmpty(connectionString))
+                        strFilter = FormatFilter(strFormat, desFldName, keyValue);
+                        if (string.IsNullOrEmpty(strFilter))
                         {
                             continue;
                         }
 
                         GeomInfo geomInfo = dicUniqueInfo[keyValue];
 
-                        int infID = GetNewInfID(con, desCls as SFeatureCls, connectionString, geomInfo);
+                        int infID = GetNewInfID(con, desCls as SFeatureCls, strFilter, geomInfo);
 
                         if (infID > 0 || con == null || desCls is AnnotationCls)
                         {
                             if (con == null ||  desCls is AnnotationCls)
                             {// 若无法使用sql语句批量更新图层参数，则改成逐个更新
-                                lRetCode += UpdateGeomInfoNormal(desCls, geomInfo, connectionString);
+                                lRetCode += UpdateGeomInfoNormal(desCls, geomInfo, strFilter);
                             }
                             else
                             {
-                                lRetCode += GenerateAndExcuteUpdateSql(con, desCls.ClsID, infID,desCls.GDataBase.Name, connectionString);
+                                lRetCode += GenerateAndExcuteUpdateSql(con, desCls.ClsID, infID,desCls.GDataBase.Name, strFilter);
                             }
 
 
@@ -1054,17 +1052,17 @@ namespace Bridador.BaseGisOper
                 SystemLibrary sysLib = GetSysLibOfSFCls(vcls);
                 // 9 is the fill colour number used when the class's symbol library cannot be
                 // resolved. Otherwise the library's closest match to RGB 255,255,255 is used.
-                int timeNo = 9;
+                int fillClrNo = 9;
                 if(sysLib != null)
                 {
-                    timeNo = sysLib.GetColorLibrary().FindNearColorNoByRgb(255, 255, 255);
+                    fillClrNo = sysLib.GetColorLibrary().FindNearColorNoByRgb(255, 255, 255);
                 }
                 else
                 {
                     DebugTool.yDebugStr("未能找到简单要素类对应的符号库!");
                 }
                 
-                regInfo.FillClr = timeNo;
+                regInfo.FillClr = fillClrNo;
             }
             
         }
@@ -1400,24 +1398,24 @@ namespace Bridador.BaseGisOper
             long lRetCode = 0;
             if (sfclsConnection.State == System.Data.ConnectionState.Open)
             {
-                string mgussql = null;
+                string updateSql = null;
                 string ma3sql = null;
                 // One statement repoints INFID for every FID whose MA row matches attFilter. Only
                 // the reference column changes, so all matched features share the single style row
                 // written by GetNewInfID. The return value is the database's affected-row count.
-                mgussql = string.Format("UPDATE {0}.MF{1} SET INFID = {2} WHERE FID IN" +
+                updateSql = string.Format("UPDATE {0}.MF{1} SET INFID = {2} WHERE FID IN" +
                            "(SELECT OID FROM {0}.MA{1} WHERE {3})", strOwner, clsID, infID,attFilter);
                 try
                 {
-                    DebugTool.yDebugStrTime("图形参数更新语句:"+ mgussql);
-                    OleDbCommand command = new OleDbCommand(mgussql, sfclsConnection);
+                    DebugTool.yDebugStrTime("图形参数更新语句:"+ updateSql);
+                    OleDbCommand command = new OleDbCommand(updateSql, sfclsConnection);
                     lRetCode = command.ExecuteNonQuery();
                     DebugTool.yDebugStrTime("图形参数更新成功");
                 }
                 catch (Exception e)
                 {
                     DebugTool.yDebugStrTime(string.Format("图形参数更新失败！"));
-                    DebugTool.yDebugStrTime(string.Format("更新SQL语句为：{0}", mgussql));
+                    DebugTool.yDebugStrTime(string.Format("更新SQL语句为：{0}", updateSql));
                     DebugTool.yDebugStrTime(string.Format("数据库错误提示：{0}", e.Message));
                 }
             }
