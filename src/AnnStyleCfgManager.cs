@@ -342,8 +342,7 @@ namespace Bridador.BaseGisOper
 
             try
             {
-                XElement xeFile = XElement.Load(strAnnCfgPath);
-                return xeFile;
+                return XElement.Load(strAnnCfgPath);
             }
             catch
             {
@@ -595,15 +594,15 @@ namespace Bridador.BaseGisOper
             // and format 2 gives "/12/3/". Any other index gives null.
             switch (iFormatIndex)
             {
-                case 0:
+                case (int)EnumFormatType.A:
                     {
                         return strFldValA;
                     }
-                case 1:
+                case (int)EnumFormatType.AB:
                     {
                         return strFldValA + "-" + strFldValB;
                     }
-                case 2:
+                case (int)EnumFormatType.ADivB:
                     {
                         return "/" + strFldValA + "/" + strFldValB + "/";
                     }
@@ -662,7 +661,7 @@ namespace Bridador.BaseGisOper
         public static float CalcuLabelMistakeX(string strText, int iFormatIndex, TextAnnInfo textAnnInfo)
         {
             // Only format 2, the "/A/B/" layout, is shifted. Every other format gets no offset.
-            if (iFormatIndex != 2)
+            if (iFormatIndex != (int)EnumFormatType.ADivB)
             {
                 return 0;
             }
