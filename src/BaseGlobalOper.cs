@@ -793,10 +793,7 @@ namespace Bridador.BaseGisOper
         }
         public static string BridadorGetSysVersion()
         {
-            string strPath = "";
-
-            strPath = m_strSysVersion;
-            return strPath;
+            return m_strSysVersion;
         }
     }
 }

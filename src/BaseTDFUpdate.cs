@@ -21,14 +21,14 @@ namespace Bridador.BaseGisOper
             MapGIS.GeoMap.Map map = null;
             Document doc = new Document();
             int iRes = -1;
-            GeoTileHDF _geoTileHDF = new GeoTileHDF();
-            if (_geoTileHDF.Open(strTDFPath) > 0 && doc.Open(strMapPath) > 0)
+            GeoTileHDF geoTileHDF = new GeoTileHDF();
+            if (geoTileHDF.Open(strTDFPath) > 0 && doc.Open(strMapPath) > 0)
             {
                 TDFUpdateLog.writeLogS("底层接口调用开始!");
                 map = doc.GetMaps().GetMap(0);
                 if (map == null)
                 {
-                    _geoTileHDF.Close();
+                    geoTileHDF.Close();
                     doc.Close(false);
                     return blResult;
                 }
@@ -41,7 +41,7 @@ namespace Bridador.BaseGisOper
                 MapGIS.GeoMap.GeoGTileCache tileCache = new GeoGTileCache();
                 // Turns off the progress display so the update can run unattended.
                 tileCache.ShowProgress(false);
-                iRes = tileCache.UpdateTile(map, _geoTileHDF, cachDisplayInfo, rect, nStartLevel, nEndLevel);
+                iRes = tileCache.UpdateTile(map, geoTileHDF, cachDisplayInfo, rect, nStartLevel, nEndLevel);
                 if (iRes > 0)
                 {
                     TDFUpdateLog.writeLogS("底层接口调用成功!");
@@ -61,12 +61,12 @@ namespace Bridador.BaseGisOper
                     TDFUpdateLog.writeLogS(nStartLevel.ToString());
                     TDFUpdateLog.writeLogS(nEndLevel.ToString());
                 }
-                _geoTileHDF.Close();
+                geoTileHDF.Close();
                 doc.Close(false);
             }
             else
             {
-                _geoTileHDF.Close();
+                geoTileHDF.Close();
             }
             return blResult;
         }

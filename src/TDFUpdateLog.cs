@@ -26,9 +26,9 @@ namespace Bridador.BaseGisOper
 
         static public void writeLogS(String strLog)
         {
-            String _strLogFilePath = BaseOperate.GetMainConfigPath() + "\\TFDUpdate\\TDFUpdate.log";
+            String strLogFilePath = BaseOperate.GetMainConfigPath() + "\\TFDUpdate\\TDFUpdate.log";
             String strOneLog = System.DateTime.Now.ToString() + "-" + strLog;
-            System.IO.File.AppendAllLines(_strLogFilePath, new String[] { strOneLog });
+            System.IO.File.AppendAllLines(strLogFilePath, new String[] { strOneLog });
         }
     }
 }
