@@ -709,7 +709,6 @@ namespace Bridador.BaseGisOper
                 return null;
             }
 
-            string strFilter = null;
             string strFormat = null;
             switch (vectorCls.Fields.GetItem(keyFieldName).FieldType)
             {
@@ -1399,7 +1398,6 @@ namespace Bridador.BaseGisOper
             if (sfclsConnection.State == System.Data.ConnectionState.Open)
             {
                 string updateSql = null;
-                string ma3sql = null;
                 // One statement repoints INFID for every FID whose MA row matches attFilter. Only
                 // the reference column changes, so all matched features share the single style row
                 // written by GetNewInfID. The return value is the database's affected-row count.

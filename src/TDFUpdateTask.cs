@@ -47,7 +47,6 @@ namespace Bridador.BaseGisOper
         /// </summary>
         static private CBaseOleDb Init()
         {
-            bool blRes = false;
             String strCreateTablSQL = null;
             String strDsn = BaseGlobalOper.bridadorGetCurConnectionStr(null);
             if (String.IsNullOrEmpty(strDsn))
@@ -210,7 +209,6 @@ namespace Bridador.BaseGisOper
                 return false;
             }
 
-            MapGIS.GeoMap.Map map = null;
             Document doc = new Document();
             // The map document is opened only to check that it loads and is closed again below;
             // UpdateTDF opens it itself.
