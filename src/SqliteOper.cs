@@ -73,9 +73,9 @@ namespace Bridador.BaseGisOper
             {
                 return null;
             }
-            var conStr = new SQLiteConnectionStringBuilder();
-            conStr.DataSource = strPath;
-            return conStr.ToString();
+            var conStrBuilder = new SQLiteConnectionStringBuilder();
+            conStrBuilder.DataSource = strPath;
+            return conStrBuilder.ToString();
         }
     }
 }

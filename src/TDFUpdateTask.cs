@@ -160,7 +160,7 @@ namespace Bridador.BaseGisOper
             dicFieldValues.Add(m_strFldYMax, rect.YMax.ToString());
             dicFieldValues.Add(m_strFldYMin, rect.YMin.ToString());
             dicFieldValues.Add(m_strFldDate, DateTime.Now);
-            dicFieldValues.Add(m_strFldFlag, 0);
+            dicFieldValues.Add(m_strFldFlag, (int)TaskFlag.UnRun);
             bool bResult = dbSql.Insert(dicFieldValues);
             dbSql.Close();
             if (bResult)
