@@ -37,20 +37,20 @@ namespace Bridador.BaseGisOper
             }
             //
             string strTmp = "";
-            List<int> typeLst = db.GetXclses(XClsType.Fds);
+            List<int> fdsLst = db.GetXclses(XClsType.Fds);
             List<int> soidLst = new List<int>();
             List<int> anosidLst = db.GetXclses(XClsType.AnnotationCls);
 
             ArrayList urlList = new ArrayList();        //存储url列表
             ArrayList urlListNew = new ArrayList();     //保存url列表
             //获取要素集中的所有矢量类
-            if (typeLst == null) { typeLst = new List<int>(); }
+            if (fdsLst == null) { fdsLst = new List<int>(); }
             // Id 0 is added to the dataset ids so that classes not inside any dataset are also
             // scanned.
-            typeLst.Add(0);
-            foreach (int anoid in typeLst)
+            fdsLst.Add(0);
+            foreach (int fdsid in fdsLst)
             {
-                soidLst = db.GetXclses(XClsType.FeatureCls, anoid);
+                soidLst = db.GetXclses(XClsType.FeatureCls, fdsid);
                 if (soidLst != null)
                 {
                     foreach (int sOid in soidLst)
@@ -83,10 +83,10 @@ namespace Bridador.BaseGisOper
             #region 标注要素
             // The same dataset list is used here, including the extra id 0, to collect annotation
             // classes. Annotation classes that fail to open are skipped without logging.
-            int anocnt = typeLst.Count;
-            for (int i = 0; i < anocnt; i++)
+            int fdscnt = fdsLst.Count;
+            for (int i = 0; i < fdscnt; i++)
             {
-                anosidLst = db.GetXclses(XClsType.AnnotationCls, typeLst[i]);
+                anosidLst = db.GetXclses(XClsType.AnnotationCls, fdsLst[i]);
                 if (anosidLst != null)
                 {
                     int cnt = anosidLst.Count;
@@ -95,13 +95,13 @@ namespace Bridador.BaseGisOper
                         strTmp = db.GetXclsName(XClsType.AnnotationCls, anosidLst[j]);
                         if (strTmp != null && strTmp != string.Empty)
                         {
-                            var sfCls = new AnnotationCls(db);
-                            if (sfCls.Open(anosidLst[j], 1))
+                            var annCls = new AnnotationCls(db);
+                            if (annCls.Open(anosidLst[j], 1))
                             {
-                                if (sfCls.ClsName != null && sfCls.URL != null && !urlList.Contains(sfCls.ClsName) && !urlListNew.Contains(sfCls.URL))
+                                if (annCls.ClsName != null && annCls.URL != null && !urlList.Contains(annCls.ClsName) && !urlListNew.Contains(annCls.URL))
                                 {
-                                    urlList.Add(sfCls.ClsName);
-                                    urlListNew.Add(sfCls.URL);
+                                    urlList.Add(annCls.ClsName);
+                                    urlListNew.Add(annCls.URL);
                                 }
                             }
                         }
@@ -277,7 +277,7 @@ namespace Bridador.BaseGisOper
                         }
                         else
                         {
-                            return layer as MapLayer;
+                            return layer;
                         }
                     }
                     // Every group is searched whether or not its name matched, so a matching layer
@@ -329,7 +329,7 @@ namespace Bridador.BaseGisOper
                         }
                         else
                         {
-                            return layer as MapLayer;
+                            return layer;
                         }
                     }
                     if (layer != null)
@@ -615,8 +615,7 @@ namespace Bridador.BaseGisOper
                     {
                         if (mLayer is GroupLayer)
                         {
-                            var temp = mLayer as GroupLayer;
-                            MapLayer layerTemp = bridadorMapGetFirstLayer(temp, bIsVectLyr);
+                            MapLayer layerTemp = bridadorMapGetFirstLayer(mLayer as GroupLayer, bIsVectLyr);
                             if (layerTemp != null)
                             {
                                 return layerTemp;
@@ -837,11 +836,11 @@ namespace Bridador.BaseGisOper
                 List<MapLayer> lyrList = new List<MapLayer>();
                 List<MapLayer> lyr = new List<MapLayer>();
                 bridadorMapGetAllLayer(map, ref lyrList);
-                foreach (MapLayer var in lyrList)
+                foreach (MapLayer layer in lyrList)
                 {
-                    if(var.GeometryType == GeomType.Point)
+                    if(layer.GeometryType == GeomType.Point)
                     {
-                        lyr.Add(var);
+                        lyr.Add(layer);
                     }
                 }
                 return lyr;
@@ -861,11 +860,11 @@ namespace Bridador.BaseGisOper
                 List<MapLayer> lyrList = new List<MapLayer>();
                 List<MapLayer> lyr = new List<MapLayer>();
                 bridadorMapGetAllLayer(map, ref lyrList);
-                foreach (MapLayer var in lyrList)
+                foreach (MapLayer layer in lyrList)
                 {
-                    if (var.GeometryType == GeomType.Line)
+                    if (layer.GeometryType == GeomType.Line)
                     {
-                        lyr.Add(var);
+                        lyr.Add(layer);
                     }
                 }
                 return lyr;
@@ -885,11 +884,11 @@ namespace Bridador.BaseGisOper
                 List<MapLayer> lyrList = new List<MapLayer>();
                 List<MapLayer> lyr = new List<MapLayer>();
                 bridadorMapGetAllLayer(map, ref lyrList);
-                foreach (MapLayer var in lyrList)
+                foreach (MapLayer layer in lyrList)
                 {
-                    if (var.GeometryType == GeomType.Region)
+                    if (layer.GeometryType == GeomType.Region)
                     {
-                        lyr.Add(var);
+                        lyr.Add(layer);
                     }
                 }
                 return lyr;
@@ -910,11 +909,11 @@ namespace Bridador.BaseGisOper
                 List<MapLayer> lyrList = new List<MapLayer>();
                 List<MapLayer> lyr = new List<MapLayer>();
                 bridadorMapGetAllLayer(map, ref lyrList);
-                foreach (MapLayer var in lyrList)
+                foreach (MapLayer layer in lyrList)
                 {
-                    if (var.GeometryType == GeomType.Annotation)
+                    if (layer.GeometryType == GeomType.Annotation)
                     {
-                        lyr.Add(var);
+                        lyr.Add(layer);
                     }
                 }
                 return lyr;
@@ -934,11 +933,11 @@ namespace Bridador.BaseGisOper
                 List<MapLayer> lyrList = new List<MapLayer>();
                 List<MapLayer> lyr = new List<MapLayer>();
                 bridadorMapGetAllLayer(map, ref lyrList);
-                foreach (MapLayer var in lyrList)
+                foreach (MapLayer layer in lyrList)
                 {
-                    if (var.GeometryType == GeomType.Point || var.GeometryType == GeomType.Line || var.GeometryType == GeomType.Region)
+                    if (layer.GeometryType == GeomType.Point || layer.GeometryType == GeomType.Line || layer.GeometryType == GeomType.Region)
                     {
-                        lyr.Add(var);
+                        lyr.Add(layer);
                     }
                 }
                 return lyr;
@@ -1794,7 +1793,7 @@ namespace Bridador.BaseGisOper
                 XmlText xmlElem_tilePathText = xmlDoc.CreateTextNode(strFolderPath);    //
                 // tileType is written as a fixed "2", and tilePath is the folder that contains the
                 // given path.
-                XmlText xmlElem_tilePathType = xmlDoc.CreateTextNode(@"2");         //
+                XmlText xmlElem_tileTypeText = xmlDoc.CreateTextNode(@"2");         //
 
                 //====== 层次结构
                 NodeMap.AppendChild(xmlElem_NodeMap);
@@ -1814,7 +1813,7 @@ namespace Bridador.BaseGisOper
 
                 //--
                 xmlElem_tilePath.AppendChild(xmlElem_tilePathText);
-                xmlElem_tileType.AppendChild(xmlElem_tilePathType);
+                xmlElem_tileType.AppendChild(xmlElem_tileTypeText);
                 xmlDoc.Save(strXmlPath);
 
                 nSuc++;
@@ -1876,12 +1875,12 @@ namespace Bridador.BaseGisOper
 
 
             //(2）检查是否已经有该节点，如果有直接删除,，如果没有不删除
-            XmlNode WindowVertexNode = NodeMap.SelectSingleNode(string.Format("subnode[@name='{0}']", strName));
-            if (WindowVertexNode == null)
+            XmlNode NodeMapTemp = NodeMap.SelectSingleNode(string.Format("subnode[@name='{0}']", strName));
+            if (NodeMapTemp == null)
             {
                 return -1;
             }
-            NodeMap.RemoveChild(WindowVertexNode);
+            NodeMap.RemoveChild(NodeMapTemp);
             xmlDoc.Save(strXmlPath);
             return 1;
 
@@ -1966,13 +1965,11 @@ namespace Bridador.BaseGisOper
             }
 
             //----------
-            double dLeft = 0, dRight = 0, dTop = 0, dBottom = 0;
-            // LpToDp writes x then y, so dLeft/dRight hold the min corner and dTop/dBottom hold
-            // the max corner. The Rect constructor then receives them in xmin, ymin, xmax, ymax
-            // order, whatever the names say.
-            mapCtrl.Transformation.LpToDp(rect_lp.XMin, rect_lp.YMin, ref dLeft, ref dRight);
-            mapCtrl.Transformation.LpToDp(rect_lp.XMax, rect_lp.YMax, ref dTop, ref dBottom);
-            rect = new Rect(dLeft, dRight, dTop, dBottom);
+            double dXMin = 0, dYMin = 0, dXMax = 0, dYMax = 0;
+            // LpToDp writes x then y, one corner per call, in the order the Rect constructor takes.
+            mapCtrl.Transformation.LpToDp(rect_lp.XMin, rect_lp.YMin, ref dXMin, ref dYMin);
+            mapCtrl.Transformation.LpToDp(rect_lp.XMax, rect_lp.YMax, ref dXMax, ref dYMax);
+            rect = new Rect(dXMin, dYMin, dXMax, dYMax);
             //
             if (geometry.Type == GeometryType.GeoPoint || geometry.Type == GeometryType.GeoText)//点 点
             {
@@ -2052,10 +2049,10 @@ namespace Bridador.BaseGisOper
                     var temp_dot_min = new GeoPoint(dot_min);
                     var temp_dot_max = new GeoPoint(dot_max);
                     var trans1 = temp_dot_min.TransSRS(srcsr, desc) as GeoPoint;
-                    var Dot_min = trans1.Get();
+                    var dot_min_trans = trans1.Get();
                     var trans2 = temp_dot_max.TransSRS(srcsr,desc) as GeoPoint;
-                    var Dot_max = trans2.Get();
-                    rect_lp = new Rect(Dot_min.X,Dot_min.Y,Dot_max.X,Dot_max.Y);
+                    var dot_max_trans = trans2.Get();
+                    rect_lp = new Rect(dot_min_trans.X,dot_min_trans.Y,dot_max_trans.X,dot_max_trans.Y);
                 }
                 else
                 {
@@ -2063,10 +2060,10 @@ namespace Bridador.BaseGisOper
                 }
 
                 //----------
-                double dLeft = 0, dRight = 0, dTop = 0, dBottom = 0;
-                mapCtrl.Transformation.LpToDp(rect_lp.XMin, rect_lp.YMin, ref dLeft, ref dRight);
-                mapCtrl.Transformation.LpToDp(rect_lp.XMax, rect_lp.YMax, ref dTop, ref dBottom);
-                rect = new Rect(dLeft, dRight, dTop, dBottom);
+                double dXMin = 0, dYMin = 0, dXMax = 0, dYMax = 0;
+                mapCtrl.Transformation.LpToDp(rect_lp.XMin, rect_lp.YMin, ref dXMin, ref dYMin);
+                mapCtrl.Transformation.LpToDp(rect_lp.XMax, rect_lp.YMax, ref dXMax, ref dYMax);
+                rect = new Rect(dXMin, dYMin, dXMax, dYMax);
 
                 mapCtrl.JumpTo(rect);
 
@@ -2156,14 +2153,14 @@ namespace Bridador.BaseGisOper
             }
 
             //----------
-            double dLeft = 0, dRight = 0, dTop = 0, dBottom = 0;
+            double dXMin = 0, dYMin = 0, dXMax = 0, dYMax = 0;
             if (rect_lp == null)
             {
                 return;
             }
-            Transformation.LpToDp(rect_lp.XMin, rect_lp.YMin, ref dLeft, ref dRight);
-            Transformation.LpToDp(rect_lp.XMax, rect_lp.YMax, ref dTop, ref dBottom);
-            rect = new Rect(dLeft, dRight, dTop, dBottom);
+            Transformation.LpToDp(rect_lp.XMin, rect_lp.YMin, ref dXMin, ref dYMin);
+            Transformation.LpToDp(rect_lp.XMax, rect_lp.YMax, ref dXMax, ref dYMax);
+            rect = new Rect(dXMin, dYMin, dXMax, dYMax);
             //
             if (geometry.Type == GeometryType.GeoPoint || geometry.Type == GeometryType.GeoText)//点 点
             {
@@ -2242,19 +2239,18 @@ namespace Bridador.BaseGisOper
 
         /// <summary>
         /// Converts a logical rectangle to device coordinates using two LpToDp calls, one per
-        /// corner. The out-parameter names do not match what they hold: each call fills an (x, y)
-        /// pair. So `r` receives the min-corner y and `t` the max-corner x, and Rect(l, r, t, b) is
-        /// read as (xmin, ymin, xmax, ymax). A null transformation or a null rectangle gives null.
+        /// corner, each filling an (x, y) pair. A null transformation or a null rectangle gives
+        /// null.
         /// </summary>
         static Rect Lp2Dp(MapGIS.GeoMap.Transformation tran, Rect lpRect)
         {
             Rect re = null;
             if (tran != null && lpRect != null)
             {
-                double l = 0, r = 0, t = 0, b = 0;
-                tran.LpToDp(lpRect.XMin, lpRect.YMin, ref l, ref r);
-                tran.LpToDp(lpRect.XMax, lpRect.YMax, ref t, ref b);
-                re = new Rect(l, r, t, b);
+                double xMin = 0, yMin = 0, xMax = 0, yMax = 0;
+                tran.LpToDp(lpRect.XMin, lpRect.YMin, ref xMin, ref yMin);
+                tran.LpToDp(lpRect.XMax, lpRect.YMax, ref xMax, ref yMax);
+                re = new Rect(xMin, yMin, xMax, yMax);
             }
             return re;
         }
@@ -2308,7 +2304,7 @@ namespace Bridador.BaseGisOper
         /// <returns></returns>
         public static bool bridadorMapURLIsExist(Document doc, string strURL)
         {
-            bool bIsTrue = false;
+            bool bIsExist = false;
             // URLs are compared case-insensitively, across every map in the document, over leaf
             // layers only.
             if (!(doc != null && doc.GetMaps().Count > 0) || string.IsNullOrEmpty(strURL))
@@ -2334,16 +2330,16 @@ namespace Bridador.BaseGisOper
                 {
                     if (lyr.URL.ToUpper() == strURL.ToUpper())
                     {
-                        bIsTrue = true;
+                        bIsExist = true;
                         break;
                     }
                 }
-                if (bIsTrue)
+                if (bIsExist)
                 {
                     break;
                 }
             }
-            return bIsTrue;
+            return bIsExist;
         }
 
 

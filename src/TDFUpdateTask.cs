@@ -47,7 +47,6 @@ namespace Bridador.BaseGisOper
         /// </summary>
         static private CBaseOleDb Init()
         {
-            bool blRes = false;
             String strCreateTablSQL = null;
             String strDsn = BaseGlobalOper.bridadorGetCurConnectionStr(null);
             if (String.IsNullOrEmpty(strDsn))
@@ -161,7 +160,7 @@ namespace Bridador.BaseGisOper
             dicFieldValues.Add(m_strFldYMax, rect.YMax.ToString());
             dicFieldValues.Add(m_strFldYMin, rect.YMin.ToString());
             dicFieldValues.Add(m_strFldDate, DateTime.Now);
-            dicFieldValues.Add(m_strFldFlag, 0);
+            dicFieldValues.Add(m_strFldFlag, (int)TaskFlag.UnRun);
             bool bResult = dbSql.Insert(dicFieldValues);
             dbSql.Close();
             if (bResult)
@@ -210,7 +209,6 @@ namespace Bridador.BaseGisOper
                 return false;
             }
 
-            MapGIS.GeoMap.Map map = null;
             Document doc = new Document();
             // The map document is opened only to check that it loads and is closed again below;
             // UpdateTDF opens it itself.
