@@ -1449,12 +1449,12 @@ namespace Bridador.BaseGisOper
                 return 0;
             }
 
-            RasterCatalog sfclsSrc = srcLayer.GetData() as RasterCatalog;
+            RasterCatalog rcatSrc = srcLayer.GetData() as RasterCatalog;
 
             RasImgSubset rasImgSub = new RasImgSubset();
 
             //1.4 名字可能唯一，如果不唯一再改
-            strOutName = sfclsSrc.ClsName;
+            strOutName = rcatSrc.ClsName;
             if (m_bIsSuffix)
                 strOutName = strOutName + "_" + now.Year + now.Month + now.Hour + now.Minute + now.Second + now.Millisecond;
             //2.1 先创建目录影像
@@ -1473,21 +1473,21 @@ namespace Bridador.BaseGisOper
             // For example, "a/ds/b" with the name "n" becomes "a/rcat/n".
             strOutURL = string.Format("{0}/rcat/{1}", m_strOutURL.Substring(0, nPosDs), strOutName);
 
-            rasImgSub.SetData(sfclsSrc);
+            rasImgSub.SetData(rcatSrc);
             if (rasImgSub.RsClipCatalogBySFCls(m_clipSFCls, (sbyte)RasterInterpMethod.Bilinear, (sbyte)RasterClipMethod.OutToMapScope, strOutURL) > 0)
             {
 
                 //给结果加投影
-                RasterCatalog sfclsRes = new RasterCatalog();
+                RasterCatalog rcatRes = new RasterCatalog();
                 // The result catalog takes the source catalog's info with its reference ID
                 // replaced by the source layer's ID in the output database.
-                sfclsRes.OpenByURL(strOutURL);
+                rcatRes.OpenByURL(strOutURL);
                 SRefData refSrc = srcLayer.GetSrefInfo();
-                int nRefSrcID = refSrc == null ? 0 : sfclsRes.GDataBase.SpatialRefMng.GetID(refSrc.SRSName);
+                int nRefSrcID = refSrc == null ? 0 : rcatRes.GDataBase.SpatialRefMng.GetID(refSrc.SRSName);
 
-                RcatInfo pInfoOut = sfclsSrc.ClsInfo as RcatInfo;
+                RcatInfo pInfoOut = rcatSrc.ClsInfo as RcatInfo;
                 pInfoOut.SrID = nRefSrcID;
-                sfclsRes.SetInfo(pInfoOut);
+                rcatRes.SetInfo(pInfoOut);
 
                 MapLayer mapLay = new RasCatalogLayer();
                 mapLay.URL = strOutURL;
@@ -1495,7 +1495,7 @@ namespace Bridador.BaseGisOper
                 // outLayer is replaced by a new catalog layer. The caller's reference variable now
                 // points at it.
                 outLayer = mapLay;
-                outLayer.SetSrefInfo(sfclsRes.GDataBase.SpatialRefMng.Get(nRefSrcID));
+                outLayer.SetSrefInfo(rcatRes.GDataBase.SpatialRefMng.Get(nRefSrcID));
                 outLayer.Name = pName;
                 outLayer.State = srcLayer.State;
                 return 1;
@@ -1550,8 +1550,8 @@ namespace Bridador.BaseGisOper
                 return 0;
             }
 
-            RasterCatalog sfclsSrc = srcLayer.GetData() as RasterCatalog;
-            RasterDataSet pRasDataSet = sfclsSrc.GetItem(nIndex);
+            RasterCatalog rcatSrc = srcLayer.GetData() as RasterCatalog;
+            RasterDataSet pRasDataSet = rcatSrc.GetItem(nIndex);
             if (pRasDataSet == null)
             {
                 return 0;
@@ -1680,13 +1680,13 @@ namespace Bridador.BaseGisOper
                 return 0;
             }
 
-            RasterDataSet sfclsSrc = srcLayer.GetData() as RasterDataSet;
-			if (sfclsSrc == null)
+            RasterDataSet rdsSrc = srcLayer.GetData() as RasterDataSet;
+			if (rdsSrc == null)
 			{
 				return 0;
 			}
 			//获取图层类名
-			strInURL = sfclsSrc.ClsName;
+			strInURL = rdsSrc.ClsName;
 			// The extension and any directory part are stripped from the class name. For example,
 			// "D:\img\a.tif" gives "a". A dot or backslash at position 0 is not treated as a
 			// separator.
@@ -1737,13 +1737,13 @@ namespace Bridador.BaseGisOper
 
             //    2.3 执行裁剪
             RasImgSubset rasImgSub = new RasImgSubset();
-            long nBandCount = sfclsSrc.BandCount;
+            long nBandCount = rdsSrc.BandCount;
             int[] bands = new int[nBandCount];
             for (int i = 0; i < nBandCount; i++)
             {
                 bands[i] = i + 1;
             }
-            rasImgSub.SetData(sfclsSrc, bands);
+            rasImgSub.SetData(rdsSrc, bands);
             // The clip shape is not added to the output as an AOI.
             rasImgSub.IsAddClipAOI(false);
             sbyte emInter = 2;
