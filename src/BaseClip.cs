@@ -1603,7 +1603,7 @@ namespace Bridador.BaseGisOper
             SetRasParam(false);
             // Only a return value above 0 counts as success, as in bridadorClipRds; otherwise 0 is
             // returned and no layer is made.
-            if (rasImgSub.RsClipImageBySFCls(m_clipSFCls, (byte)0, Convert.ToSByte(emInter), strOutURL) > 0)
+            if (rasImgSub.RsClipImageBySFCls(m_clipSFCls, (byte)0, emInter, strOutURL) > 0)
             {
 
 
@@ -1751,7 +1751,7 @@ namespace Bridador.BaseGisOper
 			// Nothing is inserted between folderPath and the name, so folderPath must already end
 			// with a separator. The raster is written to a file outside the database.
 			string outpath = string.Format("{0}{1}.msi", folderPath, strOutName);
-			if (rasImgSub.RsClipImageBySFCls(m_clipSFCls, (byte)0, Convert.ToSByte(emInter), outpath) > 0)
+			if (rasImgSub.RsClipImageBySFCls(m_clipSFCls, (byte)0, emInter, outpath) > 0)
 			{
                 // outLayer is replaced by a new raster layer that connects to the .msi file.
                 outLayer = new RasterLayer();
@@ -1926,7 +1926,7 @@ namespace Bridador.BaseGisOper
                                 {
                                     // The output is reprojected to refTarget only when one is
                                     // given. The return value of the projection is not checked.
-                                    bool bProj = sfclsOutCls.ProjTrans(refTarget);
+                                    sfclsOutCls.ProjTrans(refTarget);
                                 }
 
                                 strRet = strOutURL;
@@ -1939,7 +1939,7 @@ namespace Bridador.BaseGisOper
                             //投影
                             if (refTarget != null)
                             {
-                                bool bProj = sfclsOutCls.ProjTrans(refTarget);
+                                sfclsOutCls.ProjTrans(refTarget);
                             }
 
                             strRet = strOutURL;
@@ -1963,7 +1963,7 @@ namespace Bridador.BaseGisOper
                                 //投影
                                 if (refTarget != null)
                                 {
-                                    bool bProj = sfclsOutCls.ProjTrans(refTarget);
+                                    sfclsOutCls.ProjTrans(refTarget);
                                 }
 
                                 strRet = strOutURL;
@@ -1976,7 +1976,7 @@ namespace Bridador.BaseGisOper
                             //投影
                             if (refTarget != null)
                             {
-                                bool bProj = sfclsOutCls.ProjTrans(refTarget);
+                                sfclsOutCls.ProjTrans(refTarget);
                             }
 
                             strRet = strOutURL;
@@ -2912,7 +2912,7 @@ namespace Bridador.BaseGisOper
                 rasImgSub.SetData(srcRasDs, bands);
                 sbyte emInter = 2;
                 SetRasParam(false);
-                int nret = rasImgSub.RsClipImageBySFCls(clipSFCls, (byte)0, Convert.ToSByte(emInter), strDesUrl);
+                int nret = rasImgSub.RsClipImageBySFCls(clipSFCls, (byte)0, emInter, strDesUrl);
 
                 srcRef.Dispose();
                 clipRef.Dispose();

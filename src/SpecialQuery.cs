@@ -535,7 +535,7 @@ namespace Bridador.BaseGisOper
                                 {
                                     if (refTarget != null)
                                     {
-                                        bool bOk = pOutCls.ProjTrans(refTarget);
+                                        pOutCls.ProjTrans(refTarget);
                                     }
                                     strRetUrl = strOutURL;
                                 }
@@ -544,7 +544,7 @@ namespace Bridador.BaseGisOper
                             {
                                 if (refTarget != null)
                                 {
-                                    bool bOk = pOutCls.ProjTrans(refTarget);
+                                    pOutCls.ProjTrans(refTarget);
                                 }
                                 strRetUrl = strOutURL;
                             }
