@@ -2754,24 +2754,24 @@ namespace Bridador.BaseGisOper
                 if (sfclsBuff != null)
                 {
                     //缓冲只缓冲正右左，不裁剪曲线端点
-                    BufferOption ModelScopeBufferOption = new BufferOption();
+                    BufferOption bufferOption = new BufferOption();
                     // The buffer has round joins, equal left and right radii, and no
                     // attribute-driven width, and the buffered parts are dissolved into merged
                     // regions.
-                    ModelScopeBufferOption.AngleType = BufJointType.Round;
-                    ModelScopeBufferOption.DynPrjRad = dTolerance;
-                    ModelScopeBufferOption.FldName = "mpArea";
-                    ModelScopeBufferOption.IsByAtt = false;
-                    ModelScopeBufferOption.IsDynPrj = true;
-                    ModelScopeBufferOption.IsDissolve = true;
-                    ModelScopeBufferOption.LeftRad = dTolerance;
-                    ModelScopeBufferOption.RightRad = dTolerance;
-                    ModelScopeBufferOption.IsShowProgress = false;
+                    bufferOption.AngleType = BufJointType.Round;
+                    bufferOption.DynPrjRad = dTolerance;
+                    bufferOption.FldName = "mpArea";
+                    bufferOption.IsByAtt = false;
+                    bufferOption.IsDynPrj = true;
+                    bufferOption.IsDissolve = true;
+                    bufferOption.LeftRad = dTolerance;
+                    bufferOption.RightRad = dTolerance;
+                    bufferOption.IsShowProgress = false;
 
                     // The buffer runs with a tolerance of 0.01. The overlay that follows runs at
                     // 0.00001.
                     sa.Tolerance = dTolerance;
-                    sa.Buffer(sfclsClip, sfclsBuff, null, ModelScopeBufferOption);
+                    sa.Buffer(sfclsClip, sfclsBuff, null, bufferOption);
                     sa.Tolerance = 0.00001;
 
                     if (BaseUrlOper.bridadorUrlGetDbType(clsSrc.URL) && sfclsBuff.Count > 1000)
