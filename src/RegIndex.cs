@@ -367,14 +367,14 @@ namespace Bridador.BaseGisOper
         public long SeekReg(Dot xy)   //直接法
         {
             long i = 0;
-            long m1 = 0;
-            long m2 = 0;
-            long m3 = 0;
-            long n1 = 0;
-            long n2 = 0;
-            long n3 = 0;
-            long n4 = 0;
-            long temp = 0;
+            long sxMin = 0;
+            long exMin = 0;
+            long syMin = 0;
+            long sxMax = 0;
+            long exMax = 0;
+            long eyMin = 0;
+            long syMax = 0;
+            long eyMax = 0;
             long siNo = 0;
 
             if (m_xMinList == null || m_xMaxList == null || 
@@ -401,19 +401,19 @@ namespace Bridador.BaseGisOper
             // The window is [x - m_dWidth, x] for XMin and [x, x + m_dWidth] for XMax. A region
             // whose box spans the point has XMin <= x <= XMax. This window only catches such a
             // region if its extent in each axis is no more than m_dWidth or m_dHeight.
-            if (GetxMinLstIdx(xy.X - m_dWidth, xy.X, ref m1, ref m2) == 0)
+            if (GetxMinLstIdx(xy.X - m_dWidth, xy.X, ref sxMin, ref exMin) == 0)
             {
                 return 0;
             }
-            if (GetxMaxLstIdx(xy.X, xy.X + m_dWidth, ref n1, ref n2) == 0)
+            if (GetxMaxLstIdx(xy.X, xy.X + m_dWidth, ref sxMax, ref exMax) == 0)
             {
                 return 0;
             }
-            if (GetyMinLstIdx(xy.Y - m_dHeight, xy.Y, ref m3, ref n3) == 0)
+            if (GetyMinLstIdx(xy.Y - m_dHeight, xy.Y, ref syMin, ref eyMin) == 0)
             {
                 return 0;
             }
-            if (GetyMaxLstIdx(xy.Y, xy.Y + m_dHeight, ref n4, ref temp) == 0)
+            if (GetyMaxLstIdx(xy.Y, xy.Y + m_dHeight, ref syMax, ref eyMax) == 0)
             {
                 return 0;
             }
@@ -427,20 +427,20 @@ namespace Bridador.BaseGisOper
 
             // Each of the four range scans adds 1 per region, so a count of 4 means the region's
             // box passes all four bound tests for the point.
-            for (i = n1; i <= n2; ++i)
+            for (i = sxMax; i <= exMax; ++i)
             {
                 m_pList[m_xMaxList[i].lNo]++;
             }
-            for (i = m1; i <= m2; ++i)
+            for (i = sxMin; i <= exMin; ++i)
             {
                 m_pList[m_xMinList[i].lNo]++;
             }
 
-            for (i = n4; i <= temp; ++i)
+            for (i = syMax; i <= eyMax; ++i)
             {
                 m_pList[m_yMaxList[i].lNo]++;
             }
-            for (i = m3; i <= n3; ++i)
+            for (i = syMin; i <= eyMin; ++i)
             {
                 m_pList[m_yMinList[i].lNo]++;
             }
@@ -474,14 +474,14 @@ namespace Bridador.BaseGisOper
         public List<long> SeekMaybeRegs(Dot xy)
         {
             long i = 0;
-            long m1 = 0;
-            long m2 = 0;
-            long m3 = 0;
-            long n1 = 0;
-            long n2 = 0;
-            long n3 = 0;
-            long n4 = 0;
-            long temp = 0;
+            long sxMin = 0;
+            long exMin = 0;
+            long syMin = 0;
+            long sxMax = 0;
+            long exMax = 0;
+            long eyMin = 0;
+            long syMax = 0;
+            long eyMax = 0;
 
             List<long> reglsts = new List<long>();
             
@@ -503,19 +503,19 @@ namespace Bridador.BaseGisOper
                 return reglsts;
             }
 
-            if (GetxMinLstIdx(xy.X - m_dWidth, xy.X, ref m1, ref m2) == 0)
+            if (GetxMinLstIdx(xy.X - m_dWidth, xy.X, ref sxMin, ref exMin) == 0)
             {
                 return null;
             }
-            if (GetxMaxLstIdx(xy.X, xy.X + m_dWidth, ref n1, ref n2) == 0)
+            if (GetxMaxLstIdx(xy.X, xy.X + m_dWidth, ref sxMax, ref exMax) == 0)
             {
                 return null;
             }
-            if (GetyMinLstIdx(xy.Y - m_dHeight, xy.Y, ref m3, ref n3) == 0)
+            if (GetyMinLstIdx(xy.Y - m_dHeight, xy.Y, ref syMin, ref eyMin) == 0)
             {
                 return null;
             }
-            if (GetyMaxLstIdx(xy.Y, xy.Y + m_dHeight, ref n4, ref temp) == 0)
+            if (GetyMaxLstIdx(xy.Y, xy.Y + m_dHeight, ref syMax, ref eyMax) == 0)
             {
                 return null;
             }
@@ -524,19 +524,19 @@ namespace Bridador.BaseGisOper
             {
                 m_pList[i] = 0;
             }
-            for (i = n1; i <= n2; ++i)
+            for (i = sxMax; i <= exMax; ++i)
             {
                 m_pList[m_xMaxList[i].lNo]++;
             }
-            for (i = m1; i <= m2; ++i)
+            for (i = sxMin; i <= exMin; ++i)
             {
                 m_pList[m_xMinList[i].lNo]++;
             }
-            for (i = n4; i <= temp; ++i)
+            for (i = syMax; i <= eyMax; ++i)
             {
                 m_pList[m_yMaxList[i].lNo]++;
             }
-            for (i = m3; i <= n3; ++i)
+            for (i = syMin; i <= eyMin; ++i)
             {
                 m_pList[m_yMinList[i].lNo]++;
             }
@@ -570,14 +570,14 @@ namespace Bridador.BaseGisOper
                 return new List<long>();
             }
             long i = 0;
-            long m1 = 0;
-            long m2 = 0;
-            long m3 = 0;
-            long n1 = 0;
-            long n2 = 0;
-            long n3 = 0;
-            long n4 = 0;
-            long temp = 0;
+            long sxMin = 0;
+            long exMin = 0;
+            long syMin = 0;
+            long sxMax = 0;
+            long exMax = 0;
+            long eyMin = 0;
+            long syMax = 0;
+            long eyMax = 0;
 
             List<long> reglsts = new List<long>();
             i=0;
@@ -603,19 +603,19 @@ namespace Bridador.BaseGisOper
                 return null;
             }
 
-            if (GetxMinLstIdx(xy.X - m_dWidth, xy.X, ref m1, ref m2) == 0)
+            if (GetxMinLstIdx(xy.X - m_dWidth, xy.X, ref sxMin, ref exMin) == 0)
             {
                 return null;
             }
-            if (GetxMaxLstIdx(xy.X, xy.X + m_dWidth, ref n1, ref n2) == 0)
+            if (GetxMaxLstIdx(xy.X, xy.X + m_dWidth, ref sxMax, ref exMax) == 0)
             {
                 return null;
             }
-            if (GetyMinLstIdx(xy.Y - m_dHeight, xy.Y, ref m3, ref n3) == 0)
+            if (GetyMinLstIdx(xy.Y - m_dHeight, xy.Y, ref syMin, ref eyMin) == 0)
             {
                 return null;
             }
-            if (GetyMaxLstIdx(xy.Y, xy.Y + m_dHeight, ref n4, ref temp) == 0)
+            if (GetyMaxLstIdx(xy.Y, xy.Y + m_dHeight, ref syMax, ref eyMax) == 0)
             {
                 return null;
             }
@@ -624,19 +624,19 @@ namespace Bridador.BaseGisOper
             {
                 m_pList[i] = 0;
             }
-            for (i = n1; i <= n2; ++i)
+            for (i = sxMax; i <= exMax; ++i)
             {
                 m_pList[m_xMaxList[i].lNo]++;
             }
-            for (i = m1; i <= m2; ++i)
+            for (i = sxMin; i <= exMin; ++i)
             {
                 m_pList[m_xMinList[i].lNo]++;
             }
-            for (i = n4; i <= temp; ++i)
+            for (i = syMax; i <= eyMax; ++i)
             {
                 m_pList[m_yMaxList[i].lNo]++;
             }
-            for (i = m3; i <= n3; ++i)
+            for (i = syMin; i <= eyMin; ++i)
             {
                 m_pList[m_yMinList[i].lNo]++;
             }
