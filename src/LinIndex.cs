@@ -50,9 +50,7 @@ namespace Bridador.BaseGisOper
             dotsA.Append(rectTmp.XMax, rectTmp.YMax);
 
             // This reads xy without checking it; it stays null when the Oid is not a GeoVarLine.
-            short iItrt = BaseGeometryOper.IsLinTouchOrInterReg(m_parmList[curOid].xy, dotsA, 0.0001);
-
-            return iItrt;
+            return BaseGeometryOper.IsLinTouchOrInterReg(m_parmList[curOid].xy, dotsA, 0.0001);
         }
 
         protected short GetDistNum(Dot dtA0, Dot dtA1,
@@ -261,10 +259,10 @@ namespace Bridador.BaseGisOper
             Dots lxy0 = pLin0.Get2Dots();
             // Only lines whose rectangles meet the query line's rectangle are compared; the query
             // line itself can appear among them if it is stored in this index.
-            List<long> List = this.RectAskToList(rect, false);
-            if (List == null)
+            List<long> lstOid = this.RectAskToList(rect, false);
+            if (lstOid == null)
                 return 0;
-            foreach (long i in List)
+            foreach (long i in lstOid)
             {
                 long ret = 0;
                 if (0 == GetLinParm(i))
@@ -298,15 +296,15 @@ namespace Bridador.BaseGisOper
             IGeoLine pLin0 = pGeo as IGeoLine;
             Dots lxy0 = pLin0.Get2Dots();
 
-            List<long> List = this.RectAskToList(rect, false);
-            if (List == null || List.Count < 1)
+            List<long> lstOid = this.RectAskToList(rect, false);
+            if (lstOid == null || lstOid.Count < 1)
             {
                 return 0;
             }
             else
             {
                 long segno = 0;
-                foreach (long i in List)
+                foreach (long i in lstOid)
                 {
                     long ret = 0;
                     if (0 == GetLinParm(i))

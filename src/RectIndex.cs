@@ -241,7 +241,7 @@ namespace Bridador.BaseGisOper
             // SpatialGEO is chosen so that each feature comes back once. A duplicate OID would add
             // twice to that OID's counts in RectAskToList.
             queryDef.CursorType = MapGIS.GeoDataBase.SetCursorType.SpatialGEO;      //可更新，支持范围，不重复
-            MapGIS.GeoDataBase.RecordSet recordset = m_pDataCls.Select(queryDef) as MapGIS.GeoDataBase.RecordSet;
+            MapGIS.GeoDataBase.RecordSet recordset = m_pDataCls.Select(queryDef);
 
             if (recordset == null) return 0;
             recordset.MoveFirst();
@@ -693,12 +693,12 @@ namespace Bridador.BaseGisOper
             {
                 m_parmList[lNo] = new PNTPARM();
 
-                Dot3D drc = BaseGeometryOper.GetDotPos(m_pDataCls as MapGIS.GeoDataBase.SFeatureCls, lNo);
+                Dot3D dotPos = BaseGeometryOper.GetDotPos(m_pDataCls as MapGIS.GeoDataBase.SFeatureCls, lNo);
 
 
-                if (drc != null)
+                if (dotPos != null)
                 {
-                    m_parmList[lNo].xy = new Dot(drc.X, drc.Y);
+                    m_parmList[lNo].xy = new Dot(dotPos.X, dotPos.Y);
                     return 1;
                 }
 
