@@ -1193,7 +1193,7 @@ namespace Bridador.BaseGisOper
             // (4·0)/2 = 1.
             if (dTemp2 != 0)
             {//该线不垂直
-                segm.dK = (double)(dTemp4) / (double)(dTemp2);
+                segm.dK = dTemp4 / dTemp2;
                 segm.dB = dTemp3 - ((dTemp4 * dTemp1) / dTemp2);
                 segm.bVert = false;
                 return 1;
@@ -1295,8 +1295,8 @@ namespace Bridador.BaseGisOper
             }
             // This intersection is of the infinite lines. The point is accepted only if it lies
             // within dEsp of both segments.
-            short temp = CalTwoSegmentIntersection_FromParam(segm0, segm1, ref ddpInterSect);
-            if (temp > 0)
+            short sRet = CalTwoSegmentIntersection_FromParam(segm0, segm1, ref ddpInterSect);
+            if (sRet > 0)
             {
                 if (DistancePnt2Segment(ddpInterSect, dot1, dot2) <= dEsp && DistancePnt2Segment(ddpInterSect, dot3, dot4) <= dEsp)
                 {//在容差内
@@ -1307,7 +1307,7 @@ namespace Bridador.BaseGisOper
                     return 0;
                 }
             }
-            else if (-2 == temp)
+            else if (-2 == sRet)
             {//重叠部分
                 // For collinear segments, the result is 1 if either end of the second segment lies
                 // within dEsp of the first, and -1 if they are on the same line but apart.
