@@ -1449,12 +1449,12 @@ namespace Bridador.BaseGisOper
                 return 0;
             }
 
-            RasterCatalog sfclsSrc = srcLayer.GetData() as RasterCatalog;
+            RasterCatalog rcatSrc = srcLayer.GetData() as RasterCatalog;
 
             RasImgSubset rasImgSub = new RasImgSubset();
 
             //1.4 名字可能唯一，如果不唯一再改
-            strOutName = sfclsSrc.ClsName;
+            strOutName = rcatSrc.ClsName;
             if (m_bIsSuffix)
                 strOutName = strOutName + "_" + now.Year + now.Month + now.Hour + now.Minute + now.Second + now.Millisecond;
             //2.1 先创建目录影像
@@ -1473,21 +1473,21 @@ namespace Bridador.BaseGisOper
             // For example, "a/ds/b" with the name "n" becomes "a/rcat/n".
             strOutURL = string.Format("{0}/rcat/{1}", m_strOutURL.Substring(0, nPosDs), strOutName);
 
-            rasImgSub.SetData(sfclsSrc);
+            rasImgSub.SetData(rcatSrc);
             if (rasImgSub.RsClipCatalogBySFCls(m_clipSFCls, (sbyte)RasterInterpMethod.Bilinear, (sbyte)RasterClipMethod.OutToMapScope, strOutURL) > 0)
             {
 
                 //给结果加投影
-                RasterCatalog sfclsRes = new RasterCatalog();
+                RasterCatalog rcatRes = new RasterCatalog();
                 // The result catalog takes the source catalog's info with its reference ID
                 // replaced by the source layer's ID in the output database.
-                sfclsRes.OpenByURL(strOutURL);
+                rcatRes.OpenByURL(strOutURL);
                 SRefData refSrc = srcLayer.GetSrefInfo();
-                int nRefSrcID = refSrc == null ? 0 : sfclsRes.GDataBase.SpatialRefMng.GetID(refSrc.SRSName);
+                int nRefSrcID = refSrc == null ? 0 : rcatRes.GDataBase.SpatialRefMng.GetID(refSrc.SRSName);
 
-                RcatInfo pInfoOut = sfclsSrc.ClsInfo as RcatInfo;
+                RcatInfo pInfoOut = rcatSrc.ClsInfo as RcatInfo;
                 pInfoOut.SrID = nRefSrcID;
-                sfclsRes.SetInfo(pInfoOut);
+                rcatRes.SetInfo(pInfoOut);
 
                 MapLayer mapLay = new RasCatalogLayer();
                 mapLay.URL = strOutURL;
@@ -1495,7 +1495,7 @@ namespace Bridador.BaseGisOper
                 // outLayer is replaced by a new catalog layer. The caller's reference variable now
                 // points at it.
                 outLayer = mapLay;
-                outLayer.SetSrefInfo(sfclsRes.GDataBase.SpatialRefMng.Get(nRefSrcID));
+                outLayer.SetSrefInfo(rcatRes.GDataBase.SpatialRefMng.Get(nRefSrcID));
                 outLayer.Name = pName;
                 outLayer.State = srcLayer.State;
                 return 1;
@@ -1550,8 +1550,8 @@ namespace Bridador.BaseGisOper
                 return 0;
             }
 
-            RasterCatalog sfclsSrc = srcLayer.GetData() as RasterCatalog;
-            RasterDataSet pRasDataSet = sfclsSrc.GetItem(nIndex);
+            RasterCatalog rcatSrc = srcLayer.GetData() as RasterCatalog;
+            RasterDataSet pRasDataSet = rcatSrc.GetItem(nIndex);
             if (pRasDataSet == null)
             {
                 return 0;
@@ -1603,7 +1603,7 @@ namespace Bridador.BaseGisOper
             SetRasParam(false);
             // Only a return value above 0 counts as success, as in bridadorClipRds; otherwise 0 is
             // returned and no layer is made.
-            if (rasImgSub.RsClipImageBySFCls(m_clipSFCls, (byte)0, Convert.ToSByte(emInter), strOutURL) > 0)
+            if (rasImgSub.RsClipImageBySFCls(m_clipSFCls, (byte)0, emInter, strOutURL) > 0)
             {
 
 
@@ -1680,13 +1680,13 @@ namespace Bridador.BaseGisOper
                 return 0;
             }
 
-            RasterDataSet sfclsSrc = srcLayer.GetData() as RasterDataSet;
-			if (sfclsSrc == null)
+            RasterDataSet rdsSrc = srcLayer.GetData() as RasterDataSet;
+			if (rdsSrc == null)
 			{
 				return 0;
 			}
 			//获取图层类名
-			strInURL = sfclsSrc.ClsName;
+			strInURL = rdsSrc.ClsName;
 			// The extension and any directory part are stripped from the class name. For example,
 			// "D:\img\a.tif" gives "a". A dot or backslash at position 0 is not treated as a
 			// separator.
@@ -1737,13 +1737,13 @@ namespace Bridador.BaseGisOper
 
             //    2.3 执行裁剪
             RasImgSubset rasImgSub = new RasImgSubset();
-            long nBandCount = sfclsSrc.BandCount;
+            long nBandCount = rdsSrc.BandCount;
             int[] bands = new int[nBandCount];
             for (int i = 0; i < nBandCount; i++)
             {
                 bands[i] = i + 1;
             }
-            rasImgSub.SetData(sfclsSrc, bands);
+            rasImgSub.SetData(rdsSrc, bands);
             // The clip shape is not added to the output as an AOI.
             rasImgSub.IsAddClipAOI(false);
             sbyte emInter = 2;
@@ -1751,7 +1751,7 @@ namespace Bridador.BaseGisOper
 			// Nothing is inserted between folderPath and the name, so folderPath must already end
 			// with a separator. The raster is written to a file outside the database.
 			string outpath = string.Format("{0}{1}.msi", folderPath, strOutName);
-			if (rasImgSub.RsClipImageBySFCls(m_clipSFCls, (byte)0, Convert.ToSByte(emInter), outpath) > 0)
+			if (rasImgSub.RsClipImageBySFCls(m_clipSFCls, (byte)0, emInter, outpath) > 0)
 			{
                 // outLayer is replaced by a new raster layer that connects to the .msi file.
                 outLayer = new RasterLayer();
@@ -1926,7 +1926,7 @@ namespace Bridador.BaseGisOper
                                 {
                                     // The output is reprojected to refTarget only when one is
                                     // given. The return value of the projection is not checked.
-                                    bool bProj = sfclsOutCls.ProjTrans(refTarget);
+                                    sfclsOutCls.ProjTrans(refTarget);
                                 }
 
                                 strRet = strOutURL;
@@ -1939,7 +1939,7 @@ namespace Bridador.BaseGisOper
                             //投影
                             if (refTarget != null)
                             {
-                                bool bProj = sfclsOutCls.ProjTrans(refTarget);
+                                sfclsOutCls.ProjTrans(refTarget);
                             }
 
                             strRet = strOutURL;
@@ -1963,7 +1963,7 @@ namespace Bridador.BaseGisOper
                                 //投影
                                 if (refTarget != null)
                                 {
-                                    bool bProj = sfclsOutCls.ProjTrans(refTarget);
+                                    sfclsOutCls.ProjTrans(refTarget);
                                 }
 
                                 strRet = strOutURL;
@@ -1976,7 +1976,7 @@ namespace Bridador.BaseGisOper
                             //投影
                             if (refTarget != null)
                             {
-                                bool bProj = sfclsOutCls.ProjTrans(refTarget);
+                                sfclsOutCls.ProjTrans(refTarget);
                             }
 
                             strRet = strOutURL;
@@ -2754,24 +2754,24 @@ namespace Bridador.BaseGisOper
                 if (sfclsBuff != null)
                 {
                     //缓冲只缓冲正右左，不裁剪曲线端点
-                    BufferOption ModelScopeBufferOption = new BufferOption();
+                    BufferOption bufferOption = new BufferOption();
                     // The buffer has round joins, equal left and right radii, and no
                     // attribute-driven width, and the buffered parts are dissolved into merged
                     // regions.
-                    ModelScopeBufferOption.AngleType = BufJointType.Round;
-                    ModelScopeBufferOption.DynPrjRad = dTolerance;
-                    ModelScopeBufferOption.FldName = "mpArea";
-                    ModelScopeBufferOption.IsByAtt = false;
-                    ModelScopeBufferOption.IsDynPrj = true;
-                    ModelScopeBufferOption.IsDissolve = true;
-                    ModelScopeBufferOption.LeftRad = dTolerance;
-                    ModelScopeBufferOption.RightRad = dTolerance;
-                    ModelScopeBufferOption.IsShowProgress = false;
+                    bufferOption.AngleType = BufJointType.Round;
+                    bufferOption.DynPrjRad = dTolerance;
+                    bufferOption.FldName = "mpArea";
+                    bufferOption.IsByAtt = false;
+                    bufferOption.IsDynPrj = true;
+                    bufferOption.IsDissolve = true;
+                    bufferOption.LeftRad = dTolerance;
+                    bufferOption.RightRad = dTolerance;
+                    bufferOption.IsShowProgress = false;
 
                     // The buffer runs with a tolerance of 0.01. The overlay that follows runs at
                     // 0.00001.
                     sa.Tolerance = dTolerance;
-                    sa.Buffer(sfclsClip, sfclsBuff, null, ModelScopeBufferOption);
+                    sa.Buffer(sfclsClip, sfclsBuff, null, bufferOption);
                     sa.Tolerance = 0.00001;
 
                     if (BaseUrlOper.bridadorUrlGetDbType(clsSrc.URL) && sfclsBuff.Count > 1000)
@@ -2912,7 +2912,7 @@ namespace Bridador.BaseGisOper
                 rasImgSub.SetData(srcRasDs, bands);
                 sbyte emInter = 2;
                 SetRasParam(false);
-                int nret = rasImgSub.RsClipImageBySFCls(clipSFCls, (byte)0, Convert.ToSByte(emInter), strDesUrl);
+                int nret = rasImgSub.RsClipImageBySFCls(clipSFCls, (byte)0, emInter, strDesUrl);
 
                 srcRef.Dispose();
                 clipRef.Dispose();
