@@ -43,17 +43,17 @@ namespace Bridador.BaseGisOper
             if (BridadorDataType.Point == iTypeTo)
             {
                 vclsTo = new SFeatureCls();
-                ((SFeatureCls)vclsTo).Open(strUrlTo);
+                vclsTo.Open(strUrlTo);
             }
             else if (BridadorDataType.Anno == iTypeTo)
             {
                 vclsTo = new AnnotationCls();
-                ((AnnotationCls)vclsTo).Open(strUrlTo);
+                vclsTo.Open(strUrlTo);
             }
             else if (BridadorDataType.ObjAtt == iTypeTo)
             {
                 vclsTo = new ObjectCls();
-                ((ObjectCls)vclsTo).Open(strUrlTo);
+                vclsTo.Open(strUrlTo);
             }
             else
                 return false;
@@ -205,7 +205,7 @@ namespace Bridador.BaseGisOper
             // Only annotation, attribute and point classes get a temporary copy. For other types
             // sfclsTmp stays null, and the null check in bridadorClsMapImportEx then returns
             // false.
-            switch (((IBasCls)sfclsFrom).ClsType)
+            switch (sfclsFrom.ClsType)
             {
                 case XClsType.Anno:
                     sfclsTmp = new AnnotationCls(vtmpDB);
@@ -225,8 +225,8 @@ namespace Bridador.BaseGisOper
             if (null != sfclsTmp)
             {
                 DataConvert map = new DataConvert();
-                map.OpenSource((IBasCls)sfclsFrom);
-                map.OpenDestination((IBasCls)sfclsTmp);
+                map.OpenSource(sfclsFrom);
+                map.OpenDestination(sfclsTmp);
                 if (map.Convert() <= 0)
                 {
                     map.Close();
@@ -576,8 +576,8 @@ namespace Bridador.BaseGisOper
                 if (bClear)
                 {
                     DataConvert map = new DataConvert();
-                    map.OpenSource((IBasCls)sfclsFrom);
-                    map.OpenDestination((IBasCls)sfclsTo);
+                    map.OpenSource(sfclsFrom);
+                    map.OpenDestination(sfclsTo);
                     if (map.Convert() > 0)
                     {
                         bResult = true;
@@ -589,8 +589,8 @@ namespace Bridador.BaseGisOper
                 {
                     DataConvert map = new DataConvert();
                     map.SetAppendMode();
-                    map.OpenSource((IBasCls)sfclsFrom);
-                    map.OpenDestination((IBasCls)sfclsTo);
+                    map.OpenSource(sfclsFrom);
+                    map.OpenDestination(sfclsTo);
                     if (map.Convert() > 0)
                     {
                         bResult = true;
@@ -802,8 +802,8 @@ namespace Bridador.BaseGisOper
                 if (bClear)
                 {
                     DataConvert map = new DataConvert();
-                    map.OpenSource((IBasCls)sfclsFrom);
-                    map.OpenDestination((IBasCls)sfclsTo);
+                    map.OpenSource(sfclsFrom);
+                    map.OpenDestination(sfclsTo);
                     if (map.Convert() > 0)
                     {
                         bResult = true;
@@ -815,8 +815,8 @@ namespace Bridador.BaseGisOper
                 {
                     DataConvert map = new DataConvert();
                     map.SetAppendMode();
-                    map.OpenSource((IBasCls)sfclsFrom);
-                    map.OpenDestination((IBasCls)sfclsTo);
+                    map.OpenSource(sfclsFrom);
+                    map.OpenDestination(sfclsTo);
                     if (map.Convert() > 0)
                     {
                         bResult = true;
@@ -839,7 +839,7 @@ namespace Bridador.BaseGisOper
         {
             if (null == cls)
                 return false;
-            DataBase db = ((IBasCls)cls).GDataBase;
+            DataBase db = cls.GDataBase;
             if (null == db)
                 return false;
             return BaseDbOper.bridadorGetConnetionInfo(db, ref ConnectType, ref strUser, ref strPsw, ref strHost,
@@ -848,8 +848,8 @@ namespace Bridador.BaseGisOper
 
         public static string bridadorGetConnetionStr(IVectorCls cls)
         {
-            // Unlike bridadorGetConnetionInfo, a null cls is not checked here before the cast.
-            DataBase db = ((IBasCls)cls).GDataBase;
+            // Unlike bridadorGetConnetionInfo, a null cls is not checked here.
+            DataBase db = cls.GDataBase;
             if (null == db)
                 return null;
             return BaseDbOper.bridadorGetConnetionStr(db);
@@ -861,14 +861,14 @@ namespace Bridador.BaseGisOper
             if(null ==cls)
                 return null;
             // A class ID of zero or less means there is no table name, so null is returned.
-            int nID = ((IBasCls)cls).ClsID;
+            int nID = cls.ClsID;
             if (nID <= 0)
                 return null;
             // The name is "MA" plus the class ID, and the owner is added in front only when one is
             // set. For example, ID 12 and owner GIS give "GIS.MA12".
             if (bWithOwner)
             {
-                string strOwner = ((IBasCls)cls).ClsInfo.Owner;
+                string strOwner = cls.ClsInfo.Owner;
                 if (string.IsNullOrWhiteSpace(strOwner))
                     strMaTbl = string.Format("MA{0}", nID);
                 else
@@ -884,14 +884,14 @@ namespace Bridador.BaseGisOper
             string strMfTbl = null;
             if(null ==cls)
                 return null;
-            int nID = ((IBasCls)cls).ClsID;
+            int nID = cls.ClsID;
             if (nID <= 0)
                 return null;
             // The same rule applies as for the MA name but with an "MF" prefix. For example, ID 12
             // and no owner give "MF12".
             if (bWithOwner)
             {
-                string strOwner = ((IBasCls)cls).ClsInfo.Owner;
+                string strOwner = cls.ClsInfo.Owner;
                 if (string.IsNullOrWhiteSpace(strOwner))
                     strMfTbl = string.Format("MF{0}", nID);
                 else

@@ -433,9 +433,9 @@ namespace Bridador.BaseGisOper
             int iSrId = 0;
             // The template's spatial reference is resolved in the template's own database and then
             // matched or appended by SRS name in the target.
-            if ((vclsTemplate as IVectorCls).SrID > 0)
+            if (vclsTemplate.SrID > 0)
             {
-                SRefData sfData1 = (vclsTemplate as MapGIS.GeoDataBase.IVectorCls).GDataBase.SpatialRefMng.Get((vclsTemplate as IVectorCls).SrID);
+                SRefData sfData1 = vclsTemplate.GDataBase.SpatialRefMng.Get(vclsTemplate.SrID);
                 if (sfData1 != null)
                 {
                     iSrId = db.SpatialRefMng.GetID(sfData1.SRSName);
