@@ -209,10 +209,9 @@ namespace Bridador.BaseGisOper
                 DataConvert cvt = new DataConvert();
                 cvt.OpenSource(vcls);
                 cvt.OpenDestination(vclsTo);
-                int nTemp = cvt.Convert();
                 // Success requires Convert to return a positive count, so a conversion that writes
                 // zero features is reported as a failure.
-                if (nTemp > 0) bRet = true;
+                if (cvt.Convert() > 0) bRet = true;
                 cvt.Close(); cvt.Dispose();
             }
             else
@@ -225,8 +224,7 @@ namespace Bridador.BaseGisOper
                 DataConvert cvt = new DataConvert();
                 cvt.OpenSource(vclsTemp);
                 cvt.OpenDestination(vclsTo);
-                int nTemp = cvt.Convert();
-                if (nTemp > 0) bRet = true;
+                if (cvt.Convert() > 0) bRet = true;
                 cvt.Close(); cvt.Dispose();
                 // The temporary class is closed before it is removed from its database, so the
                 // removal does not act on a class that is still open; its name is read first.
@@ -414,8 +412,7 @@ namespace Bridador.BaseGisOper
                 DataConvert cvt = new DataConvert();
                 cvt.OpenSource(vcls);
                 cvt.OpenDestination(strFilePath);
-                int nTemp = cvt.Convert();
-                if (nTemp > 0) bRet = true;
+                if (cvt.Convert() > 0) bRet = true;
                 cvt.Close(); cvt.Dispose();
             }
             else
@@ -428,8 +425,7 @@ namespace Bridador.BaseGisOper
                 DataConvert cvt = new DataConvert();
                 cvt.OpenSource(vclsTemp);
                 cvt.OpenDestination(strFilePath);
-                int nTemp = cvt.Convert();
-                if (nTemp > 0) bRet = true;
+                if (cvt.Convert() > 0) bRet = true;
                 cvt.Close(); cvt.Dispose();
 
                 // The temporary class is closed, then dropped from its database, once the file has
@@ -620,8 +616,7 @@ namespace Bridador.BaseGisOper
                 // The converter is told to use the screen spatial reference for the output. In
                 // this whole-class branch bKeepSref is not consulted.
                 cvt.SetOption(ConvertOptionType.conOption_SubUseScreenSref, true);
-                int nTemp = cvt.Convert();
-                if (nTemp > 0) bRet = true;
+                if (cvt.Convert() > 0) bRet = true;
                 cvt.Close(); cvt.Dispose();
             }
             else
@@ -637,8 +632,7 @@ namespace Bridador.BaseGisOper
                 // The same screen spatial reference option is applied to the temporary class as in
                 // the whole-class branch.
                 cvt.SetOption(ConvertOptionType.conOption_SubUseScreenSref, true);
-                int nTemp = cvt.Convert();
-                if (nTemp > 0) bRet = true;
+                if (cvt.Convert() > 0) bRet = true;
                 cvt.Close(); cvt.Dispose();
 
                 // The temporary class is closed, then removed, after the shapefile set has been

@@ -188,8 +188,7 @@ namespace Bridador.BaseGisOper
                 {
                     if (lvc[i] is AnnotationCls)
                     {
-                        AnnotationCls annCls = lvc[i] as AnnotationCls;
-                        return annCls;
+                        return lvc[i] as AnnotationCls;
                     }
                 }
             }

@@ -1216,8 +1216,7 @@ namespace Bridador.BaseGisOper
                 // The return value is the converted record count. Only a count above zero counts
                 // as success, so copying an empty selection reports false even when the target
                 // class was created.
-                int nn = dataConvert.Convert();
-                if (nn > 0)
+                if (dataConvert.Convert() > 0)
                 {
                     bIsSucce = true;
                 };
