@@ -316,12 +316,12 @@ namespace Bridador.BaseGisOper
             // Tries a random ID in 0..99, then one in 0..9. These may not exist in a small or
             // sparse class, so the code falls back to a forward scan for the first record with
             // attributes.
-            long seed = rdom.Next(0, 100);
-            rcd = sfcls.GetAtt(seed);
+            long oid = rdom.Next(0, 100);
+            rcd = sfcls.GetAtt(oid);
             if (rcd == null)
             {
-                long seed1 = rdom.Next(0, 10);
-                rcd = sfcls.GetAtt(seed1);
+                long oid1 = rdom.Next(0, 10);
+                rcd = sfcls.GetAtt(oid1);
                 if (rcd == null)
                 {
                     RecordSet rcdSet;

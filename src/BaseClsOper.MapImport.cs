@@ -102,9 +102,9 @@ namespace Bridador.BaseGisOper
                         // bounding rectangle, XMin and YMin, with Z set to 0, and keeps that
                         // record's attributes.
                         Rect rt = geomAnn.CalRect();
-                        Dot3D dotCenter = new Dot3D(rt.XMin, rt.YMin, 0);
+                        Dot3D dotLowerLeft = new Dot3D(rt.XMin, rt.YMin, 0);
                         GeoPoints points = new GeoPoints();
-                        points.Append(dotCenter);
+                        points.Append(dotLowerLeft);
                         sfcls.Append(points, rds, pntInfo);
                     }
                     recs.MoveNext();
@@ -125,7 +125,7 @@ namespace Bridador.BaseGisOper
         {
             if (null == acls || null == sfcls)
                 return 0;
-            IGeometry geomInfo = default(IGeometry);
+            IGeometry geomPnt = default(IGeometry);
             RecordSet recs;
             GeomInfo geomInfoStr = null;
 
@@ -142,10 +142,10 @@ namespace Bridador.BaseGisOper
                     if (recs.CurrentID <= 0)
                         break;
                     Record rds = default(Record);
-                    recs.Get(ref geomInfo, ref rds, ref geomInfoStr);
+                    recs.Get(ref geomPnt, ref rds, ref geomInfoStr);
                     // Only the first point of each record's geometry is used. This assumes the
                     // geometry is a GeoPoints; any other type gives a null reference.
-                    Dot3D dt = (geomInfo as GeoPoints).GetItem(0);
+                    Dot3D dt = (geomPnt as GeoPoints).GetItem(0);
                     GeoPoints gpts = new GeoPoints();
                     gpts.Append(dt);
 
@@ -259,10 +259,10 @@ namespace Bridador.BaseGisOper
             Dictionary<string, string> dict = new Dictionary<string, string>(); 
             // Keys of ht are indexes into the target fields and values are indexes into the source
             // fields, so each pair renames one source field after one target field.
-            foreach (int indexfrom in ht.Keys)
+            foreach (int indexto in ht.Keys)
             {
-                Field fldFrom = fldsFrom.GetItem(Convert.ToInt32(ht[indexfrom]));
-                Field fldTo = fldsTo.GetItem(indexfrom);
+                Field fldFrom = fldsFrom.GetItem(Convert.ToInt32(ht[indexto]));
+                Field fldTo = fldsTo.GetItem(indexto);
                 if (null == fldFrom || null == fldTo)
                 {
                     continue;
@@ -282,7 +282,7 @@ namespace Bridador.BaseGisOper
                 }
                 fldFrom.FieldName = tempGuid;
                 dict[fldFrom.FieldName]=fldTo.FieldName;//保存关联后的from属性名, to 属性名
-                fldsFrom.SetItem(Convert.ToInt32(ht[indexfrom]), fldFrom);
+                fldsFrom.SetItem(Convert.ToInt32(ht[indexto]), fldFrom);
                 
                 fldFrom.Dispose();
                 fldTo.Dispose();
@@ -623,23 +623,23 @@ namespace Bridador.BaseGisOper
             // matched source field is renamed straight to the target name, with no placeholder
             // step and no deletion of an existing field with that name.
             object indexFrom = null;
-            int indexTo = 0;
+            int nIndexFrom = 0;
             foreach (int indexto in ht.Keys)
             {
                 indexFrom = ht[indexto];
                 if (null == indexFrom)
                     continue;
-                // If the value cannot be parsed, indexTo becomes 0, so the pair reads source field
+                // If the value cannot be parsed, nIndexFrom becomes 0, so the pair reads source field
                 // 0.
-                int.TryParse(indexFrom.ToString(), out indexTo);
-                Field fldFrom = fldsFrom.GetItem(indexTo);
+                int.TryParse(indexFrom.ToString(), out nIndexFrom);
+                Field fldFrom = fldsFrom.GetItem(nIndexFrom);
                 Field fldTo = fldsTo.GetItem(indexto);
                 if (null == fldFrom || null == fldTo)
                 {
                     continue;
                 }
                 fldFrom.FieldName = fldTo.FieldName;
-                fldsFrom.SetItem(indexTo, fldFrom);
+                fldsFrom.SetItem(nIndexFrom, fldFrom);
                 fldFrom.Dispose();
                 fldTo.Dispose();
             }

@@ -965,7 +965,7 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
 
             MapGIS.GeoObjects.Att.Record SaveRecord = sFeatureCls.GetAtt(SaveRecordID);
             //合并
-            TopoSFCls tt = new TopoSFCls(sFeatureCls );
+            TopoSFCls topo = new TopoSFCls(sFeatureCls );
 
             ObjectIDs ols = new ObjectIDs ();
             foreach (long tempLng in listOldID)
@@ -973,13 +973,13 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
                 ols.Append( new ObjectID () {Int64Val = tempLng});
             }
 
-            ObjectIDs ols2 = new ObjectIDs ();
-          tt.UnionRegion(ols, out ols2);
+            ObjectIDs olsNew = new ObjectIDs ();
+          topo.UnionRegion(ols, out olsNew);
 
-            sFeatureCls.UpdateAtt(ols2.GetItem(0).Int64Val, SaveRecord);
+            sFeatureCls.UpdateAtt(olsNew.GetItem(0).Int64Val, SaveRecord);
         
 
-            return ols2.GetItem(0).Int64Val;
+            return olsNew.GetItem(0).Int64Val;
         }
 
         /// <summary>
