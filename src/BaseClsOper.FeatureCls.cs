@@ -228,8 +228,7 @@ namespace Bridador.BaseGisOper
                     // succeeded, while a failed sheet index only logs and still returns true.
                     if (nfieldNoFrom >= 0 && nfieldNoTo >= 0)
                     {
-                        bool bol = sfcls.CreateAttIndex(fieldNames, false, true);
-                        if (bol)
+                        if (sfcls.CreateAttIndex(fieldNames, false, true))
                         {
                             DebugTool.yDebugStr("属性聚集索引创建成功!");
 
@@ -274,8 +273,7 @@ namespace Bridador.BaseGisOper
 
                     if (nfieldNoFrom >= 0 && nfieldNoTo >= 0)
                     {
-                        bool bol = tcls.CreateAttIndex(fieldNames, false, true);
-                        if (bol)
+                        if (tcls.CreateAttIndex(fieldNames, false, true))
                         {
                             DebugTool.yDebugStr("属性聚集索引创建成功!");
 

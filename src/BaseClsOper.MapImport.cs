@@ -85,8 +85,7 @@ namespace Bridador.BaseGisOper
 
             // If the class has no records, nothing is appended and only the query is released. The
             // loop also stops at the first record with an ID of zero or less.
-            long count = acls.Count;
-            if (count > 0)
+            if (acls.Count > 0)
             {
                 recs.MoveFirst();
                 do
@@ -133,8 +132,7 @@ namespace Bridador.BaseGisOper
             queryDef.CursorType = SetCursorType.UpdateCursor;
             recs = sfcls.Select(queryDef);
 
-            long count = sfcls.Count;
-            if (count > 0)
+            if (sfcls.Count > 0)
             {
                 recs.MoveFirst();
                 do

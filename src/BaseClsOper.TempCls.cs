@@ -1051,8 +1051,7 @@ namespace Bridador.BaseGisOper
             if (vcls != null)
             {
                 // A failed removal is only logged; the return value still reflects the import.
-                bool bOk = SFeatureCls.Remove(dbTemp, strName);//清理该临时文件
-                if (!bOk)
+                if (!SFeatureCls.Remove(dbTemp, strName))//清理该临时文件
                 {
                     DebugTool.yDebugStrTime(string.Format("删除要素类{0}失败", strName));
                 }
