@@ -447,22 +447,22 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
             {
                 string strConn = bridadorGetConnetionStr(vcls);
 
-                String strExp = null;
+                String strSql = null;
 
                 if (null ==strFlds )
                 {
-                    strExp = string.Format(("select * from {0} "), bridadorGetMATableName(vcls, true));
+                    strSql = string.Format(("select * from {0} "), bridadorGetMATableName(vcls, true));
                 }
                 else
                 {
-                    strExp = string.Format(("select OID,"));
+                    strSql = string.Format(("select OID,"));
                     foreach (string str in strFlds)
                     {
-                        strExp += str;
-                        strExp += ",";
+                        strSql += str;
+                        strSql += ",";
                     }
-                    strExp = strExp.Substring(0, strExp.Length - 1);
-                    strExp += string.Format(" from {0} ", bridadorGetMATableName(vcls, true));
+                    strSql = strSql.Substring(0, strSql.Length - 1);
+                    strSql += string.Format(" from {0} ", bridadorGetMATableName(vcls, true));
                 }
             
                
@@ -471,7 +471,7 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
                 if (null != IDList)
                 {
                     string strWhere = null;
-                    string strNewExp = null;
+                    string strNewSql = null;
 
                     IDList.Sort();
                     int nPageCount = 100;
@@ -488,14 +488,14 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
                         }
                         strWhere = strWhere.Substring(0, strWhere.Length - 1);
                         strWhere += (")");
-                        strNewExp = strExp + strWhere;
+                        strNewSql = strSql + strWhere;
                         try
                         {
-                            OleDbDataAdapter command = new OleDbDataAdapter(strNewExp, strConn);
+                            OleDbDataAdapter adapter = new OleDbDataAdapter(strNewSql, strConn);
                             DataTable tempTable = new DataTable();
            
 
-                            command.Fill(tempTable);
+                            adapter.Fill(tempTable);
                             table.Merge(tempTable);
                         }
                         catch (System.SystemException ex)
@@ -510,10 +510,10 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
                 {
                     try
                     {
-                        OleDbDataAdapter command = new OleDbDataAdapter(strExp, strConn);
+                        OleDbDataAdapter adapter = new OleDbDataAdapter(strSql, strConn);
                         table = new DataTable();
                        
-                        command.Fill(table);
+                        adapter.Fill(table);
                     }
                     catch (System.Exception ex)
                     {
@@ -639,10 +639,10 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
                 DataTable table = null;
                 try
                 {
-                    OleDbDataAdapter command = new OleDbDataAdapter(strSql, strConn);
+                    OleDbDataAdapter adapter = new OleDbDataAdapter(strSql, strConn);
                     table = new DataTable();
 
-                    command.Fill(table);
+                    adapter.Fill(table);
                 }
                 catch (System.Exception)
                 {
@@ -717,10 +717,10 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
                 DataTable table = null;
                 try
                 {
-                    OleDbDataAdapter command = new OleDbDataAdapter(strSql, strConn);
+                    OleDbDataAdapter adapter = new OleDbDataAdapter(strSql, strConn);
                     table = new DataTable();
 
-                    command.Fill(table);
+                    adapter.Fill(table);
                 }
                 catch (System.Exception)
                 {
