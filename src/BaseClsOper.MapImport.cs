@@ -74,7 +74,7 @@ namespace Bridador.BaseGisOper
                 return 0;
             IGeometry geomAnn = default(IGeometry);
             RecordSet recs;
-            GeomInfo geomInfoStr = null;
+            GeomInfo geomInfo = null;
             PntInfo pntInfo = new PntInfo();
 
             Fields fldsAnn = acls.Fields;
@@ -94,7 +94,7 @@ namespace Bridador.BaseGisOper
                         break;
 
                     Record rds = default(Record);
-                    recs.Get(ref geomAnn, ref rds, ref geomInfoStr);
+                    recs.Get(ref geomAnn, ref rds, ref geomInfo);
                     if (null != geomAnn)
                     {
                         // Each point is placed at the lower-left corner of the annotation's
@@ -126,7 +126,7 @@ namespace Bridador.BaseGisOper
                 return 0;
             IGeometry geomPnt = default(IGeometry);
             RecordSet recs;
-            GeomInfo geomInfoStr = null;
+            GeomInfo geomInfo = null;
 
             QueryDef queryDef = new QueryDef();
             queryDef.CursorType = SetCursorType.UpdateCursor;
@@ -140,7 +140,7 @@ namespace Bridador.BaseGisOper
                     if (recs.CurrentID <= 0)
                         break;
                     Record rds = default(Record);
-                    recs.Get(ref geomPnt, ref rds, ref geomInfoStr);
+                    recs.Get(ref geomPnt, ref rds, ref geomInfo);
                     // Only the first point of each record's geometry is used. This assumes the
                     // geometry is a GeoPoints; any other type gives a null reference.
                     Dot3D dt = (geomPnt as GeoPoints).GetItem(0);

@@ -37,36 +37,36 @@ namespace Bridador.BaseGisOper
 
             for (int i = 0; i < nFldCnt; ++i)
             {
-                var attval = typeof(string);
+                var colType = typeof(string);
                 switch (set.Fields.GetItem(i).FieldType)
                 {
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_BOOLEAN:
-                        attval = typeof(bool);
+                        colType = typeof(bool);
                         break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_COUNTER:     break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_DOUBLE:     
-                        attval = typeof(double); 
+                        colType = typeof(double); 
                         break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_FIXEDLENSTRING: break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_FLOAT:
-                        attval = typeof(float);
+                        colType = typeof(float);
                         break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_FULLBOUNDED:    break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_INT64:
-                        attval = typeof(Int64);
+                        colType = typeof(Int64);
                         break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_INTEGER:
-                        attval = typeof(Int64);
+                        colType = typeof(Int64);
                         break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_LONGBINARY:     break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_LONGINTEGER:     break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_LONGSTRING:     break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_SHORTINTEGER:
-                        attval = typeof(short);
+                        colType = typeof(short);
                         break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_SHORTSTRING:     break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_STRING:
-                        attval = typeof(string);
+                        colType = typeof(string);
                         break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_TEXT:     break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_UNKNOWN:     break;
@@ -74,7 +74,7 @@ namespace Bridador.BaseGisOper
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_BLOB:     break;
                 }
 
-                table.Columns.Add(set.Fields.GetItem(i).FieldName, attval);
+                table.Columns.Add(set.Fields.GetItem(i).FieldName, colType);
 
             }
             set.MoveFirst(); 
@@ -139,36 +139,36 @@ namespace Bridador.BaseGisOper
             {
                 if (strListFlds == null || strListFlds.Contains(set.Fields.GetItem(i).FieldName))
                 {
-                    var attval = typeof(string);
+                    var colType = typeof(string);
                     switch (set.Fields.GetItem(i).FieldType)
                     {
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_BOOLEAN:
-                            attval = typeof(bool);
+                            colType = typeof(bool);
                             break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_COUNTER: break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_DOUBLE:
-                            attval = typeof(double);
+                            colType = typeof(double);
                             break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_FIXEDLENSTRING: break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_FLOAT:
-                            attval = typeof(float);
+                            colType = typeof(float);
                             break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_FULLBOUNDED: break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_INT64:
-                            attval = typeof(Int64);
+                            colType = typeof(Int64);
                             break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_INTEGER:
-                            attval = typeof(Int64);
+                            colType = typeof(Int64);
                             break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_LONGBINARY: break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_LONGINTEGER: break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_LONGSTRING: break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_SHORTINTEGER:
-                            attval = typeof(short);
+                            colType = typeof(short);
                             break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_SHORTSTRING: break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_STRING:
-                            attval = typeof(string);
+                            colType = typeof(string);
                             break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_TEXT: break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_UNKNOWN: break;
@@ -176,7 +176,7 @@ namespace Bridador.BaseGisOper
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_BLOB: break;
                     }
 
-                    table.Columns.Add(set.Fields.GetItem(i).FieldName, attval);
+                    table.Columns.Add(set.Fields.GetItem(i).FieldName, colType);
                 }
 
             }

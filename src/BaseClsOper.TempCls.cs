@@ -80,49 +80,49 @@ namespace Bridador.BaseGisOper
                 // entries.
                 if (strExt == ".wp")
                 {
-                    IVectorCls vc = BaseClsOper.bridadorGetTempSfclsFrom6x(strPath, GeomType.Reg);
-                    if (vc != null)
+                    IVectorCls vcReg = BaseClsOper.bridadorGetTempSfclsFrom6x(strPath, GeomType.Reg);
+                    if (vcReg != null)
                     {
-                        lvc.Add(vc);
+                        lvc.Add(vcReg);
                     }
-                    IVectorCls vcl = BaseClsOper.bridadorGetTempSfclsFrom6x(strPath, GeomType.Lin);
-                    if (vcl != null)
+                    IVectorCls vcLin = BaseClsOper.bridadorGetTempSfclsFrom6x(strPath, GeomType.Lin);
+                    if (vcLin != null)
                     {
-                        lvc.Add(vcl);
+                        lvc.Add(vcLin);
                     }
-                    IVectorCls vcr = BaseClsOper.bridadorGetTempSfclsFrom6x(strPath, GeomType.Pnt);
-                    if (vcr != null)
+                    IVectorCls vcPnt = BaseClsOper.bridadorGetTempSfclsFrom6x(strPath, GeomType.Pnt);
+                    if (vcPnt != null)
                     {
-                        lvc.Add(vcr);
+                        lvc.Add(vcPnt);
                     }
                 }
                 // A .wl file gives up to two classes, line then point.
                 if (strExt == ".wl")
                 {
-                    IVectorCls vcl = BaseClsOper.bridadorGetTempSfclsFrom6x(strPath, GeomType.Lin);
-                    if (vcl != null)
+                    IVectorCls vcLin = BaseClsOper.bridadorGetTempSfclsFrom6x(strPath, GeomType.Lin);
+                    if (vcLin != null)
                     {
-                        lvc.Add(vcl);
+                        lvc.Add(vcLin);
                     }
-                    IVectorCls vcr = BaseClsOper.bridadorGetTempSfclsFrom6x(strPath, GeomType.Pnt);
-                    if (vcr != null)
+                    IVectorCls vcPnt = BaseClsOper.bridadorGetTempSfclsFrom6x(strPath, GeomType.Pnt);
+                    if (vcPnt != null)
                     {
-                        lvc.Add(vcr);
+                        lvc.Add(vcPnt);
                     }
                 }
                 // A .wt file gives up to two classes, point then annotation, so index 0 is not
                 // always the same kind of class.
                 if (strExt == ".wt")
                 {
-                    IVectorCls vcr = BaseClsOper.bridadorGetTempSfclsFrom6x(strPath, GeomType.Pnt);
-                    if (vcr != null)
+                    IVectorCls vcPnt = BaseClsOper.bridadorGetTempSfclsFrom6x(strPath, GeomType.Pnt);
+                    if (vcPnt != null)
                     {
-                        lvc.Add(vcr);
+                        lvc.Add(vcPnt);
                     }
-                    IVectorCls vcl = BaseClsOper.bridadorGetTempAclsFrom6x(strPath);
-                    if (vcl != null)
+                    IVectorCls vcAnn = BaseClsOper.bridadorGetTempAclsFrom6x(strPath);
+                    if (vcAnn != null)
                     {
-                        lvc.Add(vcl);
+                        lvc.Add(vcAnn);
                     }
                 }
             }
