@@ -228,8 +228,7 @@ namespace Bridador.BaseGisOper
                     // succeeded, while a failed sheet index only logs and still returns true.
                     if (nfieldNoFrom >= 0 && nfieldNoTo >= 0)
                     {
-                        bool bol = sfcls.CreateAttIndex(fieldNames, false, true);
-                        if (bol)
+                        if (sfcls.CreateAttIndex(fieldNames, false, true))
                         {
                             DebugTool.yDebugStr("属性聚集索引创建成功!");
 
@@ -274,8 +273,7 @@ namespace Bridador.BaseGisOper
 
                     if (nfieldNoFrom >= 0 && nfieldNoTo >= 0)
                     {
-                        bool bol = tcls.CreateAttIndex(fieldNames, false, true);
-                        if (bol)
+                        if (tcls.CreateAttIndex(fieldNames, false, true))
                         {
                             DebugTool.yDebugStr("属性聚集索引创建成功!");
 
@@ -316,12 +314,12 @@ namespace Bridador.BaseGisOper
             // Tries a random ID in 0..99, then one in 0..9. These may not exist in a small or
             // sparse class, so the code falls back to a forward scan for the first record with
             // attributes.
-            long seed = rdom.Next(0, 100);
-            rcd = sfcls.GetAtt(seed);
+            long oid = rdom.Next(0, 100);
+            rcd = sfcls.GetAtt(oid);
             if (rcd == null)
             {
-                long seed1 = rdom.Next(0, 10);
-                rcd = sfcls.GetAtt(seed1);
+                long oid1 = rdom.Next(0, 10);
+                rcd = sfcls.GetAtt(oid1);
                 if (rcd == null)
                 {
                     RecordSet rcdSet;

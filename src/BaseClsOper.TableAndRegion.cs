@@ -37,36 +37,36 @@ namespace Bridador.BaseGisOper
 
             for (int i = 0; i < nFldCnt; ++i)
             {
-                var attval = typeof(string);
+                var colType = typeof(string);
                 switch (set.Fields.GetItem(i).FieldType)
                 {
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_BOOLEAN:
-                        attval = typeof(bool);
+                        colType = typeof(bool);
                         break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_COUNTER:     break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_DOUBLE:     
-                        attval = typeof(double); 
+                        colType = typeof(double); 
                         break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_FIXEDLENSTRING: break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_FLOAT:
-                        attval = typeof(float);
+                        colType = typeof(float);
                         break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_FULLBOUNDED:    break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_INT64:
-                        attval = typeof(Int64);
+                        colType = typeof(Int64);
                         break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_INTEGER:
-                        attval = typeof(Int64);
+                        colType = typeof(Int64);
                         break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_LONGBINARY:     break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_LONGINTEGER:     break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_LONGSTRING:     break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_SHORTINTEGER:
-                        attval = typeof(short);
+                        colType = typeof(short);
                         break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_SHORTSTRING:     break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_STRING:
-                        attval = typeof(string);
+                        colType = typeof(string);
                         break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_TEXT:     break;
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_UNKNOWN:     break;
@@ -74,7 +74,7 @@ namespace Bridador.BaseGisOper
                     case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_BLOB:     break;
                 }
 
-                table.Columns.Add(set.Fields.GetItem(i).FieldName, attval);
+                table.Columns.Add(set.Fields.GetItem(i).FieldName, colType);
 
             }
             set.MoveFirst(); 
@@ -139,36 +139,36 @@ namespace Bridador.BaseGisOper
             {
                 if (strListFlds == null || strListFlds.Contains(set.Fields.GetItem(i).FieldName))
                 {
-                    var attval = typeof(string);
+                    var colType = typeof(string);
                     switch (set.Fields.GetItem(i).FieldType)
                     {
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_BOOLEAN:
-                            attval = typeof(bool);
+                            colType = typeof(bool);
                             break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_COUNTER: break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_DOUBLE:
-                            attval = typeof(double);
+                            colType = typeof(double);
                             break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_FIXEDLENSTRING: break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_FLOAT:
-                            attval = typeof(float);
+                            colType = typeof(float);
                             break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_FULLBOUNDED: break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_INT64:
-                            attval = typeof(Int64);
+                            colType = typeof(Int64);
                             break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_INTEGER:
-                            attval = typeof(Int64);
+                            colType = typeof(Int64);
                             break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_LONGBINARY: break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_LONGINTEGER: break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_LONGSTRING: break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_SHORTINTEGER:
-                            attval = typeof(short);
+                            colType = typeof(short);
                             break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_SHORTSTRING: break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_STRING:
-                            attval = typeof(string);
+                            colType = typeof(string);
                             break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_TEXT: break;
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_UNKNOWN: break;
@@ -176,7 +176,7 @@ namespace Bridador.BaseGisOper
                         case MapGIS.GeoDataBase.DataType.E_SE_FIELD_TYPE_BLOB: break;
                     }
 
-                    table.Columns.Add(set.Fields.GetItem(i).FieldName, attval);
+                    table.Columns.Add(set.Fields.GetItem(i).FieldName, colType);
                 }
 
             }
@@ -447,22 +447,22 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
             {
                 string strConn = bridadorGetConnetionStr(vcls);
 
-                String strExp = null;
+                String strSql = null;
 
                 if (null ==strFlds )
                 {
-                    strExp = string.Format(("select * from {0} "), bridadorGetMATableName(vcls, true));
+                    strSql = string.Format(("select * from {0} "), bridadorGetMATableName(vcls, true));
                 }
                 else
                 {
-                    strExp = string.Format(("select OID,"));
+                    strSql = string.Format(("select OID,"));
                     foreach (string str in strFlds)
                     {
-                        strExp += str;
-                        strExp += ",";
+                        strSql += str;
+                        strSql += ",";
                     }
-                    strExp = strExp.Substring(0, strExp.Length - 1);
-                    strExp += string.Format(" from {0} ", bridadorGetMATableName(vcls, true));
+                    strSql = strSql.Substring(0, strSql.Length - 1);
+                    strSql += string.Format(" from {0} ", bridadorGetMATableName(vcls, true));
                 }
             
                
@@ -471,7 +471,7 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
                 if (null != IDList)
                 {
                     string strWhere = null;
-                    string strNewExp = null;
+                    string strNewSql = null;
 
                     IDList.Sort();
                     int nPageCount = 100;
@@ -488,14 +488,14 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
                         }
                         strWhere = strWhere.Substring(0, strWhere.Length - 1);
                         strWhere += (")");
-                        strNewExp = strExp + strWhere;
+                        strNewSql = strSql + strWhere;
                         try
                         {
-                            OleDbDataAdapter command = new OleDbDataAdapter(strNewExp, strConn);
+                            OleDbDataAdapter adapter = new OleDbDataAdapter(strNewSql, strConn);
                             DataTable tempTable = new DataTable();
            
 
-                            command.Fill(tempTable);
+                            adapter.Fill(tempTable);
                             table.Merge(tempTable);
                         }
                         catch (System.SystemException ex)
@@ -510,10 +510,10 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
                 {
                     try
                     {
-                        OleDbDataAdapter command = new OleDbDataAdapter(strExp, strConn);
+                        OleDbDataAdapter adapter = new OleDbDataAdapter(strSql, strConn);
                         table = new DataTable();
                        
-                        command.Fill(table);
+                        adapter.Fill(table);
                     }
                     catch (System.Exception ex)
                     {
@@ -639,10 +639,10 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
                 DataTable table = null;
                 try
                 {
-                    OleDbDataAdapter command = new OleDbDataAdapter(strSql, strConn);
+                    OleDbDataAdapter adapter = new OleDbDataAdapter(strSql, strConn);
                     table = new DataTable();
 
-                    command.Fill(table);
+                    adapter.Fill(table);
                 }
                 catch (System.Exception)
                 {
@@ -717,10 +717,10 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
                 DataTable table = null;
                 try
                 {
-                    OleDbDataAdapter command = new OleDbDataAdapter(strSql, strConn);
+                    OleDbDataAdapter adapter = new OleDbDataAdapter(strSql, strConn);
                     table = new DataTable();
 
-                    command.Fill(table);
+                    adapter.Fill(table);
                 }
                 catch (System.Exception)
                 {
@@ -965,7 +965,7 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
 
             MapGIS.GeoObjects.Att.Record SaveRecord = sFeatureCls.GetAtt(SaveRecordID);
             //合并
-            TopoSFCls tt = new TopoSFCls(sFeatureCls );
+            TopoSFCls topo = new TopoSFCls(sFeatureCls );
 
             ObjectIDs ols = new ObjectIDs ();
             foreach (long tempLng in listOldID)
@@ -973,13 +973,13 @@ public static System.Data.DataTable bridadorClsToDataTable(MapGIS.GeoDataBase.SF
                 ols.Append( new ObjectID () {Int64Val = tempLng});
             }
 
-            ObjectIDs ols2 = new ObjectIDs ();
-          tt.UnionRegion(ols, out ols2);
+            ObjectIDs olsNew = new ObjectIDs ();
+          topo.UnionRegion(ols, out olsNew);
 
-            sFeatureCls.UpdateAtt(ols2.GetItem(0).Int64Val, SaveRecord);
+            sFeatureCls.UpdateAtt(olsNew.GetItem(0).Int64Val, SaveRecord);
         
 
-            return ols2.GetItem(0).Int64Val;
+            return olsNew.GetItem(0).Int64Val;
         }
 
         /// <summary>

@@ -43,17 +43,17 @@ namespace Bridador.BaseGisOper
             if (BridadorDataType.Point == iTypeTo)
             {
                 vclsTo = new SFeatureCls();
-                ((SFeatureCls)vclsTo).Open(strUrlTo);
+                vclsTo.Open(strUrlTo);
             }
             else if (BridadorDataType.Anno == iTypeTo)
             {
                 vclsTo = new AnnotationCls();
-                ((AnnotationCls)vclsTo).Open(strUrlTo);
+                vclsTo.Open(strUrlTo);
             }
             else if (BridadorDataType.ObjAtt == iTypeTo)
             {
                 vclsTo = new ObjectCls();
-                ((ObjectCls)vclsTo).Open(strUrlTo);
+                vclsTo.Open(strUrlTo);
             }
             else
                 return false;
@@ -74,7 +74,7 @@ namespace Bridador.BaseGisOper
                 return 0;
             IGeometry geomAnn = default(IGeometry);
             RecordSet recs;
-            GeomInfo geomInfoStr = null;
+            GeomInfo geomInfo = null;
             PntInfo pntInfo = new PntInfo();
 
             Fields fldsAnn = acls.Fields;
@@ -85,8 +85,7 @@ namespace Bridador.BaseGisOper
 
             // If the class has no records, nothing is appended and only the query is released. The
             // loop also stops at the first record with an ID of zero or less.
-            long count = acls.Count;
-            if (count > 0)
+            if (acls.Count > 0)
             {
                 recs.MoveFirst();
                 do
@@ -95,16 +94,16 @@ namespace Bridador.BaseGisOper
                         break;
 
                     Record rds = default(Record);
-                    recs.Get(ref geomAnn, ref rds, ref geomInfoStr);
+                    recs.Get(ref geomAnn, ref rds, ref geomInfo);
                     if (null != geomAnn)
                     {
                         // Each point is placed at the lower-left corner of the annotation's
                         // bounding rectangle, XMin and YMin, with Z set to 0, and keeps that
                         // record's attributes.
                         Rect rt = geomAnn.CalRect();
-                        Dot3D dotCenter = new Dot3D(rt.XMin, rt.YMin, 0);
+                        Dot3D dotLowerLeft = new Dot3D(rt.XMin, rt.YMin, 0);
                         GeoPoints points = new GeoPoints();
-                        points.Append(dotCenter);
+                        points.Append(dotLowerLeft);
                         sfcls.Append(points, rds, pntInfo);
                     }
                     recs.MoveNext();
@@ -125,16 +124,15 @@ namespace Bridador.BaseGisOper
         {
             if (null == acls || null == sfcls)
                 return 0;
-            IGeometry geomInfo = default(IGeometry);
+            IGeometry geomPnt = default(IGeometry);
             RecordSet recs;
-            GeomInfo geomInfoStr = null;
+            GeomInfo geomInfo = null;
 
             QueryDef queryDef = new QueryDef();
             queryDef.CursorType = SetCursorType.UpdateCursor;
             recs = sfcls.Select(queryDef);
 
-            long count = sfcls.Count;
-            if (count > 0)
+            if (sfcls.Count > 0)
             {
                 recs.MoveFirst();
                 do
@@ -142,10 +140,10 @@ namespace Bridador.BaseGisOper
                     if (recs.CurrentID <= 0)
                         break;
                     Record rds = default(Record);
-                    recs.Get(ref geomInfo, ref rds, ref geomInfoStr);
+                    recs.Get(ref geomPnt, ref rds, ref geomInfo);
                     // Only the first point of each record's geometry is used. This assumes the
                     // geometry is a GeoPoints; any other type gives a null reference.
-                    Dot3D dt = (geomInfo as GeoPoints).GetItem(0);
+                    Dot3D dt = (geomPnt as GeoPoints).GetItem(0);
                     GeoPoints gpts = new GeoPoints();
                     gpts.Append(dt);
 
@@ -205,7 +203,7 @@ namespace Bridador.BaseGisOper
             // Only annotation, attribute and point classes get a temporary copy. For other types
             // sfclsTmp stays null, and the null check in bridadorClsMapImportEx then returns
             // false.
-            switch (((IBasCls)sfclsFrom).ClsType)
+            switch (sfclsFrom.ClsType)
             {
                 case XClsType.Anno:
                     sfclsTmp = new AnnotationCls(vtmpDB);
@@ -225,8 +223,8 @@ namespace Bridador.BaseGisOper
             if (null != sfclsTmp)
             {
                 DataConvert map = new DataConvert();
-                map.OpenSource((IBasCls)sfclsFrom);
-                map.OpenDestination((IBasCls)sfclsTmp);
+                map.OpenSource(sfclsFrom);
+                map.OpenDestination(sfclsTmp);
                 if (map.Convert() <= 0)
                 {
                     map.Close();
@@ -259,10 +257,10 @@ namespace Bridador.BaseGisOper
             Dictionary<string, string> dict = new Dictionary<string, string>(); 
             // Keys of ht are indexes into the target fields and values are indexes into the source
             // fields, so each pair renames one source field after one target field.
-            foreach (int indexfrom in ht.Keys)
+            foreach (int indexto in ht.Keys)
             {
-                Field fldFrom = fldsFrom.GetItem(Convert.ToInt32(ht[indexfrom]));
-                Field fldTo = fldsTo.GetItem(indexfrom);
+                Field fldFrom = fldsFrom.GetItem(Convert.ToInt32(ht[indexto]));
+                Field fldTo = fldsTo.GetItem(indexto);
                 if (null == fldFrom || null == fldTo)
                 {
                     continue;
@@ -282,7 +280,7 @@ namespace Bridador.BaseGisOper
                 }
                 fldFrom.FieldName = tempGuid;
                 dict[fldFrom.FieldName]=fldTo.FieldName;//保存关联后的from属性名, to 属性名
-                fldsFrom.SetItem(Convert.ToInt32(ht[indexfrom]), fldFrom);
+                fldsFrom.SetItem(Convert.ToInt32(ht[indexto]), fldFrom);
                 
                 fldFrom.Dispose();
                 fldTo.Dispose();
@@ -576,8 +574,8 @@ namespace Bridador.BaseGisOper
                 if (bClear)
                 {
                     DataConvert map = new DataConvert();
-                    map.OpenSource((IBasCls)sfclsFrom);
-                    map.OpenDestination((IBasCls)sfclsTo);
+                    map.OpenSource(sfclsFrom);
+                    map.OpenDestination(sfclsTo);
                     if (map.Convert() > 0)
                     {
                         bResult = true;
@@ -589,8 +587,8 @@ namespace Bridador.BaseGisOper
                 {
                     DataConvert map = new DataConvert();
                     map.SetAppendMode();
-                    map.OpenSource((IBasCls)sfclsFrom);
-                    map.OpenDestination((IBasCls)sfclsTo);
+                    map.OpenSource(sfclsFrom);
+                    map.OpenDestination(sfclsTo);
                     if (map.Convert() > 0)
                     {
                         bResult = true;
@@ -623,23 +621,23 @@ namespace Bridador.BaseGisOper
             // matched source field is renamed straight to the target name, with no placeholder
             // step and no deletion of an existing field with that name.
             object indexFrom = null;
-            int indexTo = 0;
+            int nIndexFrom = 0;
             foreach (int indexto in ht.Keys)
             {
                 indexFrom = ht[indexto];
                 if (null == indexFrom)
                     continue;
-                // If the value cannot be parsed, indexTo becomes 0, so the pair reads source field
+                // If the value cannot be parsed, nIndexFrom becomes 0, so the pair reads source field
                 // 0.
-                int.TryParse(indexFrom.ToString(), out indexTo);
-                Field fldFrom = fldsFrom.GetItem(indexTo);
+                int.TryParse(indexFrom.ToString(), out nIndexFrom);
+                Field fldFrom = fldsFrom.GetItem(nIndexFrom);
                 Field fldTo = fldsTo.GetItem(indexto);
                 if (null == fldFrom || null == fldTo)
                 {
                     continue;
                 }
                 fldFrom.FieldName = fldTo.FieldName;
-                fldsFrom.SetItem(indexTo, fldFrom);
+                fldsFrom.SetItem(nIndexFrom, fldFrom);
                 fldFrom.Dispose();
                 fldTo.Dispose();
             }
@@ -802,8 +800,8 @@ namespace Bridador.BaseGisOper
                 if (bClear)
                 {
                     DataConvert map = new DataConvert();
-                    map.OpenSource((IBasCls)sfclsFrom);
-                    map.OpenDestination((IBasCls)sfclsTo);
+                    map.OpenSource(sfclsFrom);
+                    map.OpenDestination(sfclsTo);
                     if (map.Convert() > 0)
                     {
                         bResult = true;
@@ -815,8 +813,8 @@ namespace Bridador.BaseGisOper
                 {
                     DataConvert map = new DataConvert();
                     map.SetAppendMode();
-                    map.OpenSource((IBasCls)sfclsFrom);
-                    map.OpenDestination((IBasCls)sfclsTo);
+                    map.OpenSource(sfclsFrom);
+                    map.OpenDestination(sfclsTo);
                     if (map.Convert() > 0)
                     {
                         bResult = true;
@@ -839,7 +837,7 @@ namespace Bridador.BaseGisOper
         {
             if (null == cls)
                 return false;
-            DataBase db = ((IBasCls)cls).GDataBase;
+            DataBase db = cls.GDataBase;
             if (null == db)
                 return false;
             return BaseDbOper.bridadorGetConnetionInfo(db, ref ConnectType, ref strUser, ref strPsw, ref strHost,
@@ -848,8 +846,8 @@ namespace Bridador.BaseGisOper
 
         public static string bridadorGetConnetionStr(IVectorCls cls)
         {
-            // Unlike bridadorGetConnetionInfo, a null cls is not checked here before the cast.
-            DataBase db = ((IBasCls)cls).GDataBase;
+            // Unlike bridadorGetConnetionInfo, a null cls is not checked here.
+            DataBase db = cls.GDataBase;
             if (null == db)
                 return null;
             return BaseDbOper.bridadorGetConnetionStr(db);
@@ -861,14 +859,14 @@ namespace Bridador.BaseGisOper
             if(null ==cls)
                 return null;
             // A class ID of zero or less means there is no table name, so null is returned.
-            int nID = ((IBasCls)cls).ClsID;
+            int nID = cls.ClsID;
             if (nID <= 0)
                 return null;
             // The name is "MA" plus the class ID, and the owner is added in front only when one is
             // set. For example, ID 12 and owner GIS give "GIS.MA12".
             if (bWithOwner)
             {
-                string strOwner = ((IBasCls)cls).ClsInfo.Owner;
+                string strOwner = cls.ClsInfo.Owner;
                 if (string.IsNullOrWhiteSpace(strOwner))
                     strMaTbl = string.Format("MA{0}", nID);
                 else
@@ -884,14 +882,14 @@ namespace Bridador.BaseGisOper
             string strMfTbl = null;
             if(null ==cls)
                 return null;
-            int nID = ((IBasCls)cls).ClsID;
+            int nID = cls.ClsID;
             if (nID <= 0)
                 return null;
             // The same rule applies as for the MA name but with an "MF" prefix. For example, ID 12
             // and no owner give "MF12".
             if (bWithOwner)
             {
-                string strOwner = ((IBasCls)cls).ClsInfo.Owner;
+                string strOwner = cls.ClsInfo.Owner;
                 if (string.IsNullOrWhiteSpace(strOwner))
                     strMfTbl = string.Format("MF{0}", nID);
                 else
