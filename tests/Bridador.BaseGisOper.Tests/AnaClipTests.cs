@@ -12,8 +12,8 @@ using Xunit;
 namespace Bridador.BaseGisOper.Tests
 {
     /// <summary>
-    /// Clip of point, line, region and annotation classes by a region class (G9), clip of classes
-    /// given by URL into an output database with reprojection (G10).
+    /// Clip of point, line, region and annotation classes by a region class, clip of classes
+    /// given by URL into an output database with reprojection.
     /// </summary>
     public class AnaClipTests
     {
@@ -62,7 +62,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G9_ClassesAreClippedByRegionsKeepingBothAttributes()
+        public void ClassesAreClippedByRegionsKeepingBothAttributes()
         {
             string strGdb = GdbData.NewGdb();
             SFeatureCls zones = Zones(strGdb);
@@ -98,7 +98,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G9_TheOptionChoosesInvertedClipOrOverlay()
+        public void TheOptionChoosesInvertedClipOrOverlay()
         {
             string strGdb = GdbData.NewGdb();
             SFeatureCls zones = Zones(strGdb);
@@ -125,7 +125,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G9_BackupClipCutsLinesAndRegionsAlongEveryClipRegion()
+        public void BackupClipCutsLinesAndRegionsAlongEveryClipRegion()
         {
             string strGdb = GdbData.NewGdb();
             SFeatureCls zones = Zones(strGdb);
@@ -152,7 +152,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G9_FastClipCutsLinesAtTheRegionBoundariesAndRegionsByEachRegion()
+        public void FastClipCutsLinesAtTheRegionBoundariesAndRegionsByEachRegion()
         {
             string strGdb = GdbData.NewGdb();
             SFeatureCls zones = Zones(strGdb);
@@ -212,7 +212,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G10_ClassesGivenByUrlAreClippedIntoTheOutputDatabaseAndReprojected()
+        public void ClassesGivenByUrlAreClippedIntoTheOutputDatabaseAndReprojected()
         {
             // wells and roads in Gauss-Kruger zone 38 (central meridian 114); the clip frame in degrees
             string strSrc = GdbData.NewGdb();

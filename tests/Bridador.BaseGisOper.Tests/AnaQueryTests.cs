@@ -12,8 +12,8 @@ using Xunit;
 namespace Bridador.BaseGisOper.Tests
 {
     /// <summary>
-    /// Spatial select against a frame class or a geometry into ID lists and selections (G13),
-    /// and written to new classes (G14).
+    /// Spatial select against a frame class or a geometry into ID lists and selections,
+    /// and written to new classes.
     /// </summary>
     public class AnaQueryTests
     {
@@ -55,7 +55,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G13_SelectAgainstAFrameInEachMode()
+        public void SelectAgainstAFrameInEachMode()
         {
             string strGdb = GdbData.NewGdb();
             SFeatureCls frame = Frame(strGdb);
@@ -80,7 +80,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G13_MapSelectionCountsLayersWithHitsByLayerState()
+        public void MapSelectionCountsLayersWithHitsByLayerState()
         {
             string strGdb = GdbData.NewGdb();
             SFeatureCls frame = Frame(strGdb);
@@ -114,7 +114,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G14_SelectIsWrittenToANewClass()
+        public void SelectIsWrittenToANewClass()
         {
             string strGdb = GdbData.NewGdb();
             SFeatureCls frame = Frame(strGdb);
@@ -152,7 +152,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G14_QueryByUrlsIntoAnOutputDatabase()
+        public void QueryByUrlsIntoAnOutputDatabase()
         {
             string strGdb = GdbData.NewGdb();
             Frame(strGdb);

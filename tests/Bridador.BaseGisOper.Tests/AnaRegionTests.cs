@@ -11,8 +11,8 @@ using Xunit;
 namespace Bridador.BaseGisOper.Tests
 {
     /// <summary>
-    /// Region intersects region and label points (G6); region operations: groups by field values,
-    /// largest and neighbouring regions, merging regions, regions to lines, outer lines (D12).
+    /// Region intersects region and label points; region operations: groups by field values,
+    /// largest and neighbouring regions, merging regions, regions to lines, outer lines.
     /// </summary>
     public class AnaRegionTests
     {
@@ -30,7 +30,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G6_RegionsIntersectAndLabelPointsLieInside()
+        public void RegionsIntersectAndLabelPointsLieInside()
         {
             Assert.True(BaseGeometryOper.IsRegInterReg(GdbData.Rect(0, 0, 10, 10), GdbData.Rect(5, 5, 10, 10), 0));
             Assert.False(BaseGeometryOper.IsRegInterReg(GdbData.Rect(0, 0, 10, 10), GdbData.Rect(11, 0, 10, 10), 0));
@@ -74,7 +74,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D12_RegionsAreGroupedMeasuredAndMerged()
+        public void RegionsAreGroupedMeasuredAndMerged()
         {
             SFeatureCls regs = Row(GdbData.NewGdb());
             // equal values (case ignored) group, single ones stay in the list
@@ -113,7 +113,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D12_RegionsBecomeLinesAndOuterLines()
+        public void RegionsBecomeLinesAndOuterLines()
         {
             string strGdb = GdbData.NewGdb();
             IVectorCls regs = GdbData.NewCls(strGdb + "/sfcls/regs", GeomType.Reg, "OWNER", FieldType.String, "mpArea", FieldType.real8);

@@ -14,9 +14,9 @@ using Xunit;
 namespace Bridador.BaseGisOper.Tests
 {
     /// <summary>
-    /// Conversions: save a class into a database (D5), export to 6x files, shapefiles and Excel
-    /// (D6), import 6x, shapefile and dbf files (D7), temporary classes from a whole class or a
-    /// where-clause (D8), load one class into another with field matching (D9).
+    /// Conversions: save a class into a database, export to 6x files, shapefiles and Excel,
+    /// import 6x, shapefile and dbf files, temporary classes from a whole class or a
+    /// where-clause, load one class into another with field matching.
     /// </summary>
     public class ConvTests
     {
@@ -62,7 +62,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D5_ClassIsSavedWholeByWhereClauseByIdsAndBySpatialHits()
+        public void ClassIsSavedWholeByWhereClauseByIdsAndBySpatialHits()
         {
             string strGdb = GdbData.NewGdb();
             IVectorCls land = Land(strGdb);
@@ -93,7 +93,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D5_SaveOverwritesOnlyWithOverlayAndAnEmptySelectionFails()
+        public void SaveOverwritesOnlyWithOverlayAndAnEmptySelectionFails()
         {
             IVectorCls land = Land(GdbData.NewGdb());
             DataBase db = DataBase.OpenByURL(GdbData.NewGdb());
@@ -108,7 +108,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D5_ClassesWithoutSpatialReferenceAreSaved()
+        public void ClassesWithoutSpatialReferenceAreSaved()
         {
             string strGdb = GdbData.NewGdb();
             IVectorCls regs = GdbData.NewCls(strGdb + "/sfcls/regs", GeomType.Region, "N", FieldType.Int);
@@ -127,7 +127,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D5_XClsCopy7x7xCopiesByNameOrClassAndRefusesAnExistingName()
+        public void XClsCopy7x7xCopiesByNameOrClassAndRefusesAnExistingName()
         {
             string strGdb = GdbData.NewGdb();
             IVectorCls land = Land(strGdb);
@@ -156,7 +156,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D6_ClassIsExportedTo6xShapefileAndExcelAndReadsBack()
+        public void ClassIsExportedTo6xShapefileAndExcelAndReadsBack()
         {
             IVectorCls land = Land(GdbData.NewGdb());
             string strDir = Dir();
@@ -198,7 +198,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D6_SelectionsExportOnlyTheirFeaturesAndAnIdListOfNothingWritesNothing()
+        public void SelectionsExportOnlyTheirFeaturesAndAnIdListOfNothingWritesNothing()
         {
             IVectorCls land = Land(GdbData.NewGdb());
             string strDir = Dir();
@@ -223,7 +223,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D6_AnnotationAndTablesExportAndReadBack()
+        public void AnnotationAndTablesExportAndReadBack()
         {
             string strGdb = GdbData.NewGdb();
             IVectorCls labels = GdbData.NewCls(strGdb + "/acls/labels", GeomType.Anno, "NOTE", FieldType.String);
@@ -271,7 +271,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D6_XClsCopy7x6xAndVclsTo6xShpWriteFilesOfAClass()
+        public void XClsCopy7x6xAndVclsTo6xShpWriteFilesOfAClass()
         {
             string strGdb = GdbData.NewGdb();
             IVectorCls land = Land(strGdb);
@@ -299,7 +299,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D7_6xFileIsImportedIntoADatabaseAndOverwrittenOnlyWithOver()
+        public void A6xFileIsImportedIntoADatabaseAndOverwrittenOnlyWithOver()
         {
             string strGdb = GdbData.NewGdb();
             IVectorCls land = Land(strGdb);
@@ -332,7 +332,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D7_6xFilesGiveTemporaryClassesOfTheKindsTheyHold()
+        public void The6xFilesGiveTemporaryClassesOfTheKindsTheyHold()
         {
             string strGdb = GdbData.NewGdb();
             IVectorCls roads = GdbData.NewCls(strGdb + "/sfcls/roads", GeomType.Line, "NAME", FieldType.String);
@@ -366,7 +366,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D7_ShapefilesGiveTheirFeatureClasses()
+        public void ShapefilesGiveTheirFeatureClasses()
         {
             string strGdb = GdbData.NewGdb();
             IVectorCls land = Land(strGdb);
@@ -398,7 +398,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D8_TemporaryClassesFromAWholeClassOrAWhereClause()
+        public void TemporaryClassesFromAWholeClassOrAWhereClause()
         {
             string strGdb = GdbData.NewGdb();
             IVectorCls land = Land(strGdb);
@@ -441,7 +441,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D9_ClassIsLoadedIntoAnotherByFieldNameClearingOrAppending()
+        public void ClassIsLoadedIntoAnotherByFieldNameClearingOrAppending()
         {
             string strGdb = GdbData.NewGdb();
             IVectorCls land = Land(strGdb);
@@ -477,7 +477,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D9_MapImportMatchesFieldsByNameOrByTheGivenPairs()
+        public void MapImportMatchesFieldsByNameOrByTheGivenPairs()
         {
             string strGdb = GdbData.NewGdb();
             IVectorCls land = Land(strGdb);
@@ -511,7 +511,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D9_AnnotationBecomesPointsAndPointsBecomeAnnotation()
+        public void AnnotationBecomesPointsAndPointsBecomeAnnotation()
         {
             string strGdb = GdbData.NewGdb();
             AnnotationCls labels = (AnnotationCls)GdbData.NewCls(strGdb + "/acls/labels", GeomType.Anno, "NOTE", FieldType.String);

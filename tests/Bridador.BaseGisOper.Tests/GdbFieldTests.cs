@@ -13,12 +13,12 @@ namespace Bridador.BaseGisOper.Tests
 {
     /// <summary>
     /// Fields of the three class kinds: append, insert, rename, delete, aliases, relations,
-    /// default values, layer index (D10).
+    /// default values, layer index.
     /// </summary>
     public class GdbFieldTests
     {
         [Fact]
-        public void D10_FieldsAreAppendedInsertedRenamedAndDeletedOnEachClassKind()
+        public void FieldsAreAppendedInsertedRenamedAndDeletedOnEachClassKind()
         {
             string strUrl = GdbData.NewGdb();
             SFeatureCls sfcls = (SFeatureCls)GdbData.NewCls(strUrl + "/sfcls/s", GeomType.Point, "NAME", FieldType.String);
@@ -61,7 +61,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D10_AliasesAreSetRenamedAndFoundOnEachClassKind()
+        public void AliasesAreSetRenamedAndFoundOnEachClassKind()
         {
             string strUrl = GdbData.NewGdb();
             SFeatureCls sfcls = (SFeatureCls)GdbData.NewCls(strUrl + "/sfcls/s", GeomType.Region, "A", FieldType.String, "B", FieldType.String);
@@ -95,7 +95,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D10_DefaultValuesFillEmptyFieldsOnly()
+        public void DefaultValuesFillEmptyFieldsOnly()
         {
             string strUrl = GdbData.NewGdb();
             ObjectCls ocls = (ObjectCls)GdbData.NewCls(strUrl + "/ocls/o", GeomType.Default, "NAME", FieldType.String);
@@ -121,7 +121,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D10_RegionDefaultsAndLayerIndex()
+        public void RegionDefaultsAndLayerIndex()
         {
             string strUrl = GdbData.NewGdb();
             IVectorCls vcls;

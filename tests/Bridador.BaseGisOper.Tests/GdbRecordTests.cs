@@ -12,8 +12,8 @@ using Xunit;
 namespace Bridador.BaseGisOper.Tests
 {
     /// <summary>
-    /// Records of a class: ids and record sets by where-clause (D4), attribute tables and value
-    /// lists (D11), lookups by rectangle and point (G3), area, perimeter and length fields (M13).
+    /// Records of a class: ids and record sets by where-clause, attribute tables and value
+    /// lists, lookups by rectangle and point, area, perimeter and length fields.
     /// </summary>
     public class GdbRecordTests
     {
@@ -28,7 +28,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D4_IdsAndRecordSetsByWhereClause()
+        public void IdsAndRecordSetsByWhereClause()
         {
             IVectorCls vcls = Land();
             Assert.Equal(new long[] { 1 }, BaseClsOper.bridadorGetOidsByExp(vcls, "DLBM='011' and ZLDWDM like '42%'"));
@@ -58,7 +58,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D11_ClassToDataTableWithAliasesIdsAndWhereClause()
+        public void ClassToDataTableWithAliasesIdsAndWhereClause()
         {
             IVectorCls vcls = Land();
             BaseFldOper.bridadorSetAlais(vcls as SFeatureCls, 2, "面积");
@@ -83,7 +83,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D11_RecordSetToTableAllFieldsOrListed()
+        public void RecordSetToTableAllFieldsOrListed()
         {
             IVectorCls vcls = Land();
             DataTable dt;
@@ -104,7 +104,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D12_FeaturesWithEqualValuesAreMergedIntoOne()
+        public void FeaturesWithEqualValuesAreMergedIntoOne()
         {
             SFeatureCls regs = (SFeatureCls)GdbData.NewCls(GdbData.NewGdb() + "/sfcls/regs", GeomType.Region, "OWNER", FieldType.String, "NO", FieldType.Int);
             GdbData.Add(regs, GdbData.Rect(0, 0, 1, 1), "OWNER", "a", "NO", 1);
@@ -123,7 +123,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G3_LookupsByRectangleAndPoint()
+        public void LookupsByRectangleAndPoint()
         {
             string strUrl = GdbData.NewGdb();
             SFeatureCls nodes = (SFeatureCls)GdbData.NewCls(strUrl + "/sfcls/nodes", GeomType.Point, "FROM_STATEID", FieldType.String);
@@ -157,7 +157,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M13_AreaPerimeterAndLengthFieldsAreAddedAndRecalculated()
+        public void AreaPerimeterAndLengthFieldsAreAddedAndRecalculated()
         {
             string strUrl = GdbData.NewGdb();
             SFeatureCls regs = (SFeatureCls)GdbData.NewCls(strUrl + "/sfcls/regs", GeomType.Region, "NAME", FieldType.String);

@@ -15,13 +15,13 @@ using Xunit;
 namespace Bridador.BaseGisOper.Tests
 {
     /// <summary>
-    /// Geodatabases and classes: create, attach, list, detach (D2); new classes (D3); temporary
-    /// classes (D8); rename and delete classes, table names (D13).
+    /// Geodatabases and classes: create, attach, list, detach; new classes; temporary
+    /// classes; rename and delete classes, table names.
     /// </summary>
     public class GdbTests
     {
         [Fact]
-        public void D2_GdbIsCreatedListedDetachedAndAttachedAgainFromItsFile()
+        public void GdbIsCreatedListedDetachedAndAttachedAgainFromItsFile()
         {
             string strPath;
             string strUrl = GdbData.NewGdb(out strPath);
@@ -60,7 +60,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D2_AttachRefusesAMissingFileAndASecondNameForTheSameFile()
+        public void AttachRefusesAMissingFileAndASecondNameForTheSameFile()
         {
             string strPath;
             GdbData.NewGdb(out strPath);
@@ -74,7 +74,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D3_NewClassesByNameTemplateAndUrl()
+        public void NewClassesByNameTemplateAndUrl()
         {
             string strUrl = GdbData.NewGdb();
             DataBase db = DataBase.OpenByURL(strUrl);
@@ -116,7 +116,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D3_NewClassByTemplateWithoutOverlayKeepsTheExistingClass()
+        public void NewClassByTemplateWithoutOverlayKeepsTheExistingClass()
         {
             string strUrl = GdbData.NewGdb();
             IVectorCls tmpl = GdbData.NewCls(strUrl + "/sfcls/tmpl", GeomType.Region, "N", FieldType.Int);
@@ -128,7 +128,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D3_NewAnnotationAndObjectClassInAMissingDatabaseAreRefused()
+        public void NewAnnotationAndObjectClassInAMissingDatabaseAreRefused()
         {
             string strUrl = GdbData.NewGdb();
             IVectorCls notes = GdbData.NewCls(strUrl + "/acls/notes", GeomType.Anno, "TXT", FieldType.String);
@@ -141,7 +141,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D3_CreateVectClsByUrlTemplateAndSevenClassSets()
+        public void CreateVectClsByUrlTemplateAndSevenClassSets()
         {
             string strUrl = GdbData.NewGdb();
             DataBase db;
@@ -171,7 +171,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D3_TempDbClassOutlivesTheFreedDatabase()
+        public void TempDbClassOutlivesTheFreedDatabase()
         {
             SFeatureCls sfcls = BaseClsOper.bridadorTempDb_Open(GeomType.eGTPolygon);
             Assert.NotNull(sfcls);
@@ -188,7 +188,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D3_TempDbClassTakesTheGivenFields()
+        public void TempDbClassTakesTheGivenFields()
         {
             Fields flds = BaseFldOper.bridadorNewClsFields(GeomType.eGTPolygon);
             flds.AppendField(new Field { FieldName = "N", FieldType = FieldType.String, FieldLength = 20, MskLength = 20 });
@@ -200,7 +200,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D8_TempClassesFromIdsAndRecordSets()
+        public void TempClassesFromIdsAndRecordSets()
         {
             string strUrl = GdbData.NewGdb();
             IVectorCls vcls = GdbData.NewCls(strUrl + "/sfcls/land", GeomType.Region, "DLBM", FieldType.String);
@@ -246,7 +246,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D13_ClassesAreRenamedAndRemovedAndNameTheirTables()
+        public void ClassesAreRenamedAndRemovedAndNameTheirTables()
         {
             string strUrl = GdbData.NewGdb();
             GdbData.NewCls(strUrl + "/sfcls/a", GeomType.Point);
@@ -278,7 +278,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void D13_RasterClassesAreListedRemovedAndRenamed()
+        public void RasterClassesAreListedRemovedAndRenamed()
         {
             // a catalog of the same name in another database stays as it is
             string strUrlOther = GdbData.NewGdb();

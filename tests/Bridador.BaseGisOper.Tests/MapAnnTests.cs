@@ -11,7 +11,7 @@ using Xunit;
 namespace Bridador.BaseGisOper.Tests
 {
     /// <summary>
-    /// Regions labelled with annotation laid out from a configured format (M14).
+    /// Regions labelled with annotation laid out from a configured format.
     /// </summary>
     public class MapAnnTests
     {
@@ -23,7 +23,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M14_RegionIsLabelledFromTheShippedFormatWithDictionaryNames()
+        public void RegionIsLabelledFromTheShippedFormatWithDictionaryNames()
         {
             // the shipped AnnStyle.xml: 地类图斑注记 shows /TBBH/DLBM/ in 4x4 characters, DLBM named
             // through the 地类 dictionary of the system database
@@ -53,7 +53,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M14_EachFormatLaysItsPiecesOutAroundThePoint()
+        public void EachFormatLaysItsPiecesOutAroundThePoint()
         {
             AnnTextFormat fmt = new AnnTextFormat
             {
@@ -88,7 +88,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M14_FieldTextIsLookedUpThenCut()
+        public void FieldTextIsLookedUpThenCut()
         {
             AnnTextFormat fmt = new AnnTextFormat();
             List<StruAnnFromFld> rules = new List<StruAnnFromFld>
@@ -106,7 +106,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M14_DictionaryLookupLeavesNoConnectionOpen()
+        public void DictionaryLookupLeavesNoConnectionOpen()
         {
             using (ConfigCopy cfg = new ConfigCopy())
             {

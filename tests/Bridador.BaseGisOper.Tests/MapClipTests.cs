@@ -11,7 +11,7 @@ using Xunit;
 namespace Bridador.BaseGisOper.Tests
 {
     /// <summary>
-    /// A whole map clipped into an output map (G11).
+    /// A whole map clipped into an output map.
     /// </summary>
     public class MapClipTests
     {
@@ -54,7 +54,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G11_MapIsClippedIntoAnOutputMapOfTheSameGroups()
+        public void MapIsClippedIntoAnOutputMapOfTheSameGroups()
         {
             // clip regions A (x 0-10) and B (x 10-20); a feature on each, one outside
             string strGdb = GdbData.NewGdb();
@@ -102,7 +102,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G11_OneClipperTakesNewLayerNamesAndANewClipClass()
+        public void OneClipperTakesNewLayerNamesAndANewClipClass()
         {
             // wells in Gauss-Kruger zone 38; a clip region in the same reference holds both, a
             // frame in degrees only the first
@@ -140,7 +140,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G11_EachItemOfARasterCatalogIsClippedIntoItsOwnLayer()
+        public void EachItemOfARasterCatalogIsClippedIntoItsOwnLayer()
         {
             string strGdb = GdbData.NewGdb();
             DataBase db = DataBase.OpenByURL(strGdb);

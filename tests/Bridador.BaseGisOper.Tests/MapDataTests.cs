@@ -12,9 +12,9 @@ using Xunit;
 namespace Bridador.BaseGisOper.Tests
 {
     /// <summary>
-    /// Layers connected to data: lookups by geometry type and the current-figure rule (M1), a
-    /// named layer's class (M2), appending a layer by URL (M4), class names rewritten to URLs in a
-    /// project file (M5).
+    /// Layers connected to data: lookups by geometry type and the current-figure rule, a
+    /// named layer's class, appending a layer by URL, class names rewritten to URLs in a
+    /// project file.
     /// </summary>
     public class MapDataTests
     {
@@ -65,7 +65,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M1_LayersAreFoundByGeometryTypeAndTheCurrentFigureLimitsNameLookups()
+        public void LayersAreFoundByGeometryTypeAndTheCurrentFigureLimitsNameLookups()
         {
             string strGdb;
             Map map = DataMap(out strGdb);
@@ -89,7 +89,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M1_FirstLayerIsTheFirstWithData()
+        public void FirstLayerIsTheFirstWithData()
         {
             string strGdb;
             Map map = DataMap(out strGdb);
@@ -103,7 +103,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M2_NamedLayerGivesItsClassOfEachKind()
+        public void NamedLayerGivesItsClassOfEachKind()
         {
             string strGdb;
             Map map = DataMap(out strGdb);
@@ -126,7 +126,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M4_FeatureLayerIsAppendedByUrlIntoAGroup()
+        public void FeatureLayerIsAppendedByUrlIntoAGroup()
         {
             string strGdb;
             Map map = DataMap(out strGdb);
@@ -143,7 +143,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M4_ExistingLayerIsRepointedAndAMissingGroupOrClassAddsNothing()
+        public void ExistingLayerIsRepointedAndAMissingGroupOrClassAddsNothing()
         {
             string strGdb;
             Map map = DataMap(out strGdb);
@@ -169,7 +169,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M5_ClassNamesInAProjectFileAreRewrittenToTheirUrls()
+        public void ClassNamesInAProjectFileAreRewrittenToTheirUrls()
         {
             string strGdb = GdbData.NewGdb();
             GdbData.NewCls(strGdb + "/sfcls/parcels", GeomType.Region, "DLBM", FieldType.String);

@@ -205,7 +205,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M7_JumpToOneFeatureWithAndWithoutFlashing()
+        public void JumpToOneFeatureWithAndWithoutFlashing()
         {
             VectorLayer parcels, wells;
             MapControl ctrl = JumpView(out parcels, out wells);
@@ -229,7 +229,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M7_JumpToSeveralFeaturesShowsTheirCommonExtent()
+        public void JumpToSeveralFeaturesShowsTheirCommonExtent()
         {
             VectorLayer parcels, wells;
             MapControl ctrl = JumpView(out parcels, out wells);
@@ -250,7 +250,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M7_JumpsFollowTheMapsOnTheFlyProjection()
+        public void JumpsFollowTheMapsOnTheFlyProjection()
         {
             VectorLayer parcels, wells;
             MapControl ctrl = JumpView(out parcels, out wells);
@@ -277,7 +277,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M7_FocusJumpsRecentreOrZoomToTwiceTheExtent()
+        public void FocusJumpsRecentreOrZoomToTwiceTheExtent()
         {
             VectorLayer parcels, wells;
             MapControl ctrl = JumpView(out parcels, out wells);

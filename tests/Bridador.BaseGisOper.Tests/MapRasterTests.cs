@@ -10,7 +10,7 @@ using Xunit;
 namespace Bridador.BaseGisOper.Tests
 {
     /// <summary>
-    /// A raster dataset clipped by a region class (G12).
+    /// A raster dataset clipped by a region class.
     /// </summary>
     public class MapRasterTests
     {
@@ -35,7 +35,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G12_RasterIsClippedByTheRegionsOfAClass()
+        public void RasterIsClippedByTheRegionsOfAClass()
         {
             string strGdb;
             SFeatureCls clip;
@@ -61,7 +61,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G12_NoResultOutsideTheRasterOrWithoutReferences()
+        public void NoResultOutsideTheRasterOrWithoutReferences()
         {
             string strGdb;
             SFeatureCls clip;

@@ -13,7 +13,7 @@ using Xunit;
 namespace Bridador.BaseGisOper.Tests
 {
     /// <summary>
-    /// Restyling features of local classes (M11): by filter, key field, IDs and batch; styles
+    /// Restyling features of local classes: by filter, key field, IDs and batch; styles
     /// copied between classes. Local data has no connection string, so the SQL paths are never
     /// taken.
     /// </summary>
@@ -57,7 +57,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M11_FeaturesAreRestyledByFilterKeyFieldAndIds()
+        public void FeaturesAreRestyledByFilterKeyFieldAndIds()
         {
             IVectorCls vcls = Parcels(GdbData.NewGdb());
             int[] before = Fills(vcls);
@@ -86,7 +86,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M11_MismatchedStylesFieldsAndValuesRestyleNothing()
+        public void MismatchedStylesFieldsAndValuesRestyleNothing()
         {
             IVectorCls vcls = Parcels(GdbData.NewGdb());
             int[] before = Fills(vcls);
@@ -106,7 +106,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M11_BatchRestylesEachKeyValueWithItsStyle()
+        public void BatchRestylesEachKeyValueWithItsStyle()
         {
             IVectorCls vcls = Parcels(GdbData.NewGdb());
             int[] before = Fills(vcls);
@@ -132,7 +132,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M11_RegionStylesKeepOnlyTheColourOrOnlyTheSymbol()
+        public void RegionStylesKeepOnlyTheColourOrOnlyTheSymbol()
         {
             IVectorCls vcls = Parcels(GdbData.NewGdb());
             Assert.Equal(2, BaseGeoInfoOper.UpdateGeomInfo(vcls, "DLBM='011'", Reg(5, 7), RegInfoOperType.Color));
@@ -155,7 +155,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M11_StylesAreCopiedBetweenClassesByMatchingValues()
+        public void StylesAreCopiedBetweenClassesByMatchingValues()
         {
             string strGdb = GdbData.NewGdb();
             IVectorCls mod = Parcels(strGdb, "model");

@@ -12,7 +12,7 @@ namespace Bridador.BaseGisOper.Tests
 {
     /// <summary>
     /// The tile cache refreshed over a rectangle, directly and through the task queue of the
-    /// system database (M16).
+    /// system database.
     /// </summary>
     public class MapTileTests
     {
@@ -62,7 +62,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M16_TilesUnderTheRectangleAreRedrawnOnEachLevel()
+        public void TilesUnderTheRectangleAreRedrawnOnEachLevel()
         {
             using (ConfigCopy cfg = new ConfigCopy())
             {
@@ -81,7 +81,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M16_ARectangleOutsideTheCacheOrMissingFilesRedrawNothing()
+        public void ARectangleOutsideTheCacheOrMissingFilesRedrawNothing()
         {
             using (ConfigCopy cfg = new ConfigCopy())
             {
@@ -102,7 +102,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M16_RunTaskRunsTheOldestOpenTaskAndMarksItDone()
+        public void RunTaskRunsTheOldestOpenTaskAndMarksItDone()
         {
             using (ConfigCopy cfg = new ConfigCopy())
             {
@@ -132,7 +132,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M16_RunTaskByIdKeepsAFailedTaskOpen()
+        public void RunTaskByIdKeepsAFailedTaskOpen()
         {
             using (ConfigCopy cfg = new ConfigCopy())
             {
@@ -152,7 +152,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M16_TaskCallsLeaveNoConnectionOpen()
+        public void TaskCallsLeaveNoConnectionOpen()
         {
             using (ConfigCopy cfg = new ConfigCopy())
             {
@@ -168,7 +168,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M16_WithoutASystemDatabaseNoTaskIsFound()
+        public void WithoutASystemDatabaseNoTaskIsFound()
         {
             using (ConfigCopy cfg = new ConfigCopy())
             {

@@ -21,7 +21,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void M12_OneValueIsSetAcrossFeatureAnnotationAndObjectClasses()
+        public void OneValueIsSetAcrossFeatureAnnotationAndObjectClasses()
         {
             string strUrl = GdbData.NewGdb();
             IVectorCls sfcls = GdbData.NewCls(strUrl + "/sfcls/regs", GeomType.Region, "DLBM", FieldType.String, "NO", FieldType.Int);
@@ -57,7 +57,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G8_EllipsoidAreaOfRegionInClassOnBothEllipsoids()
+        public void EllipsoidAreaOfRegionInClassOnBothEllipsoids()
         {
             string strUrl = GdbData.NewGdb();
             SFeatureCls regs = (SFeatureCls)GdbData.NewCls(strUrl + "/sfcls/regs", GeomType.Region, "NAME", FieldType.String);

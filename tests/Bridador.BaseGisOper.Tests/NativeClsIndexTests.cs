@@ -26,7 +26,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G2_RegionHoldingPointAndLeftRightRegionsOfLine()
+        public void RegionHoldingPointAndLeftRightRegionsOfLine()
         {
             string strUrl = GdbData.NewGdb();
             SFeatureCls regs = Regions(strUrl);
@@ -48,7 +48,7 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal(new[] { 2L, 0L }, new[] { lLeft, lRight });
         }
         [Fact]
-        public void G4_PointIndexFindsNearestPointWithinRadius()
+        public void PointIndexFindsNearestPointWithinRadius()
         {
             SFeatureCls pnts = (SFeatureCls)GdbData.NewCls(GdbData.NewGdb() + "/sfcls/pnts", GeomType.Point, "NAME", FieldType.String);
             GdbData.Add(pnts, GdbData.Point(130, 100));
@@ -82,7 +82,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G4_LineIndexFindsSameLineAndLinesSharingSegments()
+        public void LineIndexFindsSameLineAndLinesSharingSegments()
         {
             string strUrl = GdbData.NewGdb();
             SFeatureCls lins = (SFeatureCls)GdbData.NewCls(strUrl + "/sfcls/lins", GeomType.Line, "NAME", FieldType.String);
@@ -112,7 +112,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G4_RegionIndexFindsRegionsOfPointAndLine()
+        public void RegionIndexFindsRegionsOfPointAndLine()
         {
             string strUrl = GdbData.NewGdb();
             RegIndex index = new RegIndex(Regions(strUrl));
@@ -140,7 +140,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G4_RegionIndexOverOneRegion()
+        public void RegionIndexOverOneRegion()
         {
             SFeatureCls regs = (SFeatureCls)GdbData.NewCls(GdbData.NewGdb() + "/sfcls/regs", GeomType.Region, "NAME", FieldType.String);
             GdbData.Add(regs, GdbData.Rect(0, 0, 100, 100));
@@ -151,7 +151,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G4_AnnotationIndexAsksByRectangle()
+        public void AnnotationIndexAsksByRectangle()
         {
             AnnotationCls anns = (AnnotationCls)GdbData.NewCls(GdbData.NewGdb() + "/acls/anns", GeomType.Anno, "NAME", FieldType.String);
             GdbData.Add(anns, GdbData.Text("a", 10, 10));

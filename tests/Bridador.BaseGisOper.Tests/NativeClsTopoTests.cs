@@ -53,7 +53,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G5_ArcsAndNodesOfRegionInOrder()
+        public void ArcsAndNodesOfRegionInOrder()
         {
             SFeatureCls regs, arcs, nods;
             SquareWithArcs(GdbData.NewGdb(), out regs, out arcs, out nods);
@@ -83,7 +83,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G5_EveryEdgeOfEachPartOfARegionGivesItsArc()
+        public void EveryEdgeOfEachPartOfARegionGivesItsArc()
         {
             string strUrl = GdbData.NewGdb();
             SFeatureCls regs = NewCls(strUrl, "regs", GeomType.Region, "NAME", FieldType.String);
@@ -107,7 +107,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G5_JoinTwoLinesAndDeleteRedundantArcs()
+        public void JoinTwoLinesAndDeleteRedundantArcs()
         {
             string strUrl = GdbData.NewGdb();
             SFeatureCls lins = NewCls(strUrl, "lins", GeomType.Line, "NAME", FieldType.String, "mpLength", FieldType.real8);
@@ -129,7 +129,7 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal(new long[] { 1, 2, 3, 4 }, BaseClsOper.bridadorGetOidsByExp(arcs, null));
         }
         [Fact]
-        public void G7_OverlayOfTwoRegionClasses()
+        public void OverlayOfTwoRegionClasses()
         {
             string strUrl = GdbData.NewGdb();
             SFeatureCls a = NewCls(strUrl, "a", GeomType.Region, "NAME", FieldType.String);
@@ -161,7 +161,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G7_BufferAndUnionOfRegions()
+        public void BufferAndUnionOfRegions()
         {
             string strUrl = GdbData.NewGdb();
             SFeatureCls lins = NewCls(strUrl, "lins", GeomType.Line, "NAME", FieldType.String);
@@ -186,7 +186,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G7_LinesToRegions()
+        public void LinesToRegions()
         {
             string strUrl = GdbData.NewGdb();
             SFeatureCls lins = NewCls(strUrl, "lins", GeomType.Line, "NAME", FieldType.String);
@@ -207,7 +207,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G7_LinesAreLinkedByFieldsWhereClauseAndTolerance()
+        public void LinesAreLinkedByFieldsWhereClauseAndTolerance()
         {
             string strUrl = GdbData.NewGdb();
             SFeatureCls lins = NewCls(strUrl, "lins", GeomType.Line, "NAME", FieldType.String, "mpLength", FieldType.real8);
@@ -235,7 +235,7 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal(0, BaseGeometryOper.AutoLinkLines(lins, "NAME;NOSUCH"));
         }
         [Fact]
-        public void G9_LinesAreBrokenAtRegionBoundariesForFastClip()
+        public void LinesAreBrokenAtRegionBoundariesForFastClip()
         {
             string strUrl = GdbData.NewGdb();
             SFeatureCls zones = NewCls(strUrl, "zones", GeomType.Region, "ZONE", FieldType.String);
