@@ -203,7 +203,7 @@ namespace Bridador.BaseGisOper.Tests
             IVectorCls land = Land(GdbData.NewGdb());
             string strDir = Dir();
             string str6x = Path.Combine(strDir, "hit.wp");
-            Assert.True(BaseClsOper.bridadorClsExportTo6x(land, (IGeometry)GdbData.Rect(4, 4, 3, 3), SpaQueryMode.Intersect, str6x));
+            Assert.True(BaseClsOper.bridadorClsExportTo6x(land, GdbData.Rect(4, 4, 3, 3), SpaQueryMode.Intersect, str6x));
             Assert.Equal(new object[] { 3 }, Column(BaseClsOper.bridadorGetTempSfclsFrom6x(str6x, GeomType.Reg), "N"));
             IVectorCls frames = GdbData.NewCls(GdbData.NewGdb() + "/sfcls/frames", GeomType.Region);
             GdbData.Add(frames, GdbData.Rect(-1, -1, 2.5, 3));

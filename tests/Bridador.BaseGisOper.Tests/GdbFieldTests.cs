@@ -84,7 +84,7 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal("A", sfcls.Fields.GetItem(0).FieldName);
 
             // by name: target positions to source positions; by alias only where both have one
-            Hashtable htNames = BaseFldOper.GetRelation(sfcls, (SFeatureCls)null);
+            Hashtable htNames = BaseFldOper.GetRelation(sfcls, null);
             Assert.Null(htNames);
             htNames = BaseFldOper.GetRelation(ocls.Fields, sfcls.Fields);
             Assert.Equal(1, htNames.Count);

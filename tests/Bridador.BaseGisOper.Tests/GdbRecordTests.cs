@@ -62,18 +62,18 @@ namespace Bridador.BaseGisOper.Tests
         {
             IVectorCls vcls = Land();
             BaseFldOper.bridadorSetAlais(vcls as SFeatureCls, 2, "面积");
-            DataTable dt = BaseClsOper.bridadorClsToDataTable(vcls, (string[])null, (List<long>)null, true);
+            DataTable dt = BaseClsOper.bridadorClsToDataTable(vcls, null, null, true);
             Assert.Equal(new[] { "OID", "DLBM", "ZLDWDM", "AREA" }, dt.Columns.Cast<DataColumn>().Select(col => col.ColumnName));
             Assert.Equal("面积", dt.Columns["AREA"].Caption);
             Assert.Equal(typeof(double), dt.Columns["AREA"].DataType);
             Assert.Equal(new object[] { 2L, "011", "430101", 2.0 }, dt.Rows[1].ItemArray);
-            Assert.Equal("AREA", BaseClsOper.bridadorClsToDataTable(vcls, (string[])null, (List<long>)null, false).Columns["AREA"].Caption);
+            Assert.Equal("AREA", BaseClsOper.bridadorClsToDataTable(vcls, null, null, false).Columns["AREA"].Caption);
 
             DataTable dtIds = BaseClsOper.bridadorClsToDataTable(vcls, new[] { "AREA" }, new List<long> { 3, 1 }, false);
             Assert.Equal(new[] { "OID", "AREA" }, dtIds.Columns.Cast<DataColumn>().Select(col => col.ColumnName));
             Assert.Equal(new object[] { 3L, 1L }, dtIds.Rows.Cast<DataRow>().Select(row => row["OID"]));
 
-            DataTable dtExp = BaseClsOper.bridadorClsToDataTable(vcls, false, (string[])null, "DLBM='011' and AREA < 2");
+            DataTable dtExp = BaseClsOper.bridadorClsToDataTable(vcls, false, null, "DLBM='011' and AREA < 2");
             Assert.Equal(1, dtExp.Rows.Count);
             Assert.Equal("420101", dtExp.Rows[0]["ZLDWDM"]);
 

@@ -157,7 +157,7 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Null(BaseUrlOper.CreateVectCLS(strUrl + "/ds/water/sfcls/rivers", GeomType.Line, false, out db, 0));
             Assert.NotNull(BaseUrlOper.CreateVectCLS(strUrl + "/ds/water/sfcls/rivers", GeomType.Line, true, out db, 0));
             // with no source class nothing is created and the existing class stays
-            Assert.Null(BaseUrlOper.CreateVectCLS(strUrl + "/ds/water/sfcls/rivers", (IVectorCls)null, true, out db));
+            Assert.Null(BaseUrlOper.CreateVectCLS(strUrl + "/ds/water/sfcls/rivers", null, true, out db));
             Assert.NotNull(BaseUrlOper.OpenVectCLS(strUrl + "/ds/water/sfcls/rivers", out db));
 
             SFeatureCls pnt, lin, reg;

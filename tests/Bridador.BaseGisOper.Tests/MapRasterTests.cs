@@ -46,7 +46,7 @@ namespace Bridador.BaseGisOper.Tests
 
             // the window over the regions' extent (rows 1-3, columns 0-2); cells whose centre is
             // outside every region are NaN
-            RasterDataSet result = new RasterDataSet((DataBase)null);
+            RasterDataSet result = new RasterDataSet(null);
             Assert.True(result.Open(strGdb + "/ras/dem_clip", RasAccessType.AccessReadWrite));
             Assert.Equal(3, result.Rows);
             Assert.Equal(3, result.Cols);
@@ -69,7 +69,7 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal(0, BaseClip.bridadorClipRds(rds, clip, strGdb + "/ras/none"));
             GdbData.Add(clip, GdbData.Rect(50, 50, 10, 10));
             Assert.Equal(0, BaseClip.bridadorClipRds(rds, clip, strGdb + "/ras/none"));
-            Assert.False(new RasterDataSet((DataBase)null).Open(strGdb + "/ras/none", RasAccessType.AccessReadWrite));
+            Assert.False(new RasterDataSet(null).Open(strGdb + "/ras/none", RasAccessType.AccessReadWrite));
 
             GdbData.Add(clip, GdbData.Rect(0, 0, 20, 20));
             clip.SrID = 0;
