@@ -90,10 +90,10 @@ namespace MapGIS.GeoDataBase.Convert
         /// <summary>
         /// 目标为文件（.wt .wl .wp .wb .shp .dbf，目录须存在），转换时写入；成功返回1，否则0
         /// </summary>
-        public int OpenDestination(string strDanUrl)
+        public int OpenDestination(string strDstUrl)
         {
             m_dst = null;
-            m_strDstPath = ConvertFile.CanWrite(strDanUrl) ? strDanUrl : null;
+            m_strDstPath = ConvertFile.CanWrite(strDstUrl) ? strDstUrl : null;
             return m_strDstPath == null ? 0 : 1;
         }
 
@@ -126,7 +126,7 @@ namespace MapGIS.GeoDataBase.Convert
         /// <summary>
         /// 缓存文件与屏幕坐标两项只关乎SDK自己的文件缓存和坐标显示；替身按原坐标转换，不做缓存，两项都不改变转换
         /// </summary>
-        public void SetOption(ConvertOptionType p1, bool p2) { }
+        public void SetOption(ConvertOptionType optType, bool bOn) { }
 
         private static GdbCls ClsOf(IBasCls cls)
         {
@@ -155,11 +155,11 @@ namespace MapGIS.GeoDataBase.Convert
 
         public void Dispose() { }
 
-        public void SetOption(SelToClsType p1, int p2)
+        public void SetOption(SelToClsType optType, int nValue)
         {
-            if (p1 == SelToClsType.AppAttr)
+            if (optType == SelToClsType.AppAttr)
             {
-                AppAttr = p2 != 0;
+                AppAttr = nValue != 0;
             }
         }
     }
