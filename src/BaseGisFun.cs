@@ -293,10 +293,10 @@ namespace Bridador.BaseGisOper
                 // "C:\app\Bridador.dll" becomes "C:\app\".
                 string strFolderName = strCurrentPath.Substring(0, strCurrentPath.LastIndexOf("\\") + 1);
 
-                string AssemblyFile = null;
-                AssemblyFile = Path.Combine(strFolderName, strDllName);
+                string strDllPath = null;
+                strDllPath = Path.Combine(strFolderName, strDllName);
 
-                IntPtr pIntPtr = LoadLibrary(AssemblyFile);
+                IntPtr pIntPtr = LoadLibrary(strDllPath);
             }
         }
 
@@ -315,13 +315,13 @@ namespace Bridador.BaseGisOper
                 string strCurrentPath = oAssembly.Location;
                 string strFolderName = strCurrentPath.Substring(0, strCurrentPath.LastIndexOf("\\") + 1);
 
-                string AssemblyFile = null;
+                string strDllPath = null;
                 foreach (string strDllName in listStrDllName)
                 {
-                    AssemblyFile = Path.Combine(strFolderName, strDllName);
+                    strDllPath = Path.Combine(strFolderName, strDllName);
 
-                    IntPtr pIntPtr = LoadLibrary(AssemblyFile);
-                    DebugTool.yDebugStr(AssemblyFile);
+                    IntPtr pIntPtr = LoadLibrary(strDllPath);
+                    DebugTool.yDebugStr(strDllPath);
                     // LoadLibrary returns zero on failure, so any non-zero handle counts as
                     // loaded.
                     if (pIntPtr.ToInt64() > 0)
