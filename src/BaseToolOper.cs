@@ -971,8 +971,7 @@ namespace Bridador.BaseGisOper
             dArea = bridadorAreaCalcRealArea(dotsOuter, dCenterL, ellipseType);
             for (iRingNo = 1; iRingNo < lstDots.Length; iRingNo++)
             {
-                var dots1 = lstDots[iRingNo];
-                dArea -= bridadorAreaCalcRealArea(dots1, dCenterL, ellipseType);
+                dArea -= bridadorAreaCalcRealArea(lstDots[iRingNo], dCenterL, ellipseType);
             }
             return dArea;
         }
