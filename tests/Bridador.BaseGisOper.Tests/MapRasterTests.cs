@@ -10,7 +10,7 @@ using Xunit;
 namespace Bridador.BaseGisOper.Tests
 {
     /// <summary>
-    /// A raster dataset clipped by a region class (G12).
+    /// A raster dataset clipped by a region class.
     /// </summary>
     public class MapRasterTests
     {
@@ -35,7 +35,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G12_RasterIsClippedByTheRegionsOfAClass()
+        public void RasterIsClippedByTheRegionsOfAClass()
         {
             string strGdb;
             SFeatureCls clip;
@@ -46,7 +46,7 @@ namespace Bridador.BaseGisOper.Tests
 
             // the window over the regions' extent (rows 1-3, columns 0-2); cells whose centre is
             // outside every region are NaN
-            RasterDataSet result = new RasterDataSet((DataBase)null);
+            RasterDataSet result = new RasterDataSet(null);
             Assert.True(result.Open(strGdb + "/ras/dem_clip", RasAccessType.AccessReadWrite));
             Assert.Equal(3, result.Rows);
             Assert.Equal(3, result.Cols);
@@ -61,7 +61,7 @@ namespace Bridador.BaseGisOper.Tests
         }
 
         [Fact]
-        public void G12_NoResultOutsideTheRasterOrWithoutReferences()
+        public void NoResultOutsideTheRasterOrWithoutReferences()
         {
             string strGdb;
             SFeatureCls clip;
@@ -69,7 +69,7 @@ namespace Bridador.BaseGisOper.Tests
             Assert.Equal(0, BaseClip.bridadorClipRds(rds, clip, strGdb + "/ras/none"));
             GdbData.Add(clip, GdbData.Rect(50, 50, 10, 10));
             Assert.Equal(0, BaseClip.bridadorClipRds(rds, clip, strGdb + "/ras/none"));
-            Assert.False(new RasterDataSet((DataBase)null).Open(strGdb + "/ras/none", RasAccessType.AccessReadWrite));
+            Assert.False(new RasterDataSet(null).Open(strGdb + "/ras/none", RasAccessType.AccessReadWrite));
 
             GdbData.Add(clip, GdbData.Rect(0, 0, 20, 20));
             clip.SrID = 0;
